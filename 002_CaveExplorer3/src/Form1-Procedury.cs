@@ -1,0 +1,22 @@
+namespace CaveExplorer3
+{
+    partial class Form1 : System.Windows.Forms.Form
+    {
+	    /// <summary>
+	    /// Converts a value to the selected unit. For metres it is multiplied by Stopa. Feet and
+	    /// any other unit number pass it through unchanged.
+	    /// </summary>
+	    private float FeetsToUnits(float f)
+	    {
+	        switch (SelUnit)
+	        {
+		    case UnitMeter:
+			    return f * Stopa;
+		    case UnitFeet:
+			    return f;
+		    default:
+			    return f;
+	        }
+	    }
+    }
+}
