@@ -236,7 +236,7 @@ namespace CaveExplorer3
 
         private void PodgladTxt_Click(object sender, System.EventArgs e)
         {
-            Widok = ModePodgladTxt;
+            Widok = ViewTxt;
 
             dataGrid1.Visible = true;
             dataGrid1.Refresh();
@@ -578,7 +578,7 @@ namespace CaveExplorer3
                 int nr;
                 int aktrow = dataGrid1.CurrentCell.RowNumber;
                 int aktcell = dataGrid1.CurrentCell.ColumnNumber;
-                if (Widok == ModePodgladTxt)
+                if (Widok == ViewTxt)
                 {
                     // Columns 0 and 1 hold station names, so they select a station. Any other
                     // column selects the whole shot.
@@ -635,7 +635,7 @@ namespace CaveExplorer3
                 }
                 // Outside the extended profile, that profile's pan is kept on the same station,
                 // ready for a switch to it. An out-of-range selection resets it to 0.
-                if (Widok != ModeProfilBoczny)
+                if (Widok != ViewBR)
                 {
                     if (Selected >= 0 && Selected < BocznyRoz.Length)
                     {
@@ -791,7 +791,7 @@ namespace CaveExplorer3
         {
 
             // The grid is docked only in the table view. Otherwise it would cover the drawing.
-            if (Widok == ModePodgladTxt)
+            if (Widok == ViewTxt)
             {
                 dataGrid1.Visible = true;
                 dataGrid1.Dock = DockStyle.Fill;
@@ -821,7 +821,7 @@ namespace CaveExplorer3
                     break;
             }
 
-            if (Widok != ModePodgladTxt)
+            if (Widok != ViewTxt)
             {
                 RysujPodzialke();
                 button1ZoomPlus.Visible = true;
@@ -891,7 +891,7 @@ namespace CaveExplorer3
             ZoomPos.z = 0;
             // The extended profile uses its own scale. Zoom is set so that skala × Zoom equals
             // skalaBRx, and the profile is shifted left by half the drawing width.
-            if (Widok == ModeProfilBoczny)
+            if (Widok == ViewBR)
             {
                 skala = PoliczSkale();
                 Zoom = skalaBRx / skala;
@@ -1005,7 +1005,7 @@ namespace CaveExplorer3
             ZapiszDoZbioruTxt(TempName);
             WczytajZbior(TempName, false);
             Cursor.Current = Cursors.Default;
-            Widok = ModePodgladTxt;
+            Widok = ViewTxt;
             this.Refresh();
         }
 

@@ -10,9 +10,9 @@ namespace CaveExplorer3
 	    {
 	        switch (SelUnit)
 	        {
-		    case UnitMeter:
+		    case SelUnitMetry:
 			    return f * Stopa;
-		    case UnitFeet:
+		    case SelUnitStopy:
 			    return f;
 		    default:
 			    return f;

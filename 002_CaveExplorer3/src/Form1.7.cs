@@ -29,8 +29,8 @@ namespace CaveExplorer3
         {
             switch (SelUnit)
             {
-                case CTM: return m;
-                case CTF: return m / Stopa;
+                case SelUnitMetry: return m;
+                case SelUnitStopy: return m / Stopa;
                 default: return m;
             }
         }
@@ -42,8 +42,8 @@ namespace CaveExplorer3
         {
             switch (SelUnit)
             {
-                case CTM: return u / Stopa;
-                case CTF: return u;
+                case SelUnitMetry: return u / Stopa;
+                case SelUnitStopy: return u;
                 default: return u;
             }
         }
@@ -55,8 +55,8 @@ namespace CaveExplorer3
         {
             switch (FileUnit)
             {
-                case CTM: return MetryToUnits(x);
-                case CTF: return FeetsToUnits(x);
+                case SelUnitMetry: return MetryToUnits(x);
+                case SelUnitStopy: return FeetsToUnits(x);
                 default: return x;
             }
         }
@@ -439,8 +439,8 @@ namespace CaveExplorer3
             tGPSPozycjaGeo tp = new tGPSPozycjaGeo();
 
             tp.P = new GeoFramework.Position(lat, lon);
-            if (SelUnit == CTM) tp.D = new Distance(Pos.Wysokosc, DistanceUnit.Meters); else
-            if (SelUnit == CTF) tp.D = new Distance(Pos.Wysokosc, DistanceUnit.Feet); else tp.D = new Distance(Pos.Wysokosc, DistanceUnit.Meters);
+            if (SelUnit == SelUnitMetry) tp.D = new Distance(Pos.Wysokosc, DistanceUnit.Meters); else
+            if (SelUnit == SelUnitStopy) tp.D = new Distance(Pos.Wysokosc, DistanceUnit.Feet); else tp.D = new Distance(Pos.Wysokosc, DistanceUnit.Meters);
 
             return tp;
         }
@@ -461,9 +461,9 @@ namespace CaveExplorer3
                 sw.Write(AktualnaPozycja.P.Latitude.DecimalDegrees.ToString("F", GPSCI));
                 sw.Write(" ");
                 sw.Write(AktualnaPozycja.D.Value.ToString("F", GPSCI));
-                // With a SelUnit other than CTM or CTF, no unit word or newline is written.
-                if (SelUnit == CTM) sw.WriteLine(" Meter");
-                if (SelUnit == CTF) sw.WriteLine(" Feet");
+                // With a SelUnit other than SelUnitMetry or SelUnitStopy, no unit word or newline is written.
+                if (SelUnit == SelUnitMetry) sw.WriteLine(" Meter");
+                if (SelUnit == SelUnitStopy) sw.WriteLine(" Feet");
                 sw.Close();
             }
         }
@@ -505,8 +505,8 @@ namespace CaveExplorer3
             Wynik += " , ";
             Wynik += Pos.P.Latitude.DecimalDegrees.ToString("F", GPSCI);
             Wynik += " , ";
-            if (SelUnit == CTM) Wynik += Pos.D.ToMeters().Value.ToString("F", GPSCI);
-            if (SelUnit == CTF) Wynik += Pos.D.ToFeet().Value.ToString("F", GPSCI);
+            if (SelUnit == SelUnitMetry) Wynik += Pos.D.ToMeters().Value.ToString("F", GPSCI);
+            if (SelUnit == SelUnitStopy) Wynik += Pos.D.ToFeet().Value.ToString("F", GPSCI);
             return Wynik;
         }
 
@@ -588,13 +588,13 @@ namespace CaveExplorer3
                 textBoxDlogoscStopnie.Text = AktualnaPozycja.P.Longitude.Hours.ToString("F", GPSCI0);
                 textBoxDlugoscMinuty.Text = AktualnaPozycja.P.Longitude.Minutes.ToString("F", GPSCI0);
                 textBoxDlugoscSekundy.Text = AktualnaPozycja.P.Longitude.Seconds.ToString("F", GPSCI2);
-                if (SelUnit == CTM)
+                if (SelUnit == SelUnitMetry)
                 {
                     textBoxWysokosc.Text = AktualnaPozycja.D.ToMeters().Value.ToString();
                     labelWysokoscJednostki.Text = "m";
                 }
 
-                if (SelUnit == CTF)
+                if (SelUnit == SelUnitStopy)
                 {
                     textBoxWysokosc.Text = AktualnaPozycja.D.ToFeet().Value.ToString();
                     labelWysokoscJednostki.Text = "ft";
@@ -612,8 +612,8 @@ namespace CaveExplorer3
                 textBoxDlugoscSekundy.Text = "0.0";
                 textBoxWysokosc.Text = "0";
 
-                if (SelUnit == CTM) labelWysokoscJednostki.Text = "m";
-                if (SelUnit == CTF) labelWysokoscJednostki.Text = "ft";
+                if (SelUnit == SelUnitMetry) labelWysokoscJednostki.Text = "m";
+                if (SelUnit == SelUnitStopy) labelWysokoscJednostki.Text = "ft";
             }
         }
 
