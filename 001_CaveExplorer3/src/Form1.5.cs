@@ -150,7 +150,7 @@ namespace CaveExplorer3
 		
 		private void PodgladTxt_Click(object sender, System.EventArgs e)
 		{
-			Widok=widokPodglad;
+			Widok=ViewTxt;
 			dataGrid1.Visible=true;
 			dataGrid1.Refresh(); buttoninfo.Refresh();
 			buttonZoomMinus.Refresh(); button1ZoomPlus.Refresh();
@@ -505,8 +505,8 @@ namespace CaveExplorer3
 				{
 					
 					SelectMode=SelectPunkt;
-					if (k==0) Selected=PunktOnumerze(Form1.Pomiary[i].From);
-					if (k==1) Selected=PunktOnumerze(Form1.Pomiary[i].To);
+					if (k==0) Selected=PunktOnumerze(Pomiary[i].From);
+					if (k==1) Selected=PunktOnumerze(Pomiary[i].To);
 					
 				}
 				else
@@ -521,7 +521,7 @@ namespace CaveExplorer3
 			if (SelectMode==SelectPomiar)
 			{
 				// A leg is centred on its To station.
-				ZoomToItem=PunktOnumerze(Form1.Pomiary[Selected].To);
+				ZoomToItem=PunktOnumerze(Pomiary[Selected].To);
 			}
 			else ZoomToItem=Selected;
 			if (ZoomToItem<0) ZoomToItem=0;
@@ -534,25 +534,25 @@ namespace CaveExplorer3
 			// Each view recentres only along the axis it does not pan with the mouse. The plan
 			// view, for example, changes only z.
 			case 0:
-				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Form1.Punkty[ZoomToItem].x-min.x))*skala);
-				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Form1.Punkty[ZoomToItem].y-min.y))*skala);
-				ZoomPos.z=System.Convert.ToInt32((size.z/2-(Form1.Punkty[ZoomToItem].z-min.z))*skala);
+				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Punkty[ZoomToItem].x-min.x))*skala);
+				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Punkty[ZoomToItem].y-min.y))*skala);
+				ZoomPos.z=System.Convert.ToInt32((size.z/2-(Punkty[ZoomToItem].z-min.z))*skala);
 				break;
 			
 			case 1: // zoom na xy, 
-				ZoomPos.z=System.Convert.ToInt32((size.z/2-(Form1.Punkty[ZoomToItem].z-min.z))*skala);
+				ZoomPos.z=System.Convert.ToInt32((size.z/2-(Punkty[ZoomToItem].z-min.z))*skala);
 				break;
 			
 			case 2:
-				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Form1.Punkty[ZoomToItem].x-min.x))*skala);
+				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Punkty[ZoomToItem].x-min.x))*skala);
 				break;
 			case 3:
-				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Form1.Punkty[ZoomToItem].y-min.y))*skala);
+				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Punkty[ZoomToItem].y-min.y))*skala);
 				break;
 				
 			case 4: // boczny rozwiniety
-				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Form1.Punkty[ZoomToItem].x-min.x))*skala);
-				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Form1.Punkty[ZoomToItem].y-min.y))*skala);
+				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Punkty[ZoomToItem].x-min.x))*skala);
+				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Punkty[ZoomToItem].y-min.y))*skala);
 				break;
 			}
 			
@@ -564,17 +564,17 @@ namespace CaveExplorer3
 			default:
 				// The extended profile keeps its own horizontal offset, derived from the BocznyRoz
 				// x of the same station.
-				if ((Selected>=0) & (Selected<Form1.BocznyRoz.Length))
+				if ((Selected>=0) & (Selected<BocznyRoz.Length))
 				{
 					if (SelectMode==SelectPomiar)
 					{
-						ZoomToItem=PunktOnumerze(Form1.Pomiary[Selected].To);
+						ZoomToItem=PunktOnumerze(Pomiary[Selected].To);
 					}
 					else ZoomToItem=Selected;
 					
 					if (ZoomToItem>=0)
 					{
-						ZoomPosBR.x=System.Convert.ToInt32(-Form1.BocznyRoz[ZoomToItem].x*skala);
+						ZoomPosBR.x=System.Convert.ToInt32(-BocznyRoz[ZoomToItem].x*skala);
 					}
 				}
 				else ZoomPosBR.x=0;
@@ -724,19 +724,19 @@ namespace CaveExplorer3
 			dataGrid1.Refresh();
 			switch (Widok)
 			{
-			case widokPodglad:
+			case ViewTxt:
 				PodgladTxtPaint();
 				break;
-			case widokXY:
+			case View2d:
 				view2dPaint();
 				break;
-			case widokNZ:
+			case ViewNZ:
 				ViewNZPaint();
 				break;
-			case widokEZ:
+			case ViewEZ:
 				ViewEZPaint();
 				break;
-			case widokBR:
+			case ViewBR:
 				BocznyRozwinietyPaint();
 				break;
 			}
@@ -752,7 +752,7 @@ namespace CaveExplorer3
 				buttoninfo.Visible=true;
 				labelWidok.Visible=true;
 				panel1.Visible=true;
-				panel1.Dock=System.Windows.Forms.DockStyle.Bottom;
+				panel1.Dock=System.Windows.Forms.DockStyle.Right;
 			}
 			else
 			{
@@ -810,7 +810,7 @@ namespace CaveExplorer3
 			// The extended profile gets a zoom of skalaBRx relative to the base scale, so that
 			// skala times Zoom equals skalaBRx. It is also shifted left by half the drawing width
 			// beside panel1.
-			if (Widok==widokBR)
+			if (Widok==ViewBR)
 			{
 				skala=PoliczSkale();
 				Zoom=skalaBRx/skala;

@@ -16,17 +16,18 @@ namespace CaveExplorer3
 {
     public partial class Form1 : System.Windows.Forms.Form
     {
-        struct tPomiar
+        public struct tPomiar
         {
             public string From;
             public string To;
-            public string Odleglosc;
-            public string Azymut;
-            public string Upad;
-            public string Lewy;
-            public string Prawy;
-            public string Gora;
-            public string Dol;
+            public float Odleglosc;
+            public float Azymut;
+            public float Upad;
+            public float Lewy;
+            public float Prawy;
+            public float Gora;
+            public float Dol;
+            public bool Domiar, Wygas;
             public string Flaga;
 
             public string FromWithPrefix;

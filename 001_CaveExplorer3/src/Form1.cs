@@ -205,8 +205,6 @@ namespace CaveExplorer3
         float WielkoscTextuDXF = 0.15f;
         NumberFormatInfo nfi1 = new CultureInfo("en-US", false).NumberFormat;
 
-        private System.ComponentModel.IContainer components;
-
         private System.IO.Ports.SerialPort serialPort1;
 
         public Form1()

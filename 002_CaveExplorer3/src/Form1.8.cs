@@ -171,17 +171,6 @@ namespace CaveExplorer3
 		  // -----------------------------------------------------------
 		  // Składowe
 		  // -----------------------------------------------------------
-				public struct tDystans
-				{
-					public float DoPoczatku, DoKonca, DoSrodka;
-				}
-
-				public struct tElement
-				{
-					public string s;
-					public int IndexKonca;
-				}
-
 				public struct tGPSPozycja
 				{
 					public double Dlugosc, Szerokosc, Wysokosc;
@@ -191,31 +180,6 @@ namespace CaveExplorer3
 				{
 					public GeoFramework.Position P;
 					public GeoFramework.Distance D;
-				}
-
-				public struct tNumerPunktu
-				{
-					public int Ciag;
-					public int Nr;
-				}
-
-				public struct tPkt3D
-				{
-					public int x, y, z;
-				}
-
-				public struct trPkt3D
-				{
-					public float x, y, z;
-				}
-
-				public struct trPunktPomiarowy
-				{
-					public float x, y, z;
-					public string nrPunktu;
-					public bool Domiar;
-					public int ScrX, ScrY;
-					public bool Wyliczony;
 				}
 
 				// pomiary

@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+
+static class TestyStart
+{
+	// The main window opens with the menu texts of Country/English.xml.
+	public static void Start(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Rowne("File", ((MenuItem)P.Pole(f, "menuItem1")).Text, "File menu");
+		P.Rowne("InMainTraverse=", P.Pole(f, "strIloscwCiaguGlownym"), "last text of English.xml");
+	}
+
+	// File > Open of a .txt: 10 m at bearing 90, inclination 0 from station 0 puts station 1 at x=10.
+	public static void OtworzTxt(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("trzy.txt", Dane.Trzy), false);
+		float[] p1 = P.Punkt(f, "1"), p3 = P.Punkt(f, "3");
+		P.Blisko(10, p1[0], 1e-3, "x of 1"); P.Blisko(0, p1[1], 1e-3, "y of 1"); P.Blisko(0, p1[2], 1e-3, "z of 1");
+		P.Blisko(10, p3[0], 1e-3, "x of 3"); P.Blisko(5, p3[1], 1e-3, "y of 3"); P.Blisko(-3, p3[2], 1e-3, "z of 3");
+		P.Rowne(3, ((System.Data.DataTable)P.Pole(f, "dt")).Rows.Count, "rows in the table");
+	}
+}
+
+static class Dane
+{
+	// Three legs: east 10 m, north 5 m, straight down 3 m.
+	public const string Trzy = "METER\nFrom To Dist Azim Inc L R U D Comment\n0 1 10.00 90.0 0.0 1.0 1.0 1.0 1.0\n1 2 5.00 0.0 0.0 1.0 1.0 1.0 1.0\n2 3 3.00 0.0 -90.0 1.0 1.0 1.0 1.0\n";
+}
