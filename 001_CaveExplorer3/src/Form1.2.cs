@@ -1316,14 +1316,14 @@ private void ZapiszDoZbioruPlt( string name )
 				while( Koniec == false )
 				{
 					Poz1 = PrzeliczPozycjeWstecz( Poz1, nrPomiaru );
-					f.WriteLine( GPSPozycjaGeoToStringKml( Poz1 ) );
+					f.WriteLine( GPSPozycjaGeoToOziString( Poz1, false ) );
 					n = PunktOnumerze( Pomiary[nrPomiaru].From );
 					TMPpozycje[n].P = new GeoFramework.Position( Poz1.P );
 					TMPpozycje[n].D = new GeoFramework.Distance( Poz1.D.Value, GeoFramework.DistanceUnit.Meters );
 					Zrobione[nrPomiaru]=true;
 
 				// jeżeli ma podpunkty to leci na podpunkt, jak nie to idzie w bok
-					szukanyPunkt = Pomiary[nrPomiaru].To;
+					szukanyPunkt = Pomiary[nrPomiaru].From;
 					PuntOdleglyNadrzedny = false;
 
 					while( PuntOdleglyNadrzedny == false )

@@ -92,6 +92,7 @@ namespace CaveExplorer3
                 IloscPomiarowZdomiaramiK = 0;
                 nrindexu = 0;
                 dt.Rows.Clear();
+                ListaKomentarzy.Clear();
                 MaxSizeOd = 0;
                 MaxSizeDo = 0;
                 MaxSizeKomentarz = 0;
@@ -239,10 +240,10 @@ namespace CaveExplorer3
                             IndexGdziePRzerwano++;
                         };
                 }
-                // The GPS line is skipped only if one of these flags is set. In append mode
-                // ZbiorPosiadaPozycjeGPS may come from the earlier dataset, so the header walk
-                // depends on the state before the load and not only on this file.
-                if (ZbiorPosiadaPozycjeGPS | wczytywanieGPS)
+                // The GPS line is skipped only if this file has one, as in the first pass. In
+                // append mode ZbiorPosiadaPozycjeGPS comes from the earlier dataset, so it counts
+                // only on a fresh load.
+                if ((!Dodawanie & ZbiorPosiadaPozycjeGPS) | wczytywanieGPS)
                 {
                     s = myFile.ReadLine();
                     IndexGdziePRzerwano++;
@@ -540,9 +541,12 @@ namespace CaveExplorer3
                         {
                             MessageBox.Show(strNieWlasciwaPostacDanych);
                             myFile.Close();
+                            EOfBl = true;
                             break;
                         }
                     }
+                    if (EOfBl)
+                        break;
                     s = myFile.ReadLine();
                     // A block is followed by one line, and ZnakKoncaZbioru there, or end of file,
                     // ends the whole dataset.
@@ -615,6 +619,7 @@ namespace CaveExplorer3
                 dr["Komentarz"] = Pomiar.Komentarz;
                 dt.Rows.Add(dr);
                 pmrz.Add(Pomiar);
+                IloscPomiarow++;
             }
 
             // Text columns are sized to the longest value plus one character. Numeric columns use
@@ -708,8 +713,8 @@ namespace CaveExplorer3
                 BocznyRoz[0].z = 0;
             }
 
-            // Prefiks collects the leading characters common to every From and To name. Indexing
-            // assumes no name is shorter than the shared part, or an IndexOutOfRange is thrown.
+            // Prefiks collects the leading characters common to every From and To name. It ends at
+            // the first differing character or at the shortest name.
             EOfBl = false;
             nrindexu = 0;
             Prefiks = "";
@@ -717,7 +722,8 @@ namespace CaveExplorer3
             {
                 for (ii = 0; ii < Pomiary.Length; ii++)
                 {
-                    if ((Pomiary[0].From[nrindexu] != Pomiary[ii].From[nrindexu]) | (Pomiary[0].From[nrindexu] != Pomiary[ii].To[nrindexu])) EOfBl = true;
+                    if (nrindexu >= Pomiary[0].From.Length || nrindexu >= Pomiary[ii].From.Length || nrindexu >= Pomiary[ii].To.Length
+                        || (Pomiary[0].From[nrindexu] != Pomiary[ii].From[nrindexu]) | (Pomiary[0].From[nrindexu] != Pomiary[ii].To[nrindexu])) EOfBl = true;
                 }
                 if (!EOfBl) Prefiks = Prefiks + Pomiary[0].From[nrindexu++];
             }

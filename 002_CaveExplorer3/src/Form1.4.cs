@@ -77,6 +77,7 @@ namespace CaveExplorer3
                 IloscPomiarowZdomiaramiK = 0;
                 RozmiarOldPunkty = 0;
                 dt.Rows.Clear();
+                ListaKomentarzy.Clear();
                 MaxSizeOd = 0;
                 MaxSizeDo = 0;
                 MaxSizeKomentarz = 0;
@@ -274,9 +275,9 @@ namespace CaveExplorer3
                     }
                     // teraz ewentualnie pozycja w i jeszcze raz tytuł
                 }
-                // The GPS line is skipped when either the loaded survey or this file has a
-                // position. This matches the condition under which the first pass read it.
-                if (ZbiorPosiadaPozycjeGPS || byłaPozycjaWpliku)
+                // The GPS line is skipped when this file has a position (on a fresh load the
+                // survey's flag says so). This matches the condition under which the first pass read it.
+                if ((!Dodawanie && ZbiorPosiadaPozycjeGPS) || byłaPozycjaWpliku)
                 {
                     linia = sr.ReadLine();
                     lineNumber++;
@@ -690,6 +691,7 @@ namespace CaveExplorer3
                 dr["Komentarz"] = p.Komentarz;
                 dt.Rows.Add((dr));
                 Pomiary1.Add(p);
+                IloscPomiarow++;
             }
             // Column widths are character counts times FontWidth, plus one character of padding on
             // the variable-width columns.
@@ -703,8 +705,7 @@ namespace CaveExplorer3
             dataGrid1.TableStyles["Pomiary"].GridColumnStyles["Gora"].Width = 6 * FontWidth;
             dataGrid1.TableStyles["Pomiary"].GridColumnStyles["Dol"].Width = 6 * FontWidth;
             dataGrid1.TableStyles["Pomiary"].GridColumnStyles["Komentarz"].Width = (MaxSizeKomentarz + 1) * FontWidth;
-            // This total includes the tie shot, whereas IloscPomiarow counts only shots read from
-            // files.
+            // This total includes the tie shot, as IloscPomiarow does.
             IloscPomiarowZdomiaramiK += Pomiary1.Count;
             if (Dodawanie)
             {
@@ -749,8 +750,8 @@ namespace CaveExplorer3
             if (Pomiary.Length > 0)
             {
                 // Splay flags are derived from SeparatorDomiaru in the To name only for .TXT data.
-                // This is skipped when a tie shot made the array longer than old plus TItems.
-                if (!isSRedniaCiag & Pomiary.Length <= StaraIloscPomiarow + TItems)
+                // The guard keeps old plus TItems inside the array, which a short read leaves shorter.
+                if (!isSRedniaCiag & Pomiary.Length >= StaraIloscPomiarow + TItems)
                     for (i = StaraIloscPomiarow; i < StaraIloscPomiarow + TItems; i++)
                         if (Pomiary[i].To.IndexOf(SeparatorDomiaru) >= 0)
                             Pomiary[i].Domiar = true;

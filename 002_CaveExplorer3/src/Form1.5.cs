@@ -1080,7 +1080,7 @@ namespace CaveExplorer3
                             Pozycje[k].P = new Position(p.P);
                             Pozycje[k].D = new Distance(p.D.Value, (DistanceUnit)5);
                             CzyZapisano[n] = true;
-                            to = Pomiary[n].To;
+                            to = Pomiary[n].From;
                             break_loop = false;
 
                             while (!break_loop & !koniec)

@@ -287,7 +287,7 @@ namespace CaveExplorer3
 							if (SelUnit == 1)
 								PozycjeWspolrzedne[ii].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Feet);
 							PomiarJuzBylKml[iii] = true;
-							aux = Pomiary[iii].To;
+							aux = Pomiary[iii].From;
 							flaga = false;
 							do
 							{

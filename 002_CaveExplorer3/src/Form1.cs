@@ -149,7 +149,7 @@ namespace CaveExplorer3
         private int MaxSizeOd = 100;
         private int MaxSizeDo = 0;
         private int MaxSizeKomentarz = 100;
-        private string LastFileName = "";
+        private string LastFileName;
 
         /// <summary>
         /// Holds an error raised on the serial port thread so the UI thread can report it later.
