@@ -1,7 +1,8 @@
 // Stand-in for the GPS part of the GeoFramework library (not served by any registry): only the
 // members that 001_CaveExplorer3 and 002_CaveExplorer3 call. The receiver is a device, so
 // Devices finds it at the path in the environment variable CAVEEXPLORER_GPS: a file of
-// NMEA-0183 sentences or a serial port / pseudo-terminal that sends them.
+// NMEA-0183 sentences or a serial port / pseudo-terminal that sends them (the receiver stand-in,
+// e.g. odbiornik.nmea beside this file).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -95,6 +96,7 @@ namespace GeoFramework.Gps.Nmea
 		public event SatelliteEventHandler SatelliteFixObtained, SatelliteFixLost;
 
 		Thread watek;
+		Stream czytany;
 		volatile bool dziala;
 		SynchronizationContext kontekst;
 		Position pozycja;
@@ -106,7 +108,7 @@ namespace GeoFramework.Gps.Nmea
 			Stop();
 			kontekst = SynchronizationContext.Current ?? new SynchronizationContext();
 			dziala = true;
-			Stream strumien = BaseStream;
+			Stream strumien = czytany = BaseStream;
 			watek = new Thread(delegate () { Czytaj(strumien); });
 			watek.IsBackground = true;
 			watek.Priority = ThreadPriority;
@@ -116,7 +118,7 @@ namespace GeoFramework.Gps.Nmea
 		public void Stop()
 		{
 			dziala = false;
-			if (BaseStream != null) BaseStream.Close();
+			if (czytany != null) czytany.Close();
 			if (watek != null && watek != Thread.CurrentThread) watek.Join(1000);
 			watek = null;
 		}
@@ -135,8 +137,7 @@ namespace GeoFramework.Gps.Nmea
 					if (pola != null) kontekst.Post(delegate { if (dziala) Zdanie(pola); }, null);
 				}
 			}
-			catch (IOException) { }
-			catch (ObjectDisposedException) { }
+			catch (Exception) { } // the stream was closed by Stop or the receiver went away
 		}
 
 		/// <summary>The fields of a sentence whose checksum is right, or null.</summary>

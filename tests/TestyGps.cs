@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+static class TestyGps
+{
+	// File > GPS Position > Get from GPS with no receiver leaves the position as it was; with the
+	// receiver's NMEA (49.5 N, 19.75 E, 812.4 m, 7 satellites in use) it fills the panel, and OK makes
+	// it the survey's position, where File > Save (.kml) starts its line.
+	public static void PozycjaZOdbiornika(string nr)
+	{
+		Form f = P.Nowy(nr);
+		// Detection events are static: only this window may take them, as in the program.
+		foreach (FieldInfo z in f.GetType().Assembly.GetType("GeoFramework.IO.Devices").GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+			if (typeof(Delegate).IsAssignableFrom(z.FieldType)) z.SetValue(null, null);
+		f.Dispose();
+		f = P.Nowy(nr);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("trzy.txt", Dane.Trzy), false);
+		P.Kliknij(f, "menuItemGPSPos");
+		Environment.SetEnvironmentVariable("CAVEEXPLORER_GPS", null);
+		P.Kliknij(f, "buttonGetFromGPS");
+		Czekaj(delegate { return false; }, 300);
+		P.Rowne(0.0, Stopnie(f, "Latitude"), "latitude without a receiver");
+
+		string odbiornik = P.Plik("odbiornik.nmea", Zdanie("GPGGA,120000,4930.000,N,01945.000,E,1,07,0.9,812.4,M,46.9,M,,")
+			+ Zdanie("GPGSA,A,3,04,05,09,12,17,24,28,,,,,,1.6,0.9,1.3") + Zdanie("GPGSV,2,1,08,04,40,083,46,05,17,308,41,09,07,344,39,30,13,287,35")
+			+ Zdanie("GPGST,120000,1.0,3.0,2.0,0.0,3.0,4.0,5.0") + Zdanie("GPGGA,120001,4000.000,N,01945.000,E,1,07,0.9,812.4,M,46.9,M,,").Replace("*", "0*"));
+		Environment.SetEnvironmentVariable("CAVEEXPLORER_GPS", odbiornik);
+		try
+		{
+			P.Kliknij(f, "buttonGetFromGPS");
+			Czekaj(delegate { return ((Label)P.Pole(f, "Dokladnosc")).Text.StartsWith("5.0"); }, 5000);
+		}
+		finally { Environment.SetEnvironmentVariable("CAVEEXPLORER_GPS", null); }
+		P.Blisko(49.5, Stopnie(f, "Latitude"), 1e-9, "latitude");
+		P.Blisko(19.75, Stopnie(f, "Longitude"), 1e-9, "longitude");
+		P.Blisko(812.4, (double)P.Pole(P.Pole(P.Pole(f, "AktualnaPozycja"), "D"), "Value"), 1e-9, "altitude");
+		P.Rowne("7", ((Label)P.Pole(f, "labelIloscSatelitowValue")).Text, "satellites");
+		P.Kliknij(f, "buttonGPSOK");
+		string kml = Path.Combine(P.Katalog, "gps.kml");
+		P.Wywolaj(f, "ZapiszDoZbioruKml", kml);
+		string[] linie = File.ReadAllLines(kml);
+		P.Prawda(linie[Array.IndexOf(linie, "<coordinates>") + 1].StartsWith("19.750000000000 , 49.500000000000 , "), "kml start");
+	}
+
+	static double Stopnie(Form f, string os)
+	{
+		return (double)P.Pole(P.Pole(P.Pole(P.Pole(f, "AktualnaPozycja"), "P"), os), "DecimalDegrees");
+	}
+
+	static string Zdanie(string tresc)
+	{
+		int suma = 0;
+		foreach (char c in tresc) suma ^= c;
+		return "$" + tresc + "*" + suma.ToString("X2") + "\n";
+	}
+
+	static void Czekaj(Func<bool> warunek, int ms)
+	{
+		for (DateTime koniec = DateTime.Now.AddMilliseconds(ms); DateTime.Now < koniec && !warunek(); Thread.Sleep(20))
+			Application.DoEvents();
+	}
+}
