@@ -1,4 +1,4 @@
-// Entry point: opens the main window.
+// Entry point of each program (001_CaveExplorer3 and 002_CaveExplorer3 compile this file): opens the main window.
 using System;
 using System.Windows.Forms;
 
