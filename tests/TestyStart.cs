@@ -27,3 +27,16 @@ static class Dane
 	// Three legs: east 10 m, north 5 m, straight down 3 m.
 	public const string Trzy = "METER\nFrom To Dist Azim Inc L R U D Comment\n0 1 10.00 90.0 0.0 1.0 1.0 1.0 1.0\n1 2 5.00 0.0 0.0 1.0 1.0 1.0 1.0\n2 3 3.00 0.0 -90.0 1.0 1.0 1.0 1.0\n";
 }
+
+static class TestyWidoki
+{
+	// View > Plan of a flat survey as wide as it is long fits the drawing in the window.
+	public static void PlanMiesciSie(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("romb.txt", "METER\nFrom To Dist Azim Inc L R U D Comment\n0 1 10.00 45.0 0.0\n1 2 10.00 135.0 0.0\n2 3 10.00 225.0 0.0\n"), false);
+		P.Kliknij(f, "menuItem6");
+		foreach (object p in (System.Array)P.Pole(f, "Punkty"))
+			P.Prawda((int)P.Pole(p, "ScrX") >= 0 && (int)P.Pole(p, "ScrX") <= f.Width && (int)P.Pole(p, "ScrY") >= 0 && (int)P.Pole(p, "ScrY") <= f.Height, "station off the window");
+	}
+}

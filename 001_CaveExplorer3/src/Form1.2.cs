@@ -522,14 +522,13 @@ private Single PoliczSkale()
 
 	skalaBRx=(SzerOknaOdRzutuNaX-2*Margines)/sizeBRx;
 	
-	// The smallest axis scale is returned, so the largest extent fits the window. On ties this
-	// falls through to z.
-	if ( skale.x<skale.y & skale.x<skale.z )
+	// The smallest axis scale is returned, so the largest extent fits the window.
+	if ( skale.x<=skale.y & skale.x<=skale.z )
 	{
 		return skale.x;
 	}
 
-	if ( skale.y<skale.x & skale.y<skale.z )
+	if ( skale.y<=skale.x & skale.y<=skale.z )
 	{
 		return skale.y;
 	}

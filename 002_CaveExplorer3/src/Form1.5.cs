@@ -397,9 +397,9 @@ namespace CaveExplorer3
             //
             skalaBRx = (s1 - 2 * Margines) / sizeBRx;
             //--- wybieram mniejsza skale
-            if ((s.x < s.y) & (s.x < s.z))
+            if ((s.x <= s.y) & (s.x <= s.z))
                 return s.x;
-            if ((s.y < s.x) & (s.y < s.z))
+            if ((s.y <= s.x) & (s.y <= s.z))
                 return s.y;
             return s.z;
             //-------------------
