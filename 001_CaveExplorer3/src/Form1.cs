@@ -83,7 +83,7 @@ namespace CaveExplorer3
 		private string strIloscwCiaguGlownym = "wCiaguGlownym=";
         #endregion localized
 
-        private string PortKrecika;
+        private string PortKrecika = "";
         private DataRow dr;
 
         private string Prefiks = "";
