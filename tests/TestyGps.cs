@@ -45,6 +45,19 @@ static class TestyGps
 		P.Prawda(linie[Array.IndexOf(linie, "<coordinates>") + 1].StartsWith("19.750000000000 , 49.500000000000 , "), "kml start");
 	}
 
+	// With no survey open, the focus moves from the empty grid to a GPS panel box, and a survey
+	// opened after that fills the grid whole.
+	public static void FokusZSiatki(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Kliknij(f, "menuItemGPSPos");
+		((Control)P.Pole(f, "dataGrid1")).Focus();
+		((Control)P.Pole(f, "textBoxWysokosc")).Focus();
+		Application.DoEvents();
+		P.Wywolaj(f, "WczytajZbior", P.Plik("trzy.txt", Dane.Trzy), false);
+		P.Rowne(3, ((System.Data.DataTable)P.Pole(f, "dt")).Rows.Count, "rows");
+	}
+
 	static double Stopnie(Form f, string os)
 	{
 		return (double)P.Pole(P.Pole(P.Pole(P.Pole(f, "AktualnaPozycja"), "P"), os), "DecimalDegrees");

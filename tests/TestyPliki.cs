@@ -76,6 +76,36 @@ static class TestyPliki
 		P.Blisko(10, p[1], 1e-3, "y of 12");
 	}
 
+	// A splay at the last station of a passage opens: the profile measures it against the shot ending there.
+	public static void DomiarNaKoncu(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("koniec.txt", "METER\n" + Naglowek + "k0 k1 10.00 90.0 0.0\nk1 k2 5.00 0.0 0.0\nk2 k2:1 2.00 270.0 0.0\n"), false);
+		P.Rowne(3, ((DataTable)P.Pole(f, "dt")).Rows.Count, "rows");
+		float[] p = P.Punkt(f, "k2:1");
+		P.Blisko(8, p[0], 1e-3, "x of k2:1"); P.Blisko(5, p[1], 1e-3, "y of k2:1"); P.Blisko(0, p[2], 1e-3, "z of k2:1");
+	}
+
+	// A survey file with the header and no shots opens with an empty table.
+	public static void BezPomiarow(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("pusty.txt", "METER\n" + Naglowek), false);
+		P.Rowne(0, ((DataTable)P.Pole(f, "dt")).Rows.Count, "rows");
+	}
+
+	// Settings > Units > Feet on the plan brings the window to the reloaded survey, in feet.
+	public static void JednostkiNaRysunku(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("trzy.txt", Dane.Trzy), false);
+		P.Kliknij(f, "menuItem6");
+		P.Kliknij(f, "menuItem20");
+		P.Blisko(32.81, P.Punkt(f, "1")[0], 0.01, "x of 1 in feet");
+		P.Rowne(P.Pole(f, "ViewTxt"), P.Pole(f, "Widok"), "view");
+		P.Kliknij(f, "menuItem19");
+	}
+
 	// Settings > Units before any survey is open only changes the unit.
 	public static void JednostkiBezPliku(string nr)
 	{

@@ -39,4 +39,18 @@ static class TestyWidoki
 		foreach (object p in (System.Array)P.Pole(f, "Punkty"))
 			P.Prawda((int)P.Pole(p, "ScrX") >= 0 && (int)P.Pole(p, "ScrX") <= f.Width && (int)P.Pole(p, "ScrY") >= 0 && (int)P.Pole(p, "ScrY") <= f.Height, "station off the window");
 	}
+
+	// The i button on station 2 of a loop that closes on the first station walks back to it only.
+	public static void InfoPetla(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("petla.txt", "METER\nFrom To Dist Azim Inc L R U D Comment\n0 1 10.00 90.0 0.0\n1 2 10.00 0.0 0.0\n2 3 10.00 270.0 0.0\n3 0 10.00 180.0 0.0\n"), false);
+		P.Kliknij(f, "menuItem6");
+		System.Array punkty = (System.Array)P.Pole(f, "Punkty");
+		for (int i = 0; i < punkty.Length; i++)
+			if ((string)P.Pole(punkty.GetValue(i), "nrPunktu") == "2") P.Ustaw(f, "Selected", i);
+		P.Ustaw(f, "SelectMode", P.Pole(f, "SelectPunkt"));
+		P.Kliknij(f, "buttoninfo");
+		P.Rowne("Point 2\nDistance from 0 = 20.0\nDepth 0.0\n", Runner.Komunikaty[0].Replace("\r", ""), "info");
+	}
 }

@@ -117,6 +117,7 @@ namespace CaveExplorer3
 			tableStyle.GridColumnStyles.Add(style10);
 			
 			dataGrid1.TableStyles.Add(tableStyle);
+			dataGrid1.DataSource=dt;
 			
 			style1.Dispose();
 			style2.Dispose();
@@ -860,7 +861,7 @@ namespace CaveExplorer3
 				bool zrobione=false;
 				while (!zrobione)
 				{
-					if (mNr >=0)
+					if (mNr >=0 && Pomiary[mNr].To!=Punkty[0].nrPunktu)
 					{
 						DyStans=DyStans+Pomiary[mNr].Odleglosc;
 						text0=Pomiary[mNr].From;

@@ -811,7 +811,10 @@ namespace CaveExplorer3
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
             if (LastFileName != null)
+            {
                 WczytajZbior(LastFileName, false);
+                PodgladTxt_Click(sender, e);
+            }
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
@@ -828,7 +831,10 @@ namespace CaveExplorer3
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
             if (LastFileName != null)
+            {
                 WczytajZbior(LastFileName, false);
+                PodgladTxt_Click(sender, e);
+            }
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 

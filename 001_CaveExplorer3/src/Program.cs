@@ -91,6 +91,8 @@ namespace CaveExplorer3
                 IloscPomiarow = 0;
                 IloscPomiarowZdomiaramiK = 0;
                 nrindexu = 0;
+                // The grid is unbound while the table fills, so its cell events do not run on it.
+                dataGrid1.DataSource = null;
                 dt.Rows.Clear();
                 ListaKomentarzy.Clear();
                 MaxSizeOd = 0;
@@ -718,7 +720,7 @@ namespace CaveExplorer3
             EOfBl = false;
             nrindexu = 0;
             Prefiks = "";
-            while (!EOfBl)//szukanie prefiksu
+            while (!EOfBl && Pomiary.Length > 0)//szukanie prefiksu
             {
                 for (ii = 0; ii < Pomiary.Length; ii++)
                 {
@@ -779,13 +781,16 @@ namespace CaveExplorer3
                                     BiegR = ii;
                                 }
                                 // A splay is placed in the profile by its azimuth relative to the
+                                // main shot leaving its From station or, at a passage's end, the
                                 // shot that ends at its From station. The difference is wrapped to
                                 // -pi..pi, so only the along-passage component cos(dpom) moves it
                                 // in x.
                                 if (Punkty[n].Domiar)
                                 {
                                     double dpom;
-                                    dpom = Pomiary[ii].Azymut * 3.141592653589793 / 180 - Pomiary[PomiarZnumeremFromOdTylu(Pomiary[ii].From, 0)].Azymut * 3.141592653589793 / 180;
+                                    int odniesienie = PomiarZnumeremFromOdTylu(Pomiary[ii].From, 0);
+                                    if (odniesienie < 0) odniesienie = PomiarZnumeremTo(Pomiary[ii].From);
+                                    dpom = Pomiary[ii].Azymut * 3.141592653589793 / 180 - Pomiary[odniesienie].Azymut * 3.141592653589793 / 180;
                                     if (dpom > 3.141592653589793) dpom = dpom - 3.141592653589793 * 2;
                                     if (dpom < -3.141592653589793) dpom = dpom + 3.141592653589793 * 2;
                                     BocznyRoz[n].x = BocznyRoz[nrindexu].x + (float)(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * 3.141592653589793 / 180) * Math.Cos(dpom));

@@ -199,6 +199,7 @@ namespace CaveExplorer3
             ts.GridColumnStyles.Add( cs10 );
 
             dataGrid1.TableStyles.Add( ts );
+            dataGrid1.DataSource = dt;
 
             // The column styles are disposed once they have been added to the table style.
             cs1.Dispose();
@@ -954,10 +955,11 @@ namespace CaveExplorer3
                 nrPomiaru = PomiarZnumeremTo(Punkty[Selected].nrPunktu);
             bool koniec = false;
             // Follows the shots backwards, each time through the shot ending at the current From.
-            // The lengths are added up, and od is left holding the first station reached.
+            // The lengths are added up, and od is left holding the first station reached. The walk
+            // ends at the survey's first station.
             do
             {
-                if (nrPomiaru >= 0)
+                if (nrPomiaru >= 0 && Pomiary[nrPomiaru].To != Punkty[0].nrPunktu)
                 {
                     Odleglosc += Pomiary[nrPomiaru].Odleglosc;
                     od = Pomiary[nrPomiaru].From;

@@ -76,6 +76,8 @@ namespace CaveExplorer3
                 IloscPomiarow = 0;
                 IloscPomiarowZdomiaramiK = 0;
                 RozmiarOldPunkty = 0;
+                // The grid is unbound while the table fills, so its cell events do not run on it.
+                this.dataGrid1.DataSource = null;
                 dt.Rows.Clear();
                 ListaKomentarzy.Clear();
                 MaxSizeOd = 0;
@@ -839,10 +841,13 @@ namespace CaveExplorer3
                                     {
                                         double TempFloat;
                                             // For a splay, the profile uses only the part of its
-                                            // horizontal length along the preceding shot from the
-                                            // same From station. The angle difference is wrapped
-                                            // into ±π, e.g. 10° − 350° becomes +20°.
-                                            TempFloat = Pomiary[i].Azymut * System.Math.PI / 180 - Pomiary[(PomiarZnumeremFromOdTylu(Pomiary[i].From, 0))].Azymut * System.Math.PI / 180;
+                                            // horizontal length along the shot from the same From
+                                            // station or, at a passage's end, the shot ending there.
+                                            // The angle difference is wrapped into ±π, e.g.
+                                            // 10° − 350° becomes +20°.
+                                            int Odniesienie = PomiarZnumeremFromOdTylu(Pomiary[i].From, 0);
+                                            if (Odniesienie < 0) Odniesienie = PomiarZnumeremTo(Pomiary[i].From);
+                                            TempFloat = Pomiary[i].Azymut * System.Math.PI / 180 - Pomiary[Odniesienie].Azymut * System.Math.PI / 180;
                                         if (TempFloat > System.Math.PI) TempFloat = TempFloat - 2 * System.Math.PI;
                                         if (TempFloat < -System.Math.PI) TempFloat = TempFloat + 2 * System.Math.PI;
                                         BocznyRoz[TonewI].x = BocznyRoz[FromnewI].x + Convert.ToSingle(Pomiary[i].Odleglosc * System.Math.Cos(Pomiary[i].Upad * System.Math.PI / 180) * System.Math.Cos(TempFloat));

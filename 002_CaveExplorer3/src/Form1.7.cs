@@ -700,7 +700,10 @@ namespace CaveExplorer3
             SelUnit = 0; //Metry
             Cursor.Current = Cursors.WaitCursor;
             if (LastFileName != null)
+            {
                 WczytajZbior(LastFileName, false);
+                PodgladTxt_Click(sender, e);
+            }
             Cursor.Current = Cursors.Default;
             SaveKonfig();
         }
@@ -710,7 +713,10 @@ namespace CaveExplorer3
             SelUnit = 1; //Stopy
             Cursor.Current = Cursors.WaitCursor;
             if (LastFileName != null)
+            {
                 WczytajZbior(LastFileName, false);
+                PodgladTxt_Click(sender, e);
+            }
             Cursor.Current = Cursors.Default;
             SaveKonfig();
         }
