@@ -955,8 +955,8 @@ namespace CaveExplorer3
                 nrPomiaru = PomiarZnumeremTo(Punkty[Selected].nrPunktu);
             bool koniec = false;
             // Follows the shots backwards, each time through the shot ending at the current From.
-            // The lengths are added up, and od is left holding the first station reached. The walk
-            // ends at the survey's first station.
+            // The lengths are added up, and od is left holding the first station reached.
+            // The walk ends at the survey's first station.
             do
             {
                 if (nrPomiaru >= 0 && Pomiary[nrPomiaru].To != Punkty[0].nrPunktu)

@@ -841,10 +841,11 @@ namespace CaveExplorer3
                                     {
                                         double TempFloat;
                                             // For a splay, the profile uses only the part of its
-                                            // horizontal length along the shot from the same From
-                                            // station or, at a passage's end, the shot ending there.
-                                            // The angle difference is wrapped into ±π, e.g.
-                                            // 10° − 350° becomes +20°.
+                                            // horizontal length along the preceding shot from the
+                                            // same From station. The angle difference is wrapped
+                                            // into ±π, e.g. 10° − 350° becomes +20°.
+                                            // At a passage's end no shot leaves that station: the
+                                            // shot ending there is taken instead.
                                             int Odniesienie = PomiarZnumeremFromOdTylu(Pomiary[i].From, 0);
                                             if (Odniesienie < 0) Odniesienie = PomiarZnumeremTo(Pomiary[i].From);
                                             TempFloat = Pomiary[i].Azymut * System.Math.PI / 180 - Pomiary[Odniesienie].Azymut * System.Math.PI / 180;
