@@ -91,6 +91,29 @@ static class P
 		Application.DoEvents();
 	}
 
+	/// <summary>Answers the next file dialog as the user would: file type (1-based), path, then Open or Save.</summary>
+	public static Timer WDialogu(int typ, string sciezka)
+	{
+		Timer t = new Timer();
+		t.Interval = 50;
+		t.Tick += delegate
+		{
+			foreach (Form d in Application.OpenForms)
+			{
+				if (d.GetType().Name != "DialogForm") continue;
+				t.Stop();
+				List<ComboBox> pola = new List<ComboBox>();
+				foreach (Control c in d.Controls) if (c.GetType() == typeof(ComboBox)) pola.Add((ComboBox)c);
+				pola[0].SelectedIndex = typ - 1;
+				pola[1].Text = sciezka;
+				foreach (Control c in d.Controls) if (c is Button && (c.Text == "Open" || c.Text == "Save")) ((Button)c).PerformClick();
+				return;
+			}
+		};
+		t.Start();
+		return t;
+	}
+
 	public static string Plik(string nazwa, string tresc)
 	{
 		Directory.CreateDirectory(Katalog);

@@ -66,6 +66,22 @@ static class TestyPliki
 		P.Blisko(10, P.Punkt(f, "1")[0], 1e-3, "x of 1");
 	}
 
+	// File > Open of a .dat that ends right after its block, then File > Save (.txt): the header
+	// names the passage sizes that every shot line carries.
+	public static void DatDoTxt(string nr)
+	{
+		Form f = P.Nowy(nr);
+		string dat = "Cave\nSURVEY NAME: a\nSURVEY DATE: 1 1 2008\nSURVEY TEAM:\nx\nDECLINATION: 0.00\n\nFROM TO LENGTH\n\n"
+			+ "A B 32.81 90.0 0.0 3.28 3.28 3.28 3.28\n\f\n";
+		P.Wywolaj(f, "WczytajZbior", P.Plik("koniec.dat", dat), false);
+		P.Blisko(10, P.Punkt(f, "B")[0], 0.01, "x of B");
+		string zapis = Path.Combine(P.Katalog, "zdat.txt");
+		P.Wywolaj(f, "ZapiszDoZbioruTxt", zapis);
+		string[] linie = File.ReadAllLines(zapis);
+		P.Rowne(P.Pole(f, "Naglowek"), linie[1], "header");
+		P.Rowne(linie[1].Split('\t').Length, linie[2].Split('\t').Length, "columns");
+	}
+
 	// Station names that all start alike, one of them as short as the common part (1, 10, 11, 12).
 	public static void KrotkieNazwy(string nr)
 	{
@@ -141,5 +157,8 @@ static class TestyPliki
 			}
 			P.Prawda(punkty >= 4, typ + ": " + punkty + " points");
 		}
+		// The .kml gives the altitude in metres, the .plt in feet.
+		string[] kml = File.ReadAllLines(Path.Combine(P.Katalog, "galaz.Kml"));
+		P.Prawda(kml[Array.IndexOf(kml, "<coordinates>") + 1].EndsWith(" , 500.000000000000"), "kml altitude");
 	}
 }

@@ -19,6 +19,9 @@ static class TestyStart
 		P.Blisko(10, p1[0], 1e-3, "x of 1"); P.Blisko(0, p1[1], 1e-3, "y of 1"); P.Blisko(0, p1[2], 1e-3, "z of 1");
 		P.Blisko(10, p3[0], 1e-3, "x of 3"); P.Blisko(5, p3[1], 1e-3, "y of 3"); P.Blisko(-3, p3[2], 1e-3, "z of 3");
 		P.Rowne(3, ((System.Data.DataTable)P.Pole(f, "dt")).Rows.Count, "rows in the table");
+		// A comment line and a blank line before the unit line.
+		P.Wywolaj(f, "WczytajZbior", P.Plik("opis.txt", ";north passage\n\n" + Dane.Trzy), false);
+		P.Rowne(3, ((System.Data.DataTable)P.Pole(f, "dt")).Rows.Count, "rows after a comment and a blank line");
 	}
 }
 
@@ -40,7 +43,8 @@ static class TestyWidoki
 			P.Prawda((int)P.Pole(p, "ScrX") >= 0 && (int)P.Pole(p, "ScrX") <= f.Width && (int)P.Pole(p, "ScrY") >= 0 && (int)P.Pole(p, "ScrY") <= f.Height, "station off the window");
 	}
 
-	// The i button on station 2 of a loop that closes on the first station walks back to it only.
+	// The i button on station 2 of a loop that closes on the first station walks back to it only; on
+	// station 3 of a loop listed before the leg that reaches it, the walk goes round the loop once.
 	public static void InfoPetla(string nr)
 	{
 		Form f = P.Nowy(nr);
@@ -52,5 +56,11 @@ static class TestyWidoki
 		P.Ustaw(f, "SelectMode", P.Pole(f, "SelectPunkt"));
 		P.Kliknij(f, "buttoninfo");
 		P.Rowne("Point 2\nDistance from 0 = 20.0\nDepth 0.0\n", Runner.Komunikaty[0].Replace("\r", ""), "info");
+		P.Wywolaj(f, "WczytajZbior", P.Plik("petla2.txt", "METER\nFrom To Dist Azim Inc L R U D Comment\n0 1 10.00 90.0 0.0\n2 3 10.00 0.0 0.0\n3 4 10.00 90.0 0.0\n4 2 10.00 225.0 0.0\n1 2 10.00 0.0 0.0\n"), false);
+		punkty = (System.Array)P.Pole(f, "Punkty");
+		for (int i = 0; i < punkty.Length; i++)
+			if ((string)P.Pole(punkty.GetValue(i), "nrPunktu") == "3") P.Ustaw(f, "Selected", i);
+		P.Kliknij(f, "buttoninfo");
+		P.Prawda(Runner.Komunikaty[1].StartsWith("Point 3"), "info on a loop");
 	}
 }

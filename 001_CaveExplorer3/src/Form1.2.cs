@@ -1047,7 +1047,7 @@ private void ZapiszDoZbioruTxt( string name )
 
 	// The header has to match the columns: PomiarDoLiniaTxt writes the LRUD fields only when
 	// BylyDomiaryWTxt or BylWczytanyPlikDat is set.
-	if( BylyDomiaryWTxt == true )
+	if( BylyDomiaryWTxt | BylWczytanyPlikDat )
 	{
 		f.WriteLine(Naglowek);
 	}
@@ -1283,7 +1283,7 @@ private void ZapiszDoZbioruPlt( string name )
 							break;
 						}
 			
-						if( Pomiary[nrPomiaru].Domiar == false )
+						if( Pomiary[nrPomiaru].Domiar == false && Zrobione[nrPomiaru] == false && Pomiary[nrPomiaru].Wygas == false )
 						{
 							PuntOdleglyNadrzedny = true;
 						}
@@ -1345,7 +1345,7 @@ private void ZapiszDoZbioruPlt( string name )
 							break;
 						}
 			
-						if( Pomiary[nrPomiaru].Domiar == false )
+						if( Pomiary[nrPomiaru].Domiar == false && Zrobione[nrPomiaru] == false && Pomiary[nrPomiaru].Wygas == false )
 						{
 							PuntOdleglyNadrzedny = true;
 						}

@@ -83,6 +83,9 @@ namespace CaveExplorer3
 			int c;
 			// do zapisu pliku KML
 			StreamWriter plik = System.IO.File.CreateText(name);
+			// The file is closed even when writing fails.
+			try
+			{
 			// biezaca pozycja
 			tGPSPozycjaGeo p;
 			bool Zakoncz = false;
@@ -268,7 +271,7 @@ namespace CaveExplorer3
                                     c = PomiarZnumeremFrom(temp, c);
                                     if (c >= 0)
                                     {
-                                        if (!Pomiary[c].Domiar)
+                                        if (!Pomiary[c].Domiar & !ListaUstawien[c] & !Pomiary[c].Wygas)
                                         {
                                             oknp = true;
                                         }
@@ -354,7 +357,7 @@ namespace CaveExplorer3
                                     c = PomiarZnumeremTo(temp2, c);
                                     if (c >= 0)
                                     {
-                                        if (!Pomiary[c].Domiar)
+                                        if (!Pomiary[c].Domiar & !ListaUstawien[c] & !Pomiary[c].Wygas)
                                         {
                                             oknp = true;
                                         }
@@ -380,8 +383,11 @@ namespace CaveExplorer3
 				plik.WriteLine("</Document>");
 				plik.WriteLine("</kml>");
 
+			}
+			finally
+			{
 				plik.Close();
-			
+			}
 		}
 	}	
 }

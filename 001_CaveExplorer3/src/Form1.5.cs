@@ -859,10 +859,13 @@ namespace CaveExplorer3
 				if (SelectMode==SelectPomiar ) mNr=Selected;
 				else mNr=PomiarZnumeremTo(Punkty[Selected].nrPunktu);
 				bool zrobione=false;
+				// A leg already walked ends the walk, so a loop of legs is walked once.
+				bool[] Przebyte=new bool[Pomiary.Length];
 				while (!zrobione)
 				{
-					if (mNr >=0 && Pomiary[mNr].To!=Punkty[0].nrPunktu)
+					if (mNr >=0 && Pomiary[mNr].To!=Punkty[0].nrPunktu && !Przebyte[mNr])
 					{
+						Przebyte[mNr]=true;
 						DyStans=DyStans+Pomiary[mNr].Odleglosc;
 						text0=Pomiary[mNr].From;
 						mNr=PomiarZnumeremTo(Pomiary[mNr].From);

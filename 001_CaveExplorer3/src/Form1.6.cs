@@ -402,7 +402,8 @@ namespace CaveExplorer3
             }
             catch
             {
-
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+                MessageBox.Show(strNieWlasciwaPostacDanych);
             }
         }
 
@@ -444,7 +445,8 @@ namespace CaveExplorer3
 
         private void Interpreter_AltitudeChanged(object sender, GeoFramework.DistanceEventArgs e)
         {
-            AktualnaPozycja.D = e.Distance;            
+            // The altitude is kept in the selected unit, like every height that is added to it.
+            AktualnaPozycja.D = SelUnit == 1 ? e.Distance.ToFeet() : e.Distance.ToMeters();
             ZmianaIlosciSatelitow();            
             BylaEdycjaPozycji = false;
         }
@@ -614,8 +616,8 @@ namespace CaveExplorer3
             s += " , ";
             s += Pos.P.Latitude.DecimalDegrees.ToString("F", GPSCI);
             s += " , ";
-            // The KML string always gives the altitude in feet, whatever unit is selected.
-            s += Pos.D.ToFeet().Value.ToString("F", GPSCI);
+            // The KML string always gives the altitude in metres, whatever unit is selected.
+            s += Pos.D.ToMeters().Value.ToString("F", GPSCI);
             return s;
         }
 
@@ -648,7 +650,17 @@ namespace CaveExplorer3
                 SR = new StreamReader(openFileDialog1.FileName);
                 s = SR.ReadLine();
                 tGPSPozycja gp;
-                gp = LiniaToGPSPozycja(s);
+                // A line that does not parse shows the message and keeps the position.
+                try
+                {
+                    gp = LiniaToGPSPozycja(s);
+                }
+                catch
+                {
+                    SR.Close();
+                    MessageBox.Show(strNieWlasciwaPostacDanych);
+                    return;
+                }
                 SR.Close();
                 // ChwilowaPozycja is kept in step so that a later manual edit starts from the
                 // loaded values.
@@ -680,12 +692,12 @@ namespace CaveExplorer3
 
                 if (SelUnit == 0)
                 {
-                    textBoxWysokosc.Text = AktualnaPozycja.D.ToMeters().Value.ToString();
+                    textBoxWysokosc.Text = AktualnaPozycja.D.ToMeters().Value.ToString(GPSCI);
                     labelWysokoscJednostki.Text = "m";
                 }
                 if (SelUnit == 1)
                 {
-                    textBoxWysokosc.Text = AktualnaPozycja.D.ToFeet().Value.ToString();
+                    textBoxWysokosc.Text = AktualnaPozycja.D.ToFeet().Value.ToString(GPSCI);
                     labelWysokoscJednostki.Text = "ft";
                 }
 
@@ -741,8 +753,9 @@ namespace CaveExplorer3
 
         /// <summary>
         /// Rebuilds the position from the manual entry boxes. Degrees, minutes and seconds are
-        /// summed into decimal degrees, so 50° 30' 36" becomes 50 + 30/60 + 36/3600 = 50.51. If any
-        /// box fails to parse, the message is shown and the earlier position is kept.
+        /// summed into decimal degrees, so 50° 30' 36" becomes 50 + 30/60 + 36/3600 = 50.51. Minutes
+        /// and seconds take the sign of the degrees, so -50° 30' 36" becomes -50.51. If any box
+        /// fails to parse, the message is shown and the earlier position is kept.
         /// </summary>
         private void textBox_LostFocus(object sender, System.EventArgs e)
         { 
@@ -751,12 +764,14 @@ namespace CaveExplorer3
                 if (!BlokadaZmianBoxowGPS)
                 {
                     this.ChwilowaPozycja.Szerokosc = Convert.ToDouble(textBoxSzerokoscStopnie.Text, GPSCI.NumberFormat);
-                    ChwilowaPozycja.Szerokosc += Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat) / 60.0;
-                    ChwilowaPozycja.Szerokosc += Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat) / 3600.0;
+                    double Znak = textBoxSzerokoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
+                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
                     ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlogoscStopnie.Text, GPSCI.NumberFormat);
-                    ChwilowaPozycja.Dlugosc += Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat) / 60.0;
-                    ChwilowaPozycja.Dlugosc += Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat) / 3600.0;
+                    Znak = textBoxDlogoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
+                    ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
                     // Altitude is taken as typed, in the currently selected unit.
                     // PodstawPosDoPosGeo tags it with that unit.
@@ -807,6 +822,8 @@ namespace CaveExplorer3
         private void menuItem19_Click(object sender, EventArgs e)
         {
             SelUnit = 0;
+            // The position's altitude goes over to the new unit with the survey.
+            AktualnaPozycja.D = AktualnaPozycja.D.ToMeters();
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
@@ -827,6 +844,7 @@ namespace CaveExplorer3
         private void menuItem20_Click(object sender, EventArgs e)
         {
             SelUnit = 1;
+            AktualnaPozycja.D = AktualnaPozycja.D.ToFeet();
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 

@@ -23,8 +23,8 @@ namespace CaveExplorer3
             float dl = 0;
             float zmin, zmax;
 
-            // Any exception, including a malformed station name, silently ends the report with no
-            // message.
+            // Any exception, including a malformed station name, ends the report with the invalid
+            // data message.
             try
             {
                 // With no shots nothing is shown at all.
@@ -160,6 +160,7 @@ namespace CaveExplorer3
             }
             catch
             {
+                MessageBox.Show(strNieWlasciwaPostacDanych);
             }
         }
 

@@ -73,7 +73,7 @@ namespace CaveExplorer3
 		private string strDeniwelacjaMin = "min";
 
 		private string strWykasujDane = "skasuj w Sniperze Dane";
-		private string strWyslanieDanychNiePowiodloSie = "Wyslanie Danych/nNie Powiodlo Sie";
+		private string strWyslanieDanychNiePowiodloSie = "Wyslanie Danych\nNie Powiodlo Sie";
 		private string strWyslanoDane = "Wyslano Dane";
 
 		private string strIlosc = "Ilosc:";
@@ -126,7 +126,7 @@ namespace CaveExplorer3
 		/// <summary>
 		/// Feet to metres factor, used when converting between SelUnitMetry and SelUnitStopy.
 		/// </summary>
-		float Stopa = 0.30479f;
+		float Stopa = 0.3048f;
 		float Zoom = 1f;
 		Color KolorTla = Color.LightBlue;
 		Color KolorCiagu = Color.Black;

@@ -123,12 +123,12 @@ namespace CaveExplorer3
                 // ends early gives a null string and throws here, before the try block.
                 s = myFile.ReadLine();// 1
                 int ilePuchKomentarzy = 0;
-                if (s.Length>0) while(s[0]==';') {
+                if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                     s=myFile.ReadLine();
                     ilePuchKomentarzy++;
                 };
                 if (s == "") s = myFile.ReadLine();
-                if (s.Length>0) while(s[0]==';') {
+                if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                     s=myFile.ReadLine();
                     ilePuchKomentarzy++;
                 };
@@ -140,12 +140,12 @@ namespace CaveExplorer3
                 {
                     FileUnit = 0;//Meter;
                     s = myFile.ReadLine();//wiersz unit
-                    if (s.Length>0) while(s[0]==';') {
+                    if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                         s=myFile.ReadLine();
                         ilePuchKomentarzy++;
                     };
                     if (s == "") s = myFile.ReadLine();
-                    if (s.Length>0) while(s[0]==';') {
+                    if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                         s=myFile.ReadLine();
                         ilePuchKomentarzy++;
                     };
@@ -158,13 +158,13 @@ namespace CaveExplorer3
                     {
                         FileUnit = 1;//Feet;
                         s = myFile.ReadLine();//wiersz unit
-                        if (s.Length > 0) while (s[0] == ';')
+                        if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
                                 s = myFile.ReadLine();
                                 ilePuchKomentarzy++;
                             };
                         if (s == "") s = myFile.ReadLine();
-                        if (s.Length > 0) while (s[0] == ';')
+                        if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
                                 s = myFile.ReadLine();
                                 ilePuchKomentarzy++;
@@ -196,13 +196,13 @@ namespace CaveExplorer3
                         wczytywanieGPS = true;
                     }
                     s = myFile.ReadLine();//wiersz od do distance azimut
-                    if (s.Length > 0) while (s[0] == ';')
+                    if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             s = myFile.ReadLine();
                             ilePuchKomentarzy++;
                         }
                     if (s == "") s = myFile.ReadLine();
-                    if (s.Length > 0) while (s[0] == ';')
+                    if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             s = myFile.ReadLine();
                             ilePuchKomentarzy++;
@@ -228,14 +228,14 @@ namespace CaveExplorer3
                 {
                     s = myFile.ReadLine();
                     IndexGdziePRzerwano++;
-                    if (s.Length > 0) while (s[0] == ';')
+                    if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             DodajKomentarz(IndexGdziePRzerwano - 1, s);
                             s = myFile.ReadLine();
                             IndexGdziePRzerwano++;
                         };
                     if (s == "") s = myFile.ReadLine();
-                    if (s.Length > 0) while (s[0] == ';')
+                    if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             DodajKomentarz(IndexGdziePRzerwano - 1, s);
                             s = myFile.ReadLine();
@@ -249,14 +249,14 @@ namespace CaveExplorer3
                 {
                     s = myFile.ReadLine();
                     IndexGdziePRzerwano++;
-                    if (s.Length > 0) while (s[0] == ';')
+                    if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             DodajKomentarz(IndexGdziePRzerwano - 1, s);
                             s = myFile.ReadLine();
                             IndexGdziePRzerwano++;
                         };
                     if (s == "") s = myFile.ReadLine();
-                    if (s.Length > 0) while (s[0] == ';')
+                    if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             DodajKomentarz(IndexGdziePRzerwano - 1, s);
                             s = myFile.ReadLine();
@@ -267,7 +267,7 @@ namespace CaveExplorer3
                 s = myFile.ReadLine();
                 IndexGdziePRzerwano++;
                 if (s == "") s = myFile.ReadLine();
-                if (s.Length > 0) while (s[0] == ';')
+                if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                     {
                         DodajKomentarz(IndexGdziePRzerwano - 1, s);
                         s = myFile.ReadLine();
@@ -284,14 +284,14 @@ namespace CaveExplorer3
                     {
                         s = myFile.ReadLine();
                         IndexGdziePRzerwano++;
-                        if (s.Length > 0) while (s[0] == ';')
+                        if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
                                 DodajKomentarz(IndexGdziePRzerwano - 1, s);
                                 s = myFile.ReadLine();
                                 IndexGdziePRzerwano++;
                             };
                         if (s == "") s = myFile.ReadLine();
-                        if (s.Length > 0) while (s[0] == ';')
+                        if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
                                 DodajKomentarz(IndexGdziePRzerwano - 1, s);
                                 s = myFile.ReadLine();
@@ -399,14 +399,13 @@ namespace CaveExplorer3
                             pktp.Add(PomocniczyPunkt);
                         }
                     }
-                    // Trailing lines after the counted shots are kept only as comments. A
-                    // non-empty line that does not start with ';' never changes s, so this inner
-                    // loop does not end on such a line.
+                    // Trailing lines after the counted shots are kept only as comments. Any other
+                    // line is passed over.
                     while (!myFile.EndOfStream)
                     {
                         s = myFile.ReadLine();
                         IndexGdziePRzerwano++;
-                        while (s.Length > 0)
+                        while (s.Length > 0 && s[0] == ';')
                         {
                             if (s[0] == ';')
                             {
@@ -552,13 +551,15 @@ namespace CaveExplorer3
                     s = myFile.ReadLine();
                     // A block is followed by one line, and ZnakKoncaZbioru there, or end of file,
                     // ends the whole dataset.
-                    if ((s.IndexOf(ZnakKoncaZbioru, 0) >= 0) | (myFile.EndOfStream))
+                    if (s == null || (s.IndexOf(ZnakKoncaZbioru, 0) >= 0) | (myFile.EndOfStream))
                     {
                         EOfBl = true;
                     }
                 }
                 myFile.Close();
             }
+            // A file of neither type is closed here.
+            myFile.Close();
             // When appending, check whether any new shot touches a station that existed before
             // (index < nrindexu). If one does, the new survey joins the old network directly and
             // needs no GPS link.

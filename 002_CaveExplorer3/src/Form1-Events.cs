@@ -956,11 +956,14 @@ namespace CaveExplorer3
             bool koniec = false;
             // Follows the shots backwards, each time through the shot ending at the current From.
             // The lengths are added up, and od is left holding the first station reached.
-            // The walk ends at the survey's first station.
+            // The walk ends at the survey's first station, or at a shot already walked, so a
+            // loop of shots is walked once.
+            bool[] Przebyte = new bool[Pomiary.Length];
             do
             {
-                if (nrPomiaru >= 0 && Pomiary[nrPomiaru].To != Punkty[0].nrPunktu)
+                if (nrPomiaru >= 0 && Pomiary[nrPomiaru].To != Punkty[0].nrPunktu && !Przebyte[nrPomiaru])
                 {
+                    Przebyte[nrPomiaru] = true;
                     Odleglosc += Pomiary[nrPomiaru].Odleglosc;
                     od = Pomiary[nrPomiaru].From;
                     nrPomiaru = PomiarZnumeremTo(Pomiary[nrPomiaru].From);

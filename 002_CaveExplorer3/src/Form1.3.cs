@@ -108,7 +108,7 @@ namespace CaveExplorer3
 		/// <summary>
 		/// Feet-to-metre factor used for unit conversion.
 		/// </summary>
-		float Stopa = 0.30479f; // 12inch
+		float Stopa = 0.3048f; // 12inch
 		int Widok = 0; //0-przod, 1-tyl, 2-rzut pionowy, 3-rzut poziomy od gory, 4-rzut poziomy od dolu (na pelnym ekranie)
 		float Zoom = 1.0f;
 
@@ -159,7 +159,7 @@ namespace CaveExplorer3
 		string strDeniwelacjaMax = "max";
 		string strDeniwelacjaMin = "min";
 		string strWykasujDane = "skasuj w Sniperze Dane";
-		string strWyslanieDanychNiePowiodloSie = "Wyslanie Danych/nNie Powiodlo Sie";
+		string strWyslanieDanychNiePowiodloSie = "Wyslanie Danych\nNie Powiodlo Sie";
 		string strWyslanoDane = "Wyslano Dane";
 		string strIlosc = "Ilosc:";
 		string strIloscPomiarow = "WszystkichPomiarow=";

@@ -110,7 +110,7 @@ namespace CaveExplorer3
                 linia = sr.ReadLine();    // pominięcie spacji
                 if (linia.Length > 0)
 				{
-					while ((linia[0] == ';'))
+					while (linia.Length > 0 && linia[0] == ';')
 					{
 						linia = sr.ReadLine();
 						wypelniacz++;
@@ -122,7 +122,7 @@ namespace CaveExplorer3
                 }
 				if (linia.Length > 0)
 				{
-					while ((linia[0] == ';'))
+					while (linia.Length > 0 && linia[0] == ';')
 					{
 						linia = sr.ReadLine();
 						wypelniacz++;
@@ -138,7 +138,7 @@ namespace CaveExplorer3
                     linia = sr.ReadLine();
 					if (linia.Length > 0)
 					{
-						while ((linia[0] == ';'))
+						while (linia.Length > 0 && linia[0] == ';')
 						{
 							linia = sr.ReadLine();
 							wypelniacz++;
@@ -148,7 +148,7 @@ namespace CaveExplorer3
 						linia = sr.ReadLine(); //pominiecie wiersza z nazwami pol
 					if (linia.Length > 0)
 					{
-						while ((linia[0] == ';'))
+						while (linia.Length > 0 && linia[0] == ';')
 						{
 							linia = sr.ReadLine();
 							wypelniacz++;
@@ -165,7 +165,7 @@ namespace CaveExplorer3
                         linia = sr.ReadLine();
 						if (linia.Length > 0)
 						{
-							while ((linia[0] == ';'))
+							while (linia.Length > 0 && linia[0] == ';')
 							{
 								linia = sr.ReadLine();
 								wypelniacz++;
@@ -175,7 +175,7 @@ namespace CaveExplorer3
 							linia = sr.ReadLine(); //pominiecie wiersza z nazwami pol
 						if (linia.Length > 0)
 						{
-							while ((linia[0] == ';'))
+							while (linia.Length > 0 && linia[0] == ';')
 							{
 								linia = sr.ReadLine();
 								wypelniacz++;
@@ -211,7 +211,7 @@ namespace CaveExplorer3
                     linia = sr.ReadLine();
 					if (linia.Length > 0)
 					{
-						while ((linia[0] == ';'))
+						while (linia.Length > 0 && linia[0] == ';')
 						{
 							linia = sr.ReadLine();
 							wypelniacz++;
@@ -221,7 +221,7 @@ namespace CaveExplorer3
                         linia = sr.ReadLine(); //pominiecie wiersza z nazwami pol
 					if (linia.Length > 0)
 					{
-						while ((linia[0] == ';'))
+						while (linia.Length > 0 && linia[0] == ';')
 						{
 							linia = sr.ReadLine();
 							wypelniacz++;
@@ -252,7 +252,7 @@ namespace CaveExplorer3
                     lineNumber++;
                     if (linia.Length > 0)
                     {
-                        while (linia[0] == ';')
+                        while (linia.Length > 0 && linia[0] == ';')
                         {
                             // lineNumber - 1 is the zero-based line index of the comment. It is
                             // passed so comments can be tied back to their place in the file.
@@ -268,7 +268,7 @@ namespace CaveExplorer3
                     } //pominiecie wiersza z nazwami pol
                     if (linia.Length > 0)
                     {
-                        while (linia[0] == ';')
+                        while (linia.Length > 0 && linia[0] == ';')
                         {
                             DodajKomentarz(lineNumber - 1, linia);
                             linia = sr.ReadLine();
@@ -285,7 +285,7 @@ namespace CaveExplorer3
                     lineNumber++;
                     if (linia.Length > 0)
                     {
-                        while (linia[0] == ';')
+                        while (linia.Length > 0 && linia[0] == ';')
                         {
                             DodajKomentarz(lineNumber - 1, linia);
                             linia = sr.ReadLine();
@@ -299,7 +299,7 @@ namespace CaveExplorer3
                     } //pominiecie wiersza z nazwami pol
                     if (linia.Length > 0)
                     {
-                        while (linia[0] == ';')
+                        while (linia.Length > 0 && linia[0] == ';')
                         {
                             DodajKomentarz(lineNumber - 1, linia);
                             linia = sr.ReadLine();
@@ -316,7 +316,7 @@ namespace CaveExplorer3
                     } //pominiecie wiersza z nazwami pol
                     if (linia.Length > 0)
                     {
-                        while (linia[0] == ';')
+                        while (linia.Length > 0 && linia[0] == ';')
                         {
                             DodajKomentarz(lineNumber - 1, linia);
                             linia = sr.ReadLine();
@@ -333,7 +333,7 @@ namespace CaveExplorer3
                         lineNumber++;
                         if (linia.Length > 0)
                         {
-                            while (linia[0] == ';')
+                            while (linia.Length > 0 && linia[0] == ';')
                             {
                                 DodajKomentarz(lineNumber - 1, linia);
                                 linia = sr.ReadLine();
@@ -346,7 +346,7 @@ namespace CaveExplorer3
                         }
                         if (linia.Length > 0)
                         {
-                            while (linia[0] == ';')
+                            while (linia.Length > 0 && linia[0] == ';')
                             {
                                 DodajKomentarz(lineNumber - 1, linia);
                                 linia = sr.ReadLine();
@@ -468,7 +468,7 @@ namespace CaveExplorer3
                     {
                         linia = sr.ReadLine();
                         lineNumber++;
-                        while (linia.Length > 0)
+                        while (linia.Length > 0 && linia[0] == ';')
                         {
                             if (linia[0] == ';')
                             {
@@ -624,13 +624,15 @@ namespace CaveExplorer3
                     if (jestPozaZbiorem)
                         break;
                     // After a block ends, the next line either marks the end of the set or begins
-                    // another block's header.
+                    // another block's header. The end of the file ends the set as well.
                     linia = sr.ReadLine();
-                    if ((linia.IndexOf(ZnakKoncaZbioru, 0) >= 0) | (sr.EndOfStream))
+                    if (linia == null || (linia.IndexOf(ZnakKoncaZbioru, 0) >= 0) | (sr.EndOfStream))
                         jestPozaZbiorem = true;
                 }
                 sr.Close();
             }
+            // A file of neither type is closed here.
+            sr.Close();
             // On append, the new shots are linked to the old survey if any of them touches a
             // station that existed before. In that case no GPS tie shot is needed.
             if (Dodawanie)

@@ -45,7 +45,7 @@ namespace CaveExplorer3
             txt += " ";
             // The passage dimensions are written only when the loaded data carried them. This
             // keeps the columns in line with Naglowek or NaglowekBezDomiarow, which
-            // ZapiszDoZbioruTxt picks with the same BylyDomiaryWTxt flag.
+            // ZapiszDoZbioruTxt picks with the same two flags.
             if (BylyDomiaryWTxt | BylWczytanyPlikDat)
             {
                 txt += P.Lewy.ToString("F", nfi);
@@ -833,7 +833,7 @@ namespace CaveExplorer3
                 nrLini = ZapiszKomentarz(f, nrLini);
 
             }
-            if (BylyDomiaryWTxt)
+            if (BylyDomiaryWTxt | BylWczytanyPlikDat)
                 f.WriteLine(Naglowek);
             else
                 f.WriteLine(NaglowekBezDomiarow);
@@ -1035,10 +1035,10 @@ namespace CaveExplorer3
                                     //----------------
                                     if (n >= 0)
                                     {
-                                        // In branches only the Domiar flag is checked when
-                                        // following the chain, not the "."/":" naming used on the
-                                        // main chain.
-                                        if (!Pomiary[n].Domiar)
+                                        // In branches the written, Domiar and Wygas flags are
+                                        // checked when following the chain, not the "."/":" naming
+                                        // used on the main chain.
+                                        if (!CzyZapisano[n] & !Pomiary[n].Domiar & !Pomiary[n].Wygas)
                                         {
                                             break_loop = true;
                                         }
@@ -1099,7 +1099,7 @@ namespace CaveExplorer3
                                     //----------------
                                     if (n >= 0)
                                     {
-                                        if (!Pomiary[n].Domiar)
+                                        if (!CzyZapisano[n] & !Pomiary[n].Domiar & !Pomiary[n].Wygas)
                                         {
                                             break_loop = true;
                                         }

@@ -83,6 +83,9 @@ namespace CaveExplorer3
 		{
 			int i,ii,iii;
 			System.IO.StreamWriter f = System.IO.File.CreateText(name);
+			// The file is closed even when writing fails.
+			try
+			{
 			tGPSPozycjaGeo Pozycja;
 			bool wykryto_blad = false;
 			string aux;
@@ -234,10 +237,10 @@ namespace CaveExplorer3
 										wykryto_blad = true;
 									else
 									{
-										// In side lines, only Domiar shots are skipped while
-										// looking for the next shot; shot names with '.' or ':'
-										// are accepted.
-										if (!Pomiary[iii].Domiar)
+										// In side lines, shots already drawn, Domiar and Wygas
+										// shots are skipped while looking for the next shot;
+										// shot names with '.' or ':' are accepted.
+										if (!(PomiarJuzBylKml[iii] | Pomiary[iii].Domiar | Pomiary[iii].Wygas))
 										{
 											flaga = true;
 										}
@@ -303,7 +306,7 @@ namespace CaveExplorer3
 										wykryto_blad = true;
 									else
 									{
-										if (!Pomiary[iii].Domiar)
+										if (!(PomiarJuzBylKml[iii] | Pomiary[iii].Domiar | Pomiary[iii].Wygas))
 										{
 											flaga = true;
 										}
@@ -320,7 +323,11 @@ namespace CaveExplorer3
 			}
 			f.WriteLine("</Document>");
 			f.WriteLine("</kml>");
-			f.Close();
+			}
+			finally
+			{
+				f.Close();
+			}
 		}
 		
 		/// <summary>
@@ -331,6 +338,9 @@ namespace CaveExplorer3
 		private void ZapiszDoZbioruDxf(string name) // zapisuje pojedynczy zbiór wyników w formacie Dxf
 		{
 			System.IO.StreamWriter f = System.IO.File.CreateText(name);
+			// The file is closed even when writing fails.
+			try
+			{
 			int i; // licznik pętli do przebiegania tabeli Pomiary
 			int nr_od_line, nr_entity_ins, nr_entity_end, nr_entity_seq;
 			// An en-US number format is used so that decimals are always written with a dot,
@@ -797,7 +807,11 @@ namespace CaveExplorer3
 			f.WriteLine("ENDSEC");
 			f.WriteLine("  0");
 			f.WriteLine("EOF");
-			f.Close();
+			}
+			finally
+			{
+				f.Close();
+			}
 		}
 	}
 }

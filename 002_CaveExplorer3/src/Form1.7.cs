@@ -331,6 +331,8 @@ namespace CaveExplorer3
             }
             catch
             {
+                Cursor.Current = Cursors.Default;
+                MessageBox.Show(strNieWlasciwaPostacDanych);
             }
         }
         #endregion "Dodawanie | Usuwanie  Prefiksu"
@@ -372,8 +374,8 @@ namespace CaveExplorer3
 
         private void Interpreter_AltitudeChanged(object sender, GeoFramework.DistanceEventArgs e)
         {
-            // display the altitude
-            AktualnaPozycja.D = e.Distance;
+            // display the altitude, kept in the selected unit like every height that is added to it
+            AktualnaPozycja.D = SelUnit == SelUnitStopy ? e.Distance.ToFeet() : e.Distance.ToMeters();
 
             ZmianaIlosciSatelitow();
             BylaEdycjaPozycji = false;
@@ -511,7 +513,7 @@ namespace CaveExplorer3
         }
 
         /// <summary>
-        /// Always writes the height in feet, whatever the selected unit.
+        /// Always writes the height in metres, whatever the selected unit.
         /// </summary>
         private String GPSPozycjaGeoToStringKml(tGPSPozycjaGeo Pos)
         {
@@ -519,7 +521,7 @@ namespace CaveExplorer3
             Wynik += " , ";
             Wynik += Pos.P.Latitude.DecimalDegrees.ToString("F", GPSCI);
             Wynik += " , ";
-            Wynik += Pos.D.ToFeet().Value.ToString("F", GPSCI);
+            Wynik += Pos.D.ToMeters().Value.ToString("F", GPSCI);
             return Wynik;
         }
 
@@ -538,8 +540,8 @@ namespace CaveExplorer3
         }
 
         /// <summary>
-        /// Only the first line of the file is read. A parse error is not caught here and propagates
-        /// out of the handler.
+        /// Only the first line of the file is read. A line that does not parse shows the message
+        /// and keeps the position.
         /// </summary>
         private void buttonGPSReadFromFile_Click(object sender, EventArgs e)
         {
@@ -553,7 +555,17 @@ namespace CaveExplorer3
                 sr = File.OpenText(openFileDialog1.FileName);
                 line = sr.ReadLine();
 
-                tGPSPozycja pss = LiniaToGPSPozycja(line);
+                tGPSPozycja pss;
+                try
+                {
+                    pss = LiniaToGPSPozycja(line);
+                }
+                catch
+                {
+                    sr.Close();
+                    MessageBox.Show(strNieWlasciwaPostacDanych);
+                    return;
+                }
                 sr.Close();
 
                 // Keeps the raw values in ChwilowaPozycja so that later manual edits start from
@@ -590,13 +602,13 @@ namespace CaveExplorer3
                 textBoxDlugoscSekundy.Text = AktualnaPozycja.P.Longitude.Seconds.ToString("F", GPSCI2);
                 if (SelUnit == SelUnitMetry)
                 {
-                    textBoxWysokosc.Text = AktualnaPozycja.D.ToMeters().Value.ToString();
+                    textBoxWysokosc.Text = AktualnaPozycja.D.ToMeters().Value.ToString(GPSCI);
                     labelWysokoscJednostki.Text = "m";
                 }
 
                 if (SelUnit == SelUnitStopy)
                 {
-                    textBoxWysokosc.Text = AktualnaPozycja.D.ToFeet().Value.ToString();
+                    textBoxWysokosc.Text = AktualnaPozycja.D.ToFeet().Value.ToString(GPSCI);
                     labelWysokoscJednostki.Text = "ft";
                 }
                 BlokadaZmianBoxowGPS = false;
@@ -637,7 +649,8 @@ namespace CaveExplorer3
 
         /// <summary>
         /// Rebuilds the position from the boxes as decimal degrees. For example 50°30'36" gives 50
-        /// + 30/60 + 36/3600 = 50.51. The height is in the selected unit. Any unparsable box shows
+        /// + 30/60 + 36/3600 = 50.51; minutes and seconds take the sign of the degrees, so -50°30'36"
+        /// gives -50.51. The height is in the selected unit. Any unparsable box shows
         /// the error and keeps the previous position.
         /// </summary>
         private void textBox_LostFocus(object sender, EventArgs e)
@@ -647,12 +660,14 @@ namespace CaveExplorer3
                 if (!BlokadaZmianBoxowGPS)
                 {
                     ChwilowaPozycja.Szerokosc = Convert.ToDouble(textBoxSzerokoscStopnie.Text, GPSCI.NumberFormat);
-                    ChwilowaPozycja.Szerokosc += Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat) / 60.0;
-                    ChwilowaPozycja.Szerokosc += Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat) / 3600.0;
+                    double Znak = textBoxSzerokoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
+                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
                     ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlogoscStopnie.Text, GPSCI.NumberFormat);
-                    ChwilowaPozycja.Dlugosc += Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat) / 60.0;
-                    ChwilowaPozycja.Dlugosc += Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat) / 3600.0;
+                    Znak = textBoxDlogoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
+                    ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
                     ChwilowaPozycja.Wysokosc = Convert.ToDouble(textBoxWysokosc.Text, GPSCI.NumberFormat);
                     BylaEdycjaPozycji = true;
@@ -698,6 +713,8 @@ namespace CaveExplorer3
         private void menuItem19_Click(object sender, EventArgs e)
         {
             SelUnit = 0; //Metry
+            // The position's altitude goes over to the new unit with the survey.
+            AktualnaPozycja.D = AktualnaPozycja.D.ToMeters();
             Cursor.Current = Cursors.WaitCursor;
             if (LastFileName != null)
             {
@@ -711,6 +728,7 @@ namespace CaveExplorer3
         private void menuItem20_Click(object sender, EventArgs e)
         {
             SelUnit = 1; //Stopy
+            AktualnaPozycja.D = AktualnaPozycja.D.ToFeet();
             Cursor.Current = Cursors.WaitCursor;
             if (LastFileName != null)
             {
@@ -724,7 +742,7 @@ namespace CaveExplorer3
 
         /// <summary>
         /// Shows survey statistics in three message boxes: counts, lengths, and the depth range.
-        /// Every failure is swallowed, so partial results are simply not shown.
+        /// A failure ends the report with the invalid data message.
         /// </summary>
         private void menuItem21_Click(object sender, EventArgs e)
         {
@@ -860,6 +878,7 @@ namespace CaveExplorer3
             }
             catch
             {
+                MessageBox.Show(strNieWlasciwaPostacDanych);
             }
         }
 
