@@ -56,7 +56,8 @@ static class TestyGps
 
 	// The GPS panel typed by hand: 49° 30' 0" south and 19° 45' 0" west, as negative degrees, give
 	// -49.5 and -19.75; an altitude of 500.5 stays so where the decimal separator is a comma, once the
-	// panel has shown it and the box is left again; a box that does not parse shows "invalid data".
+	// panel has shown it and the box is left again, and so does a longitude of 0° -30' (0.5 west), as
+	// the panel shows it; a box that does not parse shows "invalid data".
 	public static void RecznaPozycja(string nr)
 	{
 		Form f = P.Nowy(nr);
@@ -73,6 +74,11 @@ static class TestyGps
 			((Control)P.Pole(f, "panelGPS")).Refresh();
 			Wpisz(f, "textBoxWysokosc", null);
 			P.Blisko(500.5, Wysokosc(f), 1e-9, "altitude");
+			Wpisz(f, "textBoxDlogoscStopnie", "0");
+			Wpisz(f, "textBoxDlugoscMinuty", "-30");
+			((Control)P.Pole(f, "panelGPS")).Refresh();
+			Wpisz(f, "textBoxWysokosc", null);
+			P.Blisko(-0.5, Stopnie(f, "Longitude"), 1e-9, "longitude half a degree west");
 			P.Rowne(0, Runner.Komunikaty.Count, "messages");
 			Wpisz(f, "textBoxWysokosc", "x");
 			P.Rowne("invalid data", Runner.Komunikaty[0], "message");

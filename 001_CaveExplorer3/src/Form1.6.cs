@@ -753,9 +753,10 @@ namespace CaveExplorer3
 
         /// <summary>
         /// Rebuilds the position from the manual entry boxes. Degrees, minutes and seconds are
-        /// summed into decimal degrees, so 50° 30' 36" becomes 50 + 30/60 + 36/3600 = 50.51. Minutes
-        /// and seconds take the sign of the degrees, so -50° 30' 36" becomes -50.51. If any box
-        /// fails to parse, the message is shown and the earlier position is kept.
+        /// summed into decimal degrees, so 50° 30' 36" becomes 50 + 30/60 + 36/3600 = 50.51. A minus
+        /// in any of the three boxes makes the minutes and seconds negative too, so -50° 30' 36"
+        /// becomes -50.51 and 0° -30' 0" becomes -0.5. If any box fails to parse, the message is
+        /// shown and the earlier position is kept.
         /// </summary>
         private void textBox_LostFocus(object sender, System.EventArgs e)
         { 
@@ -764,12 +765,12 @@ namespace CaveExplorer3
                 if (!BlokadaZmianBoxowGPS)
                 {
                     this.ChwilowaPozycja.Szerokosc = Convert.ToDouble(textBoxSzerokoscStopnie.Text, GPSCI.NumberFormat);
-                    double Znak = textBoxSzerokoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    double Znak = (textBoxSzerokoscStopnie.Text + textBoxSerokoscMinuty.Text + textBoxSzerokoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
                     ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
                     ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlogoscStopnie.Text, GPSCI.NumberFormat);
-                    Znak = textBoxDlogoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    Znak = (textBoxDlogoscStopnie.Text + textBoxDlugoscMinuty.Text + textBoxDlugoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 

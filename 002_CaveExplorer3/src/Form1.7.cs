@@ -649,8 +649,8 @@ namespace CaveExplorer3
 
         /// <summary>
         /// Rebuilds the position from the boxes as decimal degrees. For example 50°30'36" gives 50
-        /// + 30/60 + 36/3600 = 50.51; minutes and seconds take the sign of the degrees, so -50°30'36"
-        /// gives -50.51. The height is in the selected unit. Any unparsable box shows
+        /// + 30/60 + 36/3600 = 50.51; a minus in any of the three boxes makes the minutes and seconds
+        /// negative too, so -50°30'36" gives -50.51 and 0°-30'0" gives -0.5. The height is in the selected unit. Any unparsable box shows
         /// the error and keeps the previous position.
         /// </summary>
         private void textBox_LostFocus(object sender, EventArgs e)
@@ -660,12 +660,12 @@ namespace CaveExplorer3
                 if (!BlokadaZmianBoxowGPS)
                 {
                     ChwilowaPozycja.Szerokosc = Convert.ToDouble(textBoxSzerokoscStopnie.Text, GPSCI.NumberFormat);
-                    double Znak = textBoxSzerokoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    double Znak = (textBoxSzerokoscStopnie.Text + textBoxSerokoscMinuty.Text + textBoxSzerokoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
                     ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
                     ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlogoscStopnie.Text, GPSCI.NumberFormat);
-                    Znak = textBoxDlogoscStopnie.Text.Trim().StartsWith("-") ? -1.0 : 1.0;
+                    Znak = (textBoxDlogoscStopnie.Text + textBoxDlugoscMinuty.Text + textBoxDlugoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
