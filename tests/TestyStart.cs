@@ -43,6 +43,25 @@ static class TestyWidoki
 			P.Prawda((int)P.Pole(p, "ScrX") >= 0 && (int)P.Pole(p, "ScrX") <= f.Width && (int)P.Pole(p, "ScrY") >= 0 && (int)P.Pole(p, "ScrY") <= f.Height, "station off the window");
 	}
 
+	// A tap on View > Plan with no survey open selects nothing; on station 1 of a survey it selects it.
+	public static void Stuknij(string nr)
+	{
+		Form f = P.Nowy(nr);
+		P.Kliknij(f, "menuItem6");
+		P.Wywolaj(f, "Form1_Click", f, System.EventArgs.Empty);
+		P.Wywolaj(f, "WczytajZbior", P.Plik("trzy.txt", Dane.Trzy), false);
+		P.Kliknij(f, "menuItem6");
+		System.Array punkty = (System.Array)P.Pole(f, "Punkty");
+		for (int i = 0; i < punkty.Length; i++)
+			if ((string)P.Pole(punkty.GetValue(i), "nrPunktu") == "1")
+			{
+				Cursor.Position = f.PointToScreen(new System.Drawing.Point((int)P.Pole(punkty.GetValue(i), "ScrX"), f.Height - (int)P.Pole(punkty.GetValue(i), "ScrY")));
+				Application.DoEvents();
+				P.Wywolaj(f, "Form1_Click", f, System.EventArgs.Empty);
+				P.Rowne(i, P.Pole(f, "Selected"), "station tapped");
+			}
+	}
+
 	// The i button on station 2 of a loop that closes on the first station walks back to it only; on
 	// station 3 of a loop listed before the leg that reaches it, the walk goes round the loop once.
 	public static void InfoPetla(string nr)

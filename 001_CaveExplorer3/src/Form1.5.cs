@@ -394,6 +394,8 @@ namespace CaveExplorer3
 			
 			float najDoPunktu=float.MaxValue;
 			
+			// Before any survey is open a tap finds nothing.
+			if (Pomiary==null) return -1;
 			for (i=0;i<Pomiary.Length;i++)
 			{
 				DD=DystansDoOdcinkaM(i,p);

@@ -479,6 +479,8 @@ namespace CaveExplorer3
             float d = float.MaxValue;
             tDystans dystans;
             float d_odcinek = float.MaxValue;
+            // Before any survey is open a tap finds nothing.
+            if (Pomiary == null) return -1;
             for (j = 0; j < Pomiary.Length; j++)
             {
                 dystans = DystansDoOdcinkaM(j, p);
