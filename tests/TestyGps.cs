@@ -66,15 +66,15 @@ static class TestyGps
 		Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pl-PL");
 		try
 		{
-			string[] pola = { "textBoxSzerokoscStopnie", "-49", "textBoxSerokoscMinuty", "30", "textBoxSzerokoscSekundy", "0",
-				"textBoxDlogoscStopnie", "-19", "textBoxDlugoscMinuty", "45", "textBoxDlugoscSekundy", "0", "textBoxWysokosc", "500.5" };
+			string[] pola = { "textBoxSzerokoscStopnie", "-49", "textBoxSzerokoscMinuty", "30", "textBoxSzerokoscSekundy", "0",
+				"textBoxDlugoscStopnie", "-19", "textBoxDlugoscMinuty", "45", "textBoxDlugoscSekundy", "0", "textBoxWysokosc", "500.5" };
 			for (int i = 0; i < pola.Length; i += 2) Wpisz(f, pola[i], pola[i + 1]);
 			P.Blisko(-49.5, Stopnie(f, "Latitude"), 1e-9, "latitude");
 			P.Blisko(-19.75, Stopnie(f, "Longitude"), 1e-9, "longitude");
 			((Control)P.Pole(f, "panelGPS")).Refresh();
 			Wpisz(f, "textBoxWysokosc", null);
 			P.Blisko(500.5, Wysokosc(f), 1e-9, "altitude");
-			Wpisz(f, "textBoxDlogoscStopnie", "0");
+			Wpisz(f, "textBoxDlugoscStopnie", "0");
 			Wpisz(f, "textBoxDlugoscMinuty", "-30");
 			((Control)P.Pole(f, "panelGPS")).Refresh();
 			Wpisz(f, "textBoxWysokosc", null);

@@ -123,7 +123,7 @@ namespace CaveExplorer3
         {
             // Tab plus space is the separator between column titles in the text headers built
             // below.
-            string los = "\t ";
+            string SeparatorTXT = "\t ";
             XmlTextReader reader = null;
 
             try
@@ -210,37 +210,37 @@ namespace CaveExplorer3
                 { }
 
                 Naglowek = strKolOd;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolDo;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolOdleglosc;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolAzymut;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolUpad;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolLewy;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolPrawy;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolGora;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolDol;
-                Naglowek += los;
+                Naglowek += SeparatorTXT;
                 Naglowek += strKolKomentarz;
 
                 // This is the same header without the left, right, up and down columns. It is used
                 // when those values are not shown.
                 NaglowekBezDomiarow = strKolOd;
-                NaglowekBezDomiarow += los;
+                NaglowekBezDomiarow += SeparatorTXT;
                 NaglowekBezDomiarow += strKolDo;
-                NaglowekBezDomiarow += los;
+                NaglowekBezDomiarow += SeparatorTXT;
                 NaglowekBezDomiarow += strKolOdleglosc;
-                NaglowekBezDomiarow += los;
+                NaglowekBezDomiarow += SeparatorTXT;
                 NaglowekBezDomiarow += strKolAzymut;
-                NaglowekBezDomiarow += los;
+                NaglowekBezDomiarow += SeparatorTXT;
                 NaglowekBezDomiarow += strKolUpad;
-                NaglowekBezDomiarow += los;
+                NaglowekBezDomiarow += SeparatorTXT;
                 NaglowekBezDomiarow += strKolKomentarz;
             }
             catch
@@ -274,14 +274,14 @@ namespace CaveExplorer3
             int i;
 
 
-            string[] dirs;
+            string[] PlikiXml;
 
             string s = WorkDir;
             s+="\\Country";
             
             try
             {
-                dirs = System.IO.Directory.GetFiles(@s,"*.xml");
+                PlikiXml = System.IO.Directory.GetFiles(@s,"*.xml");
                 
                 ListaPlikowXml.Clear();
                 ListaPlikowXmlBezSciezki.Clear();
@@ -289,13 +289,13 @@ namespace CaveExplorer3
                 // Both lists use the same "Geo" filter in the same order, so index i in the
                 // displayed short-name list matches index i in the full-path list.
                 // buttonXmlOK_Click relies on this.
-                for (i = 0; i < dirs.Length; i++)
-                    if (dirs[i].IndexOf("Geo") < 0)
-                        ListaPlikowXml.Add(@dirs[i]);
+                for (i = 0; i < PlikiXml.Length; i++)
+                    if (PlikiXml[i].IndexOf("Geo") < 0)
+                        ListaPlikowXml.Add(@PlikiXml[i]);
                 
-                for (i = 0; i < dirs.Length; i++)
-                    if (dirs[i].IndexOf("Geo") < 0)
-                        ListaPlikowXmlBezSciezki.Add(BezSciezki(dirs[i]));
+                for (i = 0; i < PlikiXml.Length; i++)
+                    if (PlikiXml[i].IndexOf("Geo") < 0)
+                        ListaPlikowXmlBezSciezki.Add(BezSciezki(PlikiXml[i]));
 
                 if (ListaPlikowXmlBezSciezki.Count > 0)
                 {
@@ -420,14 +420,14 @@ namespace CaveExplorer3
         {
             int i;
               
-            int ii=0;
+            int IloscSatelitow=0;
             for (i = 0; i < Interpreter.Satellites.Count; i++)
             {
                 if (Interpreter.Satellites[i].IsFixed)
-                    ii++;
+                    IloscSatelitow++;
             }
             
-            labelIloscSatelitowValue.Text = ii.ToString();
+            labelIloscSatelitowValue.Text = IloscSatelitow.ToString();
             Dokladnosc.Text=Interpreter.HorizontalPositionError.ToString("F",GPSCI1);
             panelGPS.Refresh();
         }
@@ -437,7 +437,7 @@ namespace CaveExplorer3
         {
 
             AktualnaPozycja.P = e.Position;
-            labelSuorceValue.Text = strZrodloPozycjiGPS;
+            labelSourceValue.Text = strZrodloPozycjiGPS;
             ZmianaIlosciSatelitow();            
             // A live GPS position replaces any hand-edited one.
             BylaEdycjaPozycji=false;
@@ -581,14 +581,14 @@ namespace CaveExplorer3
             el = dajElement(s, el.IndexKonca + 1);
             gp.Szerokosc = Convert.ToDouble(el.s, GPSCI.NumberFormat);
             el = dajElement(s, el.IndexKonca + 1);
-            float i = Convert.ToSingle(el.s, GPSCI.NumberFormat);
+            float Wysokosc = Convert.ToSingle(el.s, GPSCI.NumberFormat);
             // The test is "> 0" because the unit word always follows the numbers and is never at
             // the start of the line.
             if (s.IndexOf("Meter") > 0)
-                i = MetryToUnits(i);
+                Wysokosc = MetryToUnits(Wysokosc);
             if (s.IndexOf("Feet") > 0)
-                i = FeetsToUnits(i);
-            gp.Wysokosc = i;
+                Wysokosc = FeetsToUnits(Wysokosc);
+            gp.Wysokosc = Wysokosc;
             
 
             return gp;
@@ -667,7 +667,7 @@ namespace CaveExplorer3
                 this.ChwilowaPozycja = gp;
                 this.AktualnaPozycja = PodstawPosDoPosGeo(gp);
 
-                labelSuorceValue.Text = strZrodloPozycjiFile;
+                labelSourceValue.Text = strZrodloPozycjiFile;
                 panelGPS.Refresh();
                 BylaEdycjaPozycji = false;
             }
@@ -683,10 +683,10 @@ namespace CaveExplorer3
             {
                 BlokadaZmianBoxowGPS = true;
                 textBoxSzerokoscStopnie.Text = AktualnaPozycja.P.Latitude.Hours.ToString("F",GPSCI0);
-                textBoxSerokoscMinuty.Text = AktualnaPozycja.P.Latitude.Minutes.ToString("F", GPSCI0);
+                textBoxSzerokoscMinuty.Text = AktualnaPozycja.P.Latitude.Minutes.ToString("F", GPSCI0);
                 textBoxSzerokoscSekundy.Text = AktualnaPozycja.P.Latitude.Seconds.ToString("F", GPSCI2);
 
-                textBoxDlogoscStopnie.Text = AktualnaPozycja.P.Longitude.Hours.ToString("F",GPSCI0);
+                textBoxDlugoscStopnie.Text = AktualnaPozycja.P.Longitude.Hours.ToString("F",GPSCI0);
                 textBoxDlugoscMinuty.Text = AktualnaPozycja.P.Longitude.Minutes.ToString("F",GPSCI0);
                 textBoxDlugoscSekundy.Text = AktualnaPozycja.P.Longitude.Seconds.ToString("F",GPSCI2);
 
@@ -706,9 +706,9 @@ namespace CaveExplorer3
             else
             {
                 textBoxSzerokoscStopnie.Text = "0";
-                textBoxSerokoscMinuty.Text = "0";
+                textBoxSzerokoscMinuty.Text = "0";
                 textBoxSzerokoscSekundy.Text = "0.0";
-                textBoxDlogoscStopnie.Text = "0";
+                textBoxDlugoscStopnie.Text = "0";
                 textBoxDlugoscMinuty.Text = "0";
                 textBoxDlugoscSekundy.Text = "0.0";
                 textBoxWysokosc.Text = "0";
@@ -765,12 +765,12 @@ namespace CaveExplorer3
                 if (!BlokadaZmianBoxowGPS)
                 {
                     this.ChwilowaPozycja.Szerokosc = Convert.ToDouble(textBoxSzerokoscStopnie.Text, GPSCI.NumberFormat);
-                    double Znak = (textBoxSzerokoscStopnie.Text + textBoxSerokoscMinuty.Text + textBoxSzerokoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
-                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
+                    double Znak = (textBoxSzerokoscStopnie.Text + textBoxSzerokoscMinuty.Text + textBoxSzerokoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
-                    ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlogoscStopnie.Text, GPSCI.NumberFormat);
-                    Znak = (textBoxDlogoscStopnie.Text + textBoxDlugoscMinuty.Text + textBoxDlugoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlugoscStopnie.Text, GPSCI.NumberFormat);
+                    Znak = (textBoxDlugoscStopnie.Text + textBoxDlugoscMinuty.Text + textBoxDlugoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 

@@ -383,7 +383,7 @@ else
 private void Wyszukaj()
 {
 	string WersjaOSTXT;
-	int max;
+	int nPorty;
 	
 	string AktualnyPort="COM";
 	string[] portyUzyte=System.IO.Ports.SerialPort.GetPortNames();
@@ -408,15 +408,15 @@ private void Wyszukaj()
 			// Each port may wait up to the 3 s read timeout.
 			if(WersjaOSTXT.IndexOf("CE") > 0)
 			{
-				max = 10;
+				nPorty = 10;
 			}
 			else
 			{
-				max = 100;
+				nPorty = 100;
 			}
 			
 			
-			for(i=0; i<max; i++)
+			for(i=0; i<nPorty; i++)
 			{	
 				AktualnyPort="COM";
 				AktualnyPort += i.ToString();
@@ -769,7 +769,7 @@ private void view2dPaint()
 //----------------------
 private void ViewNZPaint()
 {
-	int px, py, cx, cy, i, cTmOdleglego, cTmBlizszego;
+	int px, py, cx, cy, i, PunktOdlegly, PunktBlizszy;
 	Pen p = new Pen( Color.Blue );
 
 	pg.Clear( KolorTla );
@@ -781,16 +781,16 @@ private void ViewNZPaint()
 	for(i=0; i<IloscPomiarowZdomiaramiK; i++)
 	{
 		
-		cTmBlizszego = PunktOnumerze( Pomiary[i].From );
+		PunktBlizszy = PunktOnumerze( Pomiary[i].From );
  
-		px = Punkty[ cTmBlizszego ].ScrX+ZoomPos.y;
-		py = Punkty[ cTmBlizszego ].ScrY+ZoomPos.z;
+		px = Punkty[ PunktBlizszy ].ScrX+ZoomPos.y;
+		py = Punkty[ PunktBlizszy ].ScrY+ZoomPos.z;
 
-		cTmOdleglego = PunktOnumerze( Pomiary[i].To );
-		cx = Punkty[ cTmOdleglego ].ScrX+ZoomPos.y;
-		cy = Punkty[ cTmOdleglego ].ScrY+ZoomPos.z;
+		PunktOdlegly = PunktOnumerze( Pomiary[i].To );
+		cx = Punkty[ PunktOdlegly ].ScrX+ZoomPos.y;
+		cy = Punkty[ PunktOdlegly ].ScrY+ZoomPos.z;
 
-		if ( !Punkty[ cTmOdleglego ].Domiar )
+		if ( !Punkty[ PunktOdlegly ].Domiar )
 		{
 			if ( i == Selected & SelectMode == SelectPomiar )
 				p.Color = KolorSelekt;
@@ -809,10 +809,10 @@ private void ViewNZPaint()
 	if ( SelectMode == SelectPunkt )
 	{
 		
-		cTmBlizszego = Selected;
+		PunktBlizszy = Selected;
  
-		px = Punkty[ cTmBlizszego ].ScrX+ZoomPos.y;
-		py = Punkty[ cTmBlizszego ].ScrY+ZoomPos.z;
+		px = Punkty[ PunktBlizszy ].ScrX+ZoomPos.y;
+		py = Punkty[ PunktBlizszy ].ScrY+ZoomPos.z;
 
 		RysujWskaznikPunktu( px, py );
 	}
@@ -836,7 +836,7 @@ private void ViewEZ_Click(object sender, System.EventArgs e)
 //--------------------
 private void ViewEZPaint()
 {
-	int px, py, cx, cy, i, cTmOdleglego, cTmBlizszego;
+	int px, py, cx, cy, i, PunktOdlegly, PunktBlizszy;
 	Pen p = new Pen( Color.Blue );
 
 	pg.Clear( KolorTla );
@@ -847,15 +847,15 @@ private void ViewEZPaint()
 
 	for(i=0; i<IloscPomiarowZdomiaramiK; i++)
 	{
-		cTmBlizszego = PunktOnumerze( Pomiary[i].From );
-		px = Punkty[ cTmBlizszego ].ScrX+ZoomPos.x;
-		py = Punkty[ cTmBlizszego ].ScrY+ZoomPos.z;
+		PunktBlizszy = PunktOnumerze( Pomiary[i].From );
+		px = Punkty[ PunktBlizszy ].ScrX+ZoomPos.x;
+		py = Punkty[ PunktBlizszy ].ScrY+ZoomPos.z;
 
-		cTmOdleglego = PunktOnumerze( Pomiary[i].To );
-		cx = Punkty[ cTmOdleglego ].ScrX+ZoomPos.x;
-		cy = Punkty[ cTmOdleglego ].ScrY+ZoomPos.z;
+		PunktOdlegly = PunktOnumerze( Pomiary[i].To );
+		cx = Punkty[ PunktOdlegly ].ScrX+ZoomPos.x;
+		cy = Punkty[ PunktOdlegly ].ScrY+ZoomPos.z;
 		
-		if ( !Punkty[ cTmOdleglego ].Domiar )
+		if ( !Punkty[ PunktOdlegly ].Domiar )
 		{
 			if ( i == Selected & SelectMode == SelectPomiar )
 				p.Color = KolorSelekt;
@@ -873,10 +873,10 @@ private void ViewEZPaint()
 	if ( SelectMode == SelectPunkt )
 	{
 		
-		cTmBlizszego = Selected;
+		PunktBlizszy = Selected;
  
-		px = Punkty[ cTmBlizszego ].ScrX+ZoomPos.x;
-		py = Punkty[ cTmBlizszego ].ScrY+ZoomPos.z;
+		px = Punkty[ PunktBlizszy ].ScrX+ZoomPos.x;
+		py = Punkty[ PunktBlizszy ].ScrY+ZoomPos.z;
 
 		RysujWskaznikPunktu( px, py );
 	}
@@ -898,7 +898,7 @@ this.Refresh();
 		//----------------------
 private void BocznyRozwinietyPaint()
 {
-	int px, py, cx, cy, i, cTmOdleglego, cTmBlizszego;
+	int px, py, cx, cy, i, PunktOdlegly, PunktBlizszy;
 	Pen p = new Pen( Color.Blue );
 	
 
@@ -918,17 +918,17 @@ private void BocznyRozwinietyPaint()
 	for( i=0; i<IloscPomiarow; ++i )
 	{
 		
-		cTmBlizszego = PunktOnumerze( Pomiary[i].From );
-		px = BocznyRoz[cTmBlizszego].ScrX+ZoomPosBR.x;
+		PunktBlizszy = PunktOnumerze( Pomiary[i].From );
+		px = BocznyRoz[PunktBlizszy].ScrX+ZoomPosBR.x;
 		// Horizontal pan in the extended view uses its own ZoomPosBR.x offset, and the vertical
 		// pan shares ZoomPos.z with the profile views.
-		py = BocznyRoz[cTmBlizszego].ScrY+ZoomPos.z;
+		py = BocznyRoz[PunktBlizszy].ScrY+ZoomPos.z;
  
-		cTmOdleglego = PunktOnumerze( Pomiary[i].To );
-		cx = BocznyRoz[cTmOdleglego].ScrX+ZoomPosBR.x;
-		cy = BocznyRoz[cTmOdleglego].ScrY+ZoomPos.z;
+		PunktOdlegly = PunktOnumerze( Pomiary[i].To );
+		cx = BocznyRoz[PunktOdlegly].ScrX+ZoomPosBR.x;
+		cy = BocznyRoz[PunktOdlegly].ScrY+ZoomPos.z;
 
-		if ( !Punkty[ cTmOdleglego ].Domiar )
+		if ( !Punkty[ PunktOdlegly ].Domiar )
 		{
 			if ( i == Selected & SelectMode == SelectPomiar )
 				p.Color = KolorSelekt;
@@ -948,10 +948,10 @@ private void BocznyRozwinietyPaint()
 	if ( SelectMode == SelectPunkt )
 	{
 		
-		cTmBlizszego = Selected;
+		PunktBlizszy = Selected;
  
-		px = BocznyRoz[cTmBlizszego].ScrX+ZoomPosBR.x;
-		py = BocznyRoz[cTmBlizszego].ScrY+ZoomPos.z;
+		px = BocznyRoz[PunktBlizszy].ScrX+ZoomPosBR.x;
+		py = BocznyRoz[PunktBlizszy].ScrY+ZoomPos.z;
 
 		RysujWskaznikPunktu( px, py );
 	}
@@ -1149,7 +1149,7 @@ private void ZapiszDoZbioruPlt( string name )
 	
 	tGPSPozycjaGeo Poz1;
 	
-	bool PuntOdleglyNadrzedny;
+	bool PunktOdleglyNadrzedny;
 	bool Koniec = false;
 	string szukanyPunkt;
 
@@ -1199,12 +1199,12 @@ private void ZapiszDoZbioruPlt( string name )
 
 // jeżeli ma podpunkty to leci na podpunkt, jak nie to idzie w bok
 		szukanyPunkt = Pomiary[i].To;
-		PuntOdleglyNadrzedny=false;
+		PunktOdleglyNadrzedny=false;
 		
 		// Follow the survey from the station just reached: find the next shot, at or after i,
 		// whose From is that station, and skip those whose To holds "." or ":". The walk stops at
 		// the end of the array or when no such shot exists.
-		while(PuntOdleglyNadrzedny==false)
+		while(PunktOdleglyNadrzedny==false)
 		{
 			
 			i++;
@@ -1227,7 +1227,7 @@ private void ZapiszDoZbioruPlt( string name )
 			
 			if(Pomiary[i].To.IndexOf(".")<0 & Pomiary[i].To.IndexOf(":")<0)
 			{
-				PuntOdleglyNadrzedny=true;
+				PunktOdleglyNadrzedny=true;
 			}
 		} // robi się dopóki podpunkt nadrzędny jest znany
 	}
@@ -1263,9 +1263,9 @@ private void ZapiszDoZbioruPlt( string name )
 					// jeżeli ma podpunkty to leci na podpunkt, jak nie to idzie w bok
 
 					szukanyPunkt = Pomiary[nrPomiaru].To;
-					PuntOdleglyNadrzedny = false;
+					PunktOdleglyNadrzedny = false;
 		
-					while( PuntOdleglyNadrzedny == false )
+					while( PunktOdleglyNadrzedny == false )
 					{
 						nrPomiaru++;
 			
@@ -1285,7 +1285,7 @@ private void ZapiszDoZbioruPlt( string name )
 			
 						if( Pomiary[nrPomiaru].Domiar == false && Zrobione[nrPomiaru] == false && Pomiary[nrPomiaru].Wygas == false )
 						{
-							PuntOdleglyNadrzedny = true;
+							PunktOdleglyNadrzedny = true;
 						}
 					} // robi się dopóki podpunkt nadrzędny jest znany
 
@@ -1323,9 +1323,9 @@ private void ZapiszDoZbioruPlt( string name )
 
 				// jeżeli ma podpunkty to leci na podpunkt, jak nie to idzie w bok
 					szukanyPunkt = Pomiary[nrPomiaru].From;
-					PuntOdleglyNadrzedny = false;
+					PunktOdleglyNadrzedny = false;
 
-					while( PuntOdleglyNadrzedny == false )
+					while( PunktOdleglyNadrzedny == false )
 					{
 						nrPomiaru--;
 			
@@ -1347,7 +1347,7 @@ private void ZapiszDoZbioruPlt( string name )
 			
 						if( Pomiary[nrPomiaru].Domiar == false && Zrobione[nrPomiaru] == false && Pomiary[nrPomiaru].Wygas == false )
 						{
-							PuntOdleglyNadrzedny = true;
+							PunktOdleglyNadrzedny = true;
 						}
 					} // robi się dopóki podpunkt nadrzędny jest znany
 				} // while Odległy nie Bliższy

@@ -44,14 +44,14 @@ namespace CaveExplorer3
 
             List<tPomiar> pmrz = new List<tPomiar>();
             List<trPunktPomiarowy> pktp = new List<trPunktPomiarowy>();
-            bool EOfBl, SkipTab, EOfFi, wasIt, pkt3, pkt4;
+            bool Koniec, PomijajDomiary, KoniecBloku, wasIt, WspolnyPunkt, DodanoPunkt;
             bool wczytywanieGPS = false;
             string StrTab = Convert.ToString(Tab);
             tPomiar[] TPomiary;
             trPunktPomiarowy[] TPunkty;
             trPunktPomiarowy[] TBocznyRoz;
             int ibrzeg;
-            int index_ibrzeg;
+            int OstatniPunktCiagu;
             string WORD;
             string fname2 = UpString(fname);
 
@@ -99,7 +99,7 @@ namespace CaveExplorer3
                 MaxSizeDo = 0;
                 MaxSizeKomentarz = 0;
             }
-            SkipTab = false;
+            PomijajDomiary = false;
             nrBlokuTo = 0;
             PomocniczyPunkt.x = 0.0F;
             PomocniczyPunkt.y = 0.0F;
@@ -110,7 +110,7 @@ namespace CaveExplorer3
             PomocniczyPunkt.Domiar = false;
             PomocniczyPunkt.Wyliczony = false;
             FileUnit = 0;//(Meter);
-            pkt3 = false;
+            WspolnyPunkt = false;
             // By default the dataset position is the current position. It is overwritten only when
             // an appended file carries its own GPS line.
             tGPSPozycjaGeo PozycjaZGPS = AktualnaPozycja;
@@ -122,15 +122,15 @@ namespace CaveExplorer3
                 // line, then more comments. These reads assume each line exists, so a file that
                 // ends early gives a null string and throws here, before the try block.
                 s = myFile.ReadLine();// 1
-                int ilePuchKomentarzy = 0;
+                int ileKomentarzy = 0;
                 if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                     s=myFile.ReadLine();
-                    ilePuchKomentarzy++;
+                    ileKomentarzy++;
                 };
                 if (s == "") s = myFile.ReadLine();
                 if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                     s=myFile.ReadLine();
-                    ilePuchKomentarzy++;
+                    ileKomentarzy++;
                 };
                 WORD = UpString(s);
                 // An optional unit line. "METER"/"METR" selects meters and "FEET" selects feet.
@@ -142,12 +142,12 @@ namespace CaveExplorer3
                     s = myFile.ReadLine();//wiersz unit
                     if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                         s=myFile.ReadLine();
-                        ilePuchKomentarzy++;
+                        ileKomentarzy++;
                     };
                     if (s == "") s = myFile.ReadLine();
                     if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                         s=myFile.ReadLine();
-                        ilePuchKomentarzy++;
+                        ileKomentarzy++;
                     };
                     WORD = UpString(s);
                     HaveUnit = true;
@@ -161,13 +161,13 @@ namespace CaveExplorer3
                         if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
                                 s = myFile.ReadLine();
-                                ilePuchKomentarzy++;
+                                ileKomentarzy++;
                             };
                         if (s == "") s = myFile.ReadLine();
                         if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
                                 s = myFile.ReadLine();
-                                ilePuchKomentarzy++;
+                                ileKomentarzy++;
                             };
                         WORD = UpString(s);
                         HaveUnit = true;
@@ -188,7 +188,7 @@ namespace CaveExplorer3
                     {
                         PozycjaZbioru = PodstawPosDoPosGeo(poz); AktualnaPozycja = PozycjaZbioru;
                         ZbiorPosiadaPozycjeGPS = true;
-                        labelSuorceValue.Text = strZrodloPozycjiFile;
+                        labelSourceValue.Text = strZrodloPozycjiFile;
                     }
                     else
                     {
@@ -199,13 +199,13 @@ namespace CaveExplorer3
                     if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             s = myFile.ReadLine();
-                            ilePuchKomentarzy++;
+                            ileKomentarzy++;
                         }
                     if (s == "") s = myFile.ReadLine();
                     if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
                             s = myFile.ReadLine();
-                            ilePuchKomentarzy++;
+                            ileKomentarzy++;
                         }
                 }
                 // Count the data lines (nrBlokuTo) so the second pass knows how many shots to
@@ -214,7 +214,7 @@ namespace CaveExplorer3
                 while (!myFile.EndOfStream)//zliczanie ilości pomiarów
                 {
                     s = myFile.ReadLine();
-                    if ((s != "") & (s != null)) if (s[0] == ';') ilePuchKomentarzy++;
+                    if ((s != "") & (s != null)) if (s[0] == ';') ileKomentarzy++;
                     if (s == "") s = myFile.ReadLine();
                     if ((s != "") & (s != null)) if (s[0] != ';') nrBlokuTo++;
                 }
@@ -222,24 +222,24 @@ namespace CaveExplorer3
                 // DodajKomentarz under their 0-based line index, so they can be written back in
                 // place.
                 myFile.Close();
-                int IndexGdziePRzerwano=0;
+                int IndexGdziePrzerwano=0;
                 myFile = new StreamReader(fname);
                 if (HaveUnit)
                 {
                     s = myFile.ReadLine();
-                    IndexGdziePRzerwano++;
+                    IndexGdziePrzerwano++;
                     if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
-                            DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                            DodajKomentarz(IndexGdziePrzerwano - 1, s);
                             s = myFile.ReadLine();
-                            IndexGdziePRzerwano++;
+                            IndexGdziePrzerwano++;
                         };
                     if (s == "") s = myFile.ReadLine();
                     if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
-                            DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                            DodajKomentarz(IndexGdziePrzerwano - 1, s);
                             s = myFile.ReadLine();
-                            IndexGdziePRzerwano++;
+                            IndexGdziePrzerwano++;
                         };
                 }
                 // The GPS line is skipped only if this file has one, as in the first pass. In
@@ -248,30 +248,30 @@ namespace CaveExplorer3
                 if ((!Dodawanie & ZbiorPosiadaPozycjeGPS) | wczytywanieGPS)
                 {
                     s = myFile.ReadLine();
-                    IndexGdziePRzerwano++;
+                    IndexGdziePrzerwano++;
                     if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
-                            DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                            DodajKomentarz(IndexGdziePrzerwano - 1, s);
                             s = myFile.ReadLine();
-                            IndexGdziePRzerwano++;
+                            IndexGdziePrzerwano++;
                         };
                     if (s == "") s = myFile.ReadLine();
                     if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                         {
-                            DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                            DodajKomentarz(IndexGdziePrzerwano - 1, s);
                             s = myFile.ReadLine();
-                            IndexGdziePRzerwano++;
+                            IndexGdziePrzerwano++;
                         };
                 }
                 // Skip the column header line ("from to distance azimuth ...").
                 s = myFile.ReadLine();
-                IndexGdziePRzerwano++;
+                IndexGdziePrzerwano++;
                 if (s == "") s = myFile.ReadLine();
                 if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                     {
-                        DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                        DodajKomentarz(IndexGdziePrzerwano - 1, s);
                         s = myFile.ReadLine();
-                        IndexGdziePRzerwano++;
+                        IndexGdziePrzerwano++;
                     };
                 //pierwsza linia
                 try
@@ -283,19 +283,19 @@ namespace CaveExplorer3
                     for (nrBlokuFrom = 0; nrBlokuFrom < nrBlokuTo; nrBlokuFrom++)
                     {
                         s = myFile.ReadLine();
-                        IndexGdziePRzerwano++;
+                        IndexGdziePrzerwano++;
                         if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
-                                DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                                DodajKomentarz(IndexGdziePrzerwano - 1, s);
                                 s = myFile.ReadLine();
-                                IndexGdziePRzerwano++;
+                                IndexGdziePrzerwano++;
                             };
                         if (s == "") s = myFile.ReadLine();
                         if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
-                                DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                                DodajKomentarz(IndexGdziePrzerwano - 1, s);
                                 s = myFile.ReadLine();
-                                IndexGdziePRzerwano++;
+                                IndexGdziePrzerwano++;
                             };
                         dr = dt.NewRow();
                         Element = dajElement(s, 0);
@@ -404,12 +404,12 @@ namespace CaveExplorer3
                     while (!myFile.EndOfStream)
                     {
                         s = myFile.ReadLine();
-                        IndexGdziePRzerwano++;
+                        IndexGdziePrzerwano++;
                         while (s.Length > 0 && s[0] == ';')
                         {
                             if (s[0] == ';')
                             {
-                                DodajKomentarz(IndexGdziePRzerwano - 1, s);
+                                DodajKomentarz(IndexGdziePrzerwano - 1, s);
                                 if (!myFile.EndOfStream)
                                 {
                                     s = myFile.ReadLine();
@@ -418,7 +418,7 @@ namespace CaveExplorer3
                                 {
                                     s = "";
                                 }
-                                IndexGdziePRzerwano++;
+                                IndexGdziePrzerwano++;
                             }
                         }
                     }
@@ -436,20 +436,20 @@ namespace CaveExplorer3
             {
                 TypPliku = 1;
                 BylWczytanyPlikDat = true;
-                // SkipTab stays true for DAT, so the splay (Domiar) flags are not derived from
+                // PomijajDomiary stays true for DAT, so the splay (Domiar) flags are not derived from
                 // SeparatorDomiaru for these shots. They keep Domiar = false.
-                EOfBl = false; SkipTab = true;
+                Koniec = false; PomijajDomiary = true;
                 Pomiar.Domiar = false;
                 Pomiar.Wygas = false;
                 Pomiar.Komentarz = "";
                 s = myFile.ReadLine();
-                while (!EOfBl)
+                while (!Koniec)
                 {
                     for (ii = 0; ii < 8; ii++)
                         s = myFile.ReadLine();
-                    EOfFi = false;
+                    KoniecBloku = false;
 
-                    while (!EOfFi)
+                    while (!KoniecBloku)
                     {
                         try
                         {
@@ -535,25 +535,25 @@ namespace CaveExplorer3
                             }
                             else
                             {
-                                EOfFi = true;
+                                KoniecBloku = true;
                             }
                         }
                         catch
                         {
                             MessageBox.Show(strNieWlasciwaPostacDanych);
                             myFile.Close();
-                            EOfBl = true;
+                            Koniec = true;
                             break;
                         }
                     }
-                    if (EOfBl)
+                    if (Koniec)
                         break;
                     s = myFile.ReadLine();
                     // A block is followed by one line, and ZnakKoncaZbioru there, or end of file,
                     // ends the whole dataset.
                     if (s == null || (s.IndexOf(ZnakKoncaZbioru, 0) >= 0) | (myFile.EndOfStream))
                     {
-                        EOfBl = true;
+                        Koniec = true;
                     }
                 }
                 myFile.Close();
@@ -571,7 +571,7 @@ namespace CaveExplorer3
                     int ToIndex = PunktOnumerze(pmrz[i].To);
                     if ((FromIndex >= 0 & FromIndex < nrindexu) | (ToIndex >= 0 & ToIndex < nrindexu))
                     {
-                        pkt3=true;
+                        WspolnyPunkt=true;
                         break;
                     }
                 }
@@ -579,7 +579,7 @@ namespace CaveExplorer3
             // No shared station but both datasets carry GPS: add a hidden link shot from the first
             // old station to the first new station. The shot is built from the two positions, and
             // assumes Pomiary and pmrz are not empty.
-            if (Dodawanie & ZbiorPosiadaPozycjeGPS & wczytywanieGPS & !pkt3)
+            if (Dodawanie & ZbiorPosiadaPozycjeGPS & wczytywanieGPS & !WspolnyPunkt)
             {
                 Pomiar.From = Pomiary[0].From;
                 Pomiar.To = pmrz[0].From;
@@ -590,20 +590,20 @@ namespace CaveExplorer3
                 Pomiar.Domiar = false;
                 Pomiar.Wygas = true;
                 Pomiar.Komentarz = "#|PCL#";
-                GeoFramework.Position3D PPP=new GeoFramework.Position3D(PozycjaZbioru.P.Latitude,PozycjaZbioru.P.Longitude,PozycjaZbioru.D);
-                GeoFramework.Position3D PPP2=new GeoFramework.Position3D(PozycjaZGPS.P.Latitude,PozycjaZGPS.P.Longitude,PozycjaZGPS.D);
+                GeoFramework.Position3D PozycjaZbioru3D=new GeoFramework.Position3D(PozycjaZbioru.P.Latitude,PozycjaZbioru.P.Longitude,PozycjaZbioru.D);
+                GeoFramework.Position3D PozycjaZGPS3D=new GeoFramework.Position3D(PozycjaZGPS.P.Latitude,PozycjaZGPS.P.Longitude,PozycjaZGPS.D);
                 // Straight-line distance from the difference of WGS84 Earth-centred XYZ
                 // coordinates, for example dx 3, dy 4, dz 0 gives 5 m. The bearing is taken on the
                 // ellipsoid from the old position to the new one.
-                GeoFramework.CartesianPoint CPoint1 = PPP.ToCartesianPoint(Ellipsoid.Wgs1984);
-                GeoFramework.CartesianPoint CPoint2 = PPP2.ToCartesianPoint(Ellipsoid.Wgs1984);
+                GeoFramework.CartesianPoint CPoint1 = PozycjaZbioru3D.ToCartesianPoint(Ellipsoid.Wgs1984);
+                GeoFramework.CartesianPoint CPoint2 = PozycjaZGPS3D.ToCartesianPoint(Ellipsoid.Wgs1984);
                 float XX, YY, ZZ, Downw;
                 XX = Convert.ToSingle(CPoint1.X.ToMeters().Value - CPoint2.X.ToMeters().Value);
                 YY = Convert.ToSingle(CPoint1.Y.ToMeters().Value - CPoint2.Y.ToMeters().Value);
                 ZZ = Convert.ToSingle(CPoint1.Z.ToMeters().Value - CPoint2.Z.ToMeters().Value);
                 Pomiar.Odleglosc = MetryToUnits(Convert.ToSingle(Math.Sqrt(XX * XX + YY * YY + ZZ * ZZ)));
-                Pomiar.Azymut = Convert.ToSingle(PPP.BearingTo(PozycjaZGPS.P).DecimalDegrees);
-                Downw = MetryToUnits(Convert.ToSingle(PPP2.Altitude.ToMeters().Value - PPP.Altitude.ToMeters().Value));
+                Pomiar.Azymut = Convert.ToSingle(PozycjaZbioru3D.BearingTo(PozycjaZGPS.P).DecimalDegrees);
+                Downw = MetryToUnits(Convert.ToSingle(PozycjaZGPS3D.Altitude.ToMeters().Value - PozycjaZbioru3D.Altitude.ToMeters().Value));
                 // The inclination comes from the height difference over the slant distance,
                 // asin(dh/d) in degrees, for example 5 m up over 10 m gives 30. Both values are in
                 // display units, so the ratio holds. A zero distance gives NaN.
@@ -686,7 +686,7 @@ namespace CaveExplorer3
             // For TXT only, a shot whose To name contains SeparatorDomiaru is a splay (Domiar).
             // The guard keeps ibrzeg + nrBlokuTo inside Pomiary, which the GPS link shot can
             // lengthen.
-            if ((Pomiary.Length > 0) && (!SkipTab))
+            if ((Pomiary.Length > 0) && (!PomijajDomiary))
             {
                 if (Pomiary.Length > ibrzeg + nrBlokuTo - 1)
                 {
@@ -718,34 +718,34 @@ namespace CaveExplorer3
 
             // Prefiks collects the leading characters common to every From and To name. It ends at
             // the first differing character or at the shortest name.
-            EOfBl = false;
+            Koniec = false;
             nrindexu = 0;
             Prefiks = "";
-            while (!EOfBl && Pomiary.Length > 0)//szukanie prefiksu
+            while (!Koniec && Pomiary.Length > 0)//szukanie prefiksu
             {
                 for (ii = 0; ii < Pomiary.Length; ii++)
                 {
                     if (nrindexu >= Pomiary[0].From.Length || nrindexu >= Pomiary[ii].From.Length || nrindexu >= Pomiary[ii].To.Length
-                        || (Pomiary[0].From[nrindexu] != Pomiary[ii].From[nrindexu]) | (Pomiary[0].From[nrindexu] != Pomiary[ii].To[nrindexu])) EOfBl = true;
+                        || (Pomiary[0].From[nrindexu] != Pomiary[ii].From[nrindexu]) | (Pomiary[0].From[nrindexu] != Pomiary[ii].To[nrindexu])) Koniec = true;
                 }
-                if (!EOfBl) Prefiks = Prefiks + Pomiary[0].From[nrindexu++];
+                if (!Koniec) Prefiks = Prefiks + Pomiary[0].From[nrindexu++];
             }
 
-            index_ibrzeg = 0;
+            OstatniPunktCiagu = 0;
             BiegR = 0;
-            // Coordinate propagation repeats until a full round computes no new point (pkt4
+            // Coordinate propagation repeats until a full round computes no new point (DodanoPunkt
             // false). Each round runs a forward pass over shots whose From is known, then a
             // backward pass over shots whose To is known.
             if (Pomiary.Length > 0)
             {
-                pkt4 = true;
+                DodanoPunkt = true;
                 n = -1;
-                while (pkt4)
+                while (DodanoPunkt)
                 {
                     ii = ibrzeg;
-                    pkt4 = false;
-                    EOfBl = false;
-                    while (!EOfBl)
+                    DodanoPunkt = false;
+                    Koniec = false;
+                    while (!Koniec)
                     {
                         nrindexu = PunktOnumerze(Pomiary[ii].From);
                         if ((nrindexu >= 0) && (Punkty[nrindexu].Wyliczony))
@@ -773,12 +773,12 @@ namespace CaveExplorer3
 
                                 Punkty[n].Domiar = Pomiary[ii].Domiar;
                                 Punkty[n].Wyliczony = true;
-                                pkt4 = true;
+                                DodanoPunkt = true;
                                 // The last main (non-splay) shot reached is remembered in
-                                // index_ibrzeg and BiegR.
+                                // OstatniPunktCiagu and BiegR.
                                 if (!Punkty[n].Domiar)
                                 {
-                                    index_ibrzeg = n;
+                                    OstatniPunktCiagu = n;
                                     BiegR = ii;
                                 }
                                 // A splay is placed in the profile by its azimuth relative to the
@@ -801,12 +801,12 @@ namespace CaveExplorer3
                         ii++;
                         if (ii >= Pomiary.Length)
                         {
-                            EOfBl = true;
+                            Koniec = true;
                         }
                     }
                     ii = Pomiary.Length - 1;
-                    EOfBl = false;
-                    while (!EOfBl)
+                    Koniec = false;
+                    while (!Koniec)
                     {
                         nrindexu = PunktOnumerze(Pomiary[ii].To);
                         if ((nrindexu >= 0) && (Punkty[nrindexu].Wyliczony))
@@ -831,45 +831,45 @@ namespace CaveExplorer3
 
                                 Punkty[n].Domiar = Pomiary[ii].Domiar;
                                 Punkty[n].Wyliczony = true;
-                                pkt4 = true;
+                                DodanoPunkt = true;
                             }
                         }
                         ii--;
                         if (ii < ibrzeg)
                         {
-                            EOfBl = true;
+                            Koniec = true;
                         }
                     }
                     // If no point was added this round, a station still unreached is copied from
                     // the last non-splay station found, so disconnected pieces still get drawn and
-                    // the loop goes on. index_ibrzeg is -1 until such a station is seen.
-                    index_ibrzeg = -1;
+                    // the loop goes on. OstatniPunktCiagu is -1 until such a station is seen.
+                    OstatniPunktCiagu = -1;
                     for (ii = 0; ii < Pomiary.Length; ii++)
                     {
-                        if (pkt4) break;
+                        if (DodanoPunkt) break;
                         nrindexu = PunktOnumerze(Pomiary[ii].From);
                         if ((nrindexu >= 0) && (!Punkty[nrindexu].Wyliczony))
                         {
-                            Punkty[nrindexu].x = Punkty[index_ibrzeg].x;
-                            Punkty[nrindexu].y = Punkty[index_ibrzeg].y;
-                            Punkty[nrindexu].z = Punkty[index_ibrzeg].z;
-                            Punkty[nrindexu].ScrX = Punkty[index_ibrzeg].ScrX;
-                            Punkty[nrindexu].ScrY = Punkty[index_ibrzeg].ScrY;
-                            Punkty[nrindexu].Wyliczony = Punkty[index_ibrzeg].Wyliczony;
-                            BocznyRoz[nrindexu].x = BocznyRoz[index_ibrzeg].x;
-                            BocznyRoz[nrindexu].y = BocznyRoz[index_ibrzeg].y;
-                            BocznyRoz[nrindexu].z = BocznyRoz[index_ibrzeg].z;
-                            BocznyRoz[nrindexu].Wyliczony = BocznyRoz[index_ibrzeg].Wyliczony;
-                            BocznyRoz[nrindexu].ScrX = BocznyRoz[index_ibrzeg].ScrX;
-                            BocznyRoz[nrindexu].ScrY = BocznyRoz[index_ibrzeg].ScrY;
+                            Punkty[nrindexu].x = Punkty[OstatniPunktCiagu].x;
+                            Punkty[nrindexu].y = Punkty[OstatniPunktCiagu].y;
+                            Punkty[nrindexu].z = Punkty[OstatniPunktCiagu].z;
+                            Punkty[nrindexu].ScrX = Punkty[OstatniPunktCiagu].ScrX;
+                            Punkty[nrindexu].ScrY = Punkty[OstatniPunktCiagu].ScrY;
+                            Punkty[nrindexu].Wyliczony = Punkty[OstatniPunktCiagu].Wyliczony;
+                            BocznyRoz[nrindexu].x = BocznyRoz[OstatniPunktCiagu].x;
+                            BocznyRoz[nrindexu].y = BocznyRoz[OstatniPunktCiagu].y;
+                            BocznyRoz[nrindexu].z = BocznyRoz[OstatniPunktCiagu].z;
+                            BocznyRoz[nrindexu].Wyliczony = BocznyRoz[OstatniPunktCiagu].Wyliczony;
+                            BocznyRoz[nrindexu].ScrX = BocznyRoz[OstatniPunktCiagu].ScrX;
+                            BocznyRoz[nrindexu].ScrY = BocznyRoz[OstatniPunktCiagu].ScrY;
 
-                            pkt4 = true;
+                            DodanoPunkt = true;
                             ii = 0;
                         }
                         nrindexu = PunktOnumerze(Pomiary[ii].To);
                         if ((nrindexu >= 0) && (!Punkty[nrindexu].Domiar))
                         {
-                            index_ibrzeg = nrindexu;
+                            OstatniPunktCiagu = nrindexu;
                         }
                     }
                 }

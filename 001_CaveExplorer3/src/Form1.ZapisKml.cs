@@ -75,7 +75,7 @@ namespace CaveExplorer3
 		// pozycji wyjsciowej do pliku KML
 		private void ZapiszDoZbioruKml(string name)
 		{
-			// Pgeo is indexed by point number from PunktOnumerze, while ListaUstawien is indexed
+			// Pgeo is indexed by point number from PunktOnumerze, while PomiarJuzBylKml is indexed
 			// by shot. A shot is written at most once, and a point keeps the last position
 			// computed for it.
 			int i;
@@ -95,7 +95,7 @@ namespace CaveExplorer3
 			// tablica pozycji wierzcholkowych w formacie geodetycznym
 			tGPSPozycjaGeo[] Pgeo = new tGPSPozycjaGeo[Punkty.Length];
 			// czy dany pomiar zostal juz wypisany
-			bool[] ListaUstawien = new bool[Pomiary.Length];
+			bool[] PomiarJuzBylKml = new bool[Pomiary.Length];
 
 			// najpierw wypisujemy szlify glowne
 
@@ -170,7 +170,7 @@ namespace CaveExplorer3
 					{
 						Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Feet);
 					}
-					ListaUstawien[i] = true;
+					PomiarJuzBylKml[i] = true;
 					// szukam nastepnego pomiaru
 					temp = Pomiary[i].To;
 					oknp = false;
@@ -209,7 +209,7 @@ namespace CaveExplorer3
 				i = 0;
 				while (i < Pomiary.Length)
 				{
-					if (!ListaUstawien[i] & (Pomiary[i].Domiar == false & Pomiary[i].Wygas == false))
+					if (!PomiarJuzBylKml[i] & (Pomiary[i].Domiar == false & Pomiary[i].Wygas == false))
 					{
 						b = PunktOnumerze((Pomiary[i].From));
 						// A branch whose starting station has not been placed yet is left for the
@@ -234,7 +234,7 @@ namespace CaveExplorer3
                         // do pliku jej wspolrzedne
                         plik.WriteLine(GPSPozycjaGeoToStringKml(p));
                         // musi odczytac ten pomiar
-                        ListaUstawien[c] = true;
+                        PomiarJuzBylKml[c] = true;
                         Zakoncz = false;
 
                         while (!Zakoncz)
@@ -254,7 +254,7 @@ namespace CaveExplorer3
                                 Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Feet);
                             }
 
-                            ListaUstawien[c] = true;
+                            PomiarJuzBylKml[c] = true;
                             temp = Pomiary[c].To;
                             oknp = false;
 
@@ -271,7 +271,7 @@ namespace CaveExplorer3
                                     c = PomiarZnumeremFrom(temp, c);
                                     if (c >= 0)
                                     {
-                                        if (!Pomiary[c].Domiar & !ListaUstawien[c] & !Pomiary[c].Wygas)
+                                        if (!Pomiary[c].Domiar & !PomiarJuzBylKml[c] & !Pomiary[c].Wygas)
                                         {
                                             oknp = true;
                                         }
@@ -297,7 +297,7 @@ namespace CaveExplorer3
 				i = Pomiary.Length - 1;
 				while (i >= 0)
 				{
-					if (!ListaUstawien[i] & (Pomiary[i].Domiar == false & Pomiary[i].Wygas == false))
+					if (!PomiarJuzBylKml[i] & (Pomiary[i].Domiar == false & Pomiary[i].Wygas == false))
 					{
 						b = PunktOnumerze(Pomiary[i].To);
 						if (Pgeo[b].P != null)
@@ -318,7 +318,7 @@ namespace CaveExplorer3
                         // do pliku jej wspolrzedne
                         plik.WriteLine(GPSPozycjaGeoToStringKml(p));
                         // musi odczytac ten pomiar
-                        ListaUstawien[c] = true;
+                        PomiarJuzBylKml[c] = true;
                         Zakoncz = false;
                         while (!Zakoncz)
                         {
@@ -337,7 +337,7 @@ namespace CaveExplorer3
                                 Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Feet);
                             }
 
-                            ListaUstawien[c] = true;
+                            PomiarJuzBylKml[c] = true;
                             temp2 = Pomiary[c].From;
                             oknp = false;
 
@@ -357,7 +357,7 @@ namespace CaveExplorer3
                                     c = PomiarZnumeremTo(temp2, c);
                                     if (c >= 0)
                                     {
-                                        if (!Pomiary[c].Domiar & !ListaUstawien[c] & !Pomiary[c].Wygas)
+                                        if (!Pomiary[c].Domiar & !PomiarJuzBylKml[c] & !Pomiary[c].Wygas)
                                         {
                                             oknp = true;
                                         }

@@ -174,17 +174,17 @@ namespace CaveExplorer3
 		/// </summary>
 		private void LoadKonfig()
 		{
-			StreamReader samplefile=null;
+			StreamReader sr=null;
 			try {
 				SelUnit=0;
-				samplefile=new StreamReader(KonfigName);
-				PortKrecika=samplefile.ReadLine();
-				SelUnit=System.Convert.ToInt32(samplefile.ReadLine());
-				CountryFileName=samplefile.ReadLine();
-				samplefile.Close();
+				sr=new StreamReader(KonfigName);
+				PortKrecika=sr.ReadLine();
+				SelUnit=System.Convert.ToInt32(sr.ReadLine());
+				CountryFileName=sr.ReadLine();
+				sr.Close();
 			}
 			catch {
-				if (samplefile!=null) samplefile.Close();
+				if (sr!=null) sr.Close();
 				SaveKonfig();
 			} // open
 		}
@@ -262,17 +262,17 @@ namespace CaveExplorer3
 		    */
 			
 			int i, IloscPodzialow, nrOd,nrDo;
-			System.Drawing.Point PkodIekran, PdoIekran;
+			System.Drawing.Point PunktOdEkran, PunktDoEkran;
 			float NOD, DX, DY, DistNaEkranie, DistPMdoSPun;
 			
-			PkodIekran=new System.Drawing.Point();
-			PdoIekran=new System.Drawing.Point();
+			PunktOdEkran=new System.Drawing.Point();
+			PunktDoEkran=new System.Drawing.Point();
 			System.Drawing.Point pomEkran=new System.Drawing.Point();
 			
-			PkodIekran.X=0;
-			PkodIekran.Y=0;
-			PdoIekran.X=0;
-			PdoIekran.Y=0;
+			PunktOdEkran.X=0;
+			PunktOdEkran.Y=0;
+			PunktDoEkran.X=0;
+			PunktDoEkran.Y=0;
 			
 			// Each view adds its own pan offsets to the cached screen coordinates. View 2 pans
 			// with y and z, view 3 with x and z, and view 4 takes its horizontal offset from
@@ -285,82 +285,82 @@ namespace CaveExplorer3
 				// measured as if it started or ended at the screen origin.
 				if (nrOd >=0)
 				{
-					PkodIekran.X=Punkty[nrOd].ScrX+ZoomPos.x;
-					PkodIekran.Y=Punkty[nrOd].ScrY+ZoomPos.y;
+					PunktOdEkran.X=Punkty[nrOd].ScrX+ZoomPos.x;
+					PunktOdEkran.Y=Punkty[nrOd].ScrY+ZoomPos.y;
 				}
 				nrDo=PunktOnumerze(Pomiary[nr].To);
 				if (nrDo>=0)
 				{
-					PdoIekran.X=Punkty[nrDo].ScrX+ZoomPos.x;
-					PdoIekran.Y=Punkty[nrDo].ScrY+ZoomPos.y;
+					PunktDoEkran.X=Punkty[nrDo].ScrX+ZoomPos.x;
+					PunktDoEkran.Y=Punkty[nrDo].ScrY+ZoomPos.y;
 				}
 				break;
 			case 2:
 				nrOd=PunktOnumerze(Pomiary[nr].From);
 				if (nrOd >=0)
 				{
-					PkodIekran.X=Punkty[nrOd].ScrX+ZoomPos.y;
-					PkodIekran.Y=Punkty[nrOd].ScrY+ZoomPos.z;
+					PunktOdEkran.X=Punkty[nrOd].ScrX+ZoomPos.y;
+					PunktOdEkran.Y=Punkty[nrOd].ScrY+ZoomPos.z;
 				}
 				nrDo=PunktOnumerze(Pomiary[nr].To);
 				if (nrDo>=0)
 				{
-					PdoIekran.X=Punkty[nrDo].ScrX+ZoomPos.y;
-					PdoIekran.Y=Punkty[nrDo].ScrY+ZoomPos.z;
+					PunktDoEkran.X=Punkty[nrDo].ScrX+ZoomPos.y;
+					PunktDoEkran.Y=Punkty[nrDo].ScrY+ZoomPos.z;
 				}
 				break;
 			case 3:
 				nrOd=PunktOnumerze(Pomiary[nr].From);
 				if (nrOd >=0)
 				{
-					PkodIekran.X=Punkty[nrOd].ScrX+ZoomPos.x;
-					PkodIekran.Y=Punkty[nrOd].ScrY+ZoomPos.z;
+					PunktOdEkran.X=Punkty[nrOd].ScrX+ZoomPos.x;
+					PunktOdEkran.Y=Punkty[nrOd].ScrY+ZoomPos.z;
 				}
 				nrDo=PunktOnumerze(Pomiary[nr].To);
 				if (nrDo>=0)
 				{
-					PdoIekran.X=Punkty[nrDo].ScrX+ZoomPos.x;
-					PdoIekran.Y=Punkty[nrDo].ScrY+ZoomPos.z;
+					PunktDoEkran.X=Punkty[nrDo].ScrX+ZoomPos.x;
+					PunktDoEkran.Y=Punkty[nrDo].ScrY+ZoomPos.z;
 				}
 				break;
 			case 4:
 				nrOd=PunktOnumerze(Pomiary[nr].From);
 				if (nrOd >=0)
 				{
-					PkodIekran.X=BocznyRoz[nrOd].ScrX+ZoomPosBR.x;
-					PkodIekran.Y=BocznyRoz[nrOd].ScrY+ZoomPos.z;
+					PunktOdEkran.X=BocznyRoz[nrOd].ScrX+ZoomPosBR.x;
+					PunktOdEkran.Y=BocznyRoz[nrOd].ScrY+ZoomPos.z;
 				}
 				nrDo=PunktOnumerze(Pomiary[nr].To);
 				if (nrDo>=0)
 				{
-					PdoIekran.X=BocznyRoz[nrDo].ScrX+ZoomPosBR.x;
-					PdoIekran.Y=BocznyRoz[nrDo].ScrY+ZoomPos.z;
+					PunktDoEkran.X=BocznyRoz[nrDo].ScrX+ZoomPosBR.x;
+					PunktDoEkran.Y=BocznyRoz[nrDo].ScrY+ZoomPos.z;
 				}
 				break;
 			}
 			
-			DX=PdoIekran.X-PkodIekran.X;
-			DY=PdoIekran.Y-PkodIekran.Y;
+			DX=PunktDoEkran.X-PunktOdEkran.X;
+			DY=PunktDoEkran.Y-PunktOdEkran.Y;
 			
-			DistNaEkranie=Dystans2D(PkodIekran,PdoIekran);
+			DistNaEkranie=Dystans2D(PunktOdEkran,PunktDoEkran);
 			// The leg is sampled about every 4 pixels. For example, a 40 px leg gives 10 divisions
 			// and 11 sample points.
 			IloscPodzialow=System.Convert.ToInt32(DistNaEkranie/4);
 			DistPMdoSPun=float.MaxValue;
 			
-			tDystans Dstans;
+			tDystans Dystans;
 			
-			Dstans.DoPoczatku=float.MaxValue;
-			Dstans.DoKonca=float.MaxValue;
-			Dstans.DoSrodka=float.MaxValue;
+			Dystans.DoPoczatku=float.MaxValue;
+			Dystans.DoKonca=float.MaxValue;
+			Dystans.DoSrodka=float.MaxValue;
 			
 			// jesli zbyt krotki odcinek > 16 pikseli. (sqrt(16))=4
 			if ( IloscPodzialow > 1 )
 			{
 				for (i=0; i<=IloscPodzialow; i++)
 				{
-					pomEkran.X=System.Convert.ToInt32(PkodIekran.X+i*DX/IloscPodzialow);
-					pomEkran.Y=System.Convert.ToInt32(PkodIekran.Y+i*DY/IloscPodzialow);
+					pomEkran.X=System.Convert.ToInt32(PunktOdEkran.X+i*DX/IloscPodzialow);
+					pomEkran.Y=System.Convert.ToInt32(PunktOdEkran.Y+i*DY/IloscPodzialow);
 					NOD=Dystans2DUproszczony(pomEkran,pm);
 					
 					if (NOD<DistPMdoSPun)
@@ -369,11 +369,11 @@ namespace CaveExplorer3
 			} // if
 			
 			
-			Dstans.DoSrodka=DistPMdoSPun;
-			Dstans.DoKonca=Dystans2DUproszczony(PdoIekran,pm);
-			Dstans.DoPoczatku=Dystans2DUproszczony(PkodIekran,pm);
+			Dystans.DoSrodka=DistPMdoSPun;
+			Dystans.DoKonca=Dystans2DUproszczony(PunktDoEkran,pm);
+			Dystans.DoPoczatku=Dystans2DUproszczony(PunktOdEkran,pm);
 			
-			return Dstans;
+			return Dystans;
 		}
 		
 		/// <summary>
@@ -495,7 +495,7 @@ namespace CaveExplorer3
 		/// Centres the drawing on the station or leg picked in the grid. Only the table view (Widok
 		/// 0) reads the grid cell. Other views reuse the current selection.
 		/// </summary>
-		private void listBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void dataGrid1_CurrentCellChanged(object sender, System.EventArgs e)
 		{
 			int ZoomToItem, i, k;
 			DataGridCell D=this.dataGrid1.CurrentCell;
@@ -852,7 +852,7 @@ namespace CaveExplorer3
 		private void buttoninfo_Click(object sender, System.EventArgs e)
 		{
 			NumberFormatInfo A = new CultureInfo("en-US",false).NumberFormat;
-			trPunktPomiarowy outPunkty;
+			trPunktPomiarowy punkt;
 			float DyStans=0;
 			string text,text0="";
 			if (Selected >=0)
@@ -878,10 +878,10 @@ namespace CaveExplorer3
 					}
 				}
 				A.NumberDecimalDigits=1;A.NumberDecimalSeparator=".";
-				if (SelectMode==SelectPomiar) outPunkty=Punkty[PunktOnumerze(Pomiary[Selected].To)];
-				else outPunkty=Punkty[Selected];
+				if (SelectMode==SelectPomiar) punkt=Punkty[PunktOnumerze(Pomiary[Selected].To)];
+				else punkt=Punkty[Selected];
 				
-				text=strPunkt+outPunkty.nrPunktu;
+				text=strPunkt+punkt.nrPunktu;
 				text=text+LF;
 				text=text+strOdlegloscOd;
 				text=text+text0;
@@ -890,7 +890,7 @@ namespace CaveExplorer3
 				text=text+LF;
 				
 				text=text+strGlebokosc;
-				text=text+outPunkty.z.ToString("F",A);
+				text=text+punkt.z.ToString("F",A);
 				text=text+LF;
 				MessageBox.Show(text);
 				

@@ -256,11 +256,11 @@ namespace CaveExplorer3
         /// </summary>
         private void SaveKonfig()
         {
-            System.IO.StreamWriter sr = System.IO.File.CreateText(KonfigName);
-            sr.WriteLine(PortKrecika);
-            sr.WriteLine(Convert.ToString(SelUnit));
-            sr.WriteLine(CountryFileName);
-            sr.Close();
+            System.IO.StreamWriter sw = System.IO.File.CreateText(KonfigName);
+            sw.WriteLine(PortKrecika);
+            sw.WriteLine(Convert.ToString(SelUnit));
+            sw.WriteLine(CountryFileName);
+            sw.Close();
         }
 
         /// <summary>
@@ -474,44 +474,44 @@ namespace CaveExplorer3
             skala *= Zoom;
 
             int j = 0;
-            int jp = 0;
-            int j_odcinek = 0;
-            float d = float.MaxValue;
+            int najNrPunktu = 0;
+            int najNrPomiaru = 0;
+            float najDoPomiaru = float.MaxValue;
             tDystans dystans;
-            float d_odcinek = float.MaxValue;
+            float najDoPunktu = float.MaxValue;
             // Before any survey is open a tap finds nothing.
             if (Pomiary == null) return -1;
             for (j = 0; j < Pomiary.Length; j++)
             {
                 dystans = DystansDoOdcinkaM(j, p);
-                if (dystans.DoSrodka < d)
+                if (dystans.DoSrodka < najDoPomiaru)
                 {
-                    d = dystans.DoSrodka;
-                    j_odcinek = j;
+                    najDoPomiaru = dystans.DoSrodka;
+                    najNrPomiaru = j;
                 }
                 // The nearer end of each shot competes for the station pick. An end tied with the
                 // other end is never chosen.
-                if ((dystans.DoKonca < d_odcinek) && (dystans.DoKonca < dystans.DoPoczatku))
+                if ((dystans.DoKonca < najDoPunktu) && (dystans.DoKonca < dystans.DoPoczatku))
                 {
-                    d_odcinek = dystans.DoKonca;
-                    jp = PunktOnumerze(Pomiary[j].To);
+                    najDoPunktu = dystans.DoKonca;
+                    najNrPunktu = PunktOnumerze(Pomiary[j].To);
                 }
-                if ((dystans.DoPoczatku < d_odcinek) && (dystans.DoPoczatku < dystans.DoKonca))
+                if ((dystans.DoPoczatku < najDoPunktu) && (dystans.DoPoczatku < dystans.DoKonca))
                 {
-                    d_odcinek = dystans.DoPoczatku;
-                    jp = PunktOnumerze(Pomiary[j].From);
+                    najDoPunktu = dystans.DoPoczatku;
+                    najNrPunktu = PunktOnumerze(Pomiary[j].From);
                 }
             }
             // 64 is a squared distance, so a station or line counts as hit within 8 pixels.
-            if (d_odcinek < 64f)// Punkt najblizej
+            if (najDoPunktu < 64f)// Punkt najblizej
             {
                 SelectMode = SelectPunkt;
-                return jp;
+                return najNrPunktu;
             }
-            if (d < 64f) // linia najblizej
+            if (najDoPomiaru < 64f) // linia najblizej
             {
                 SelectMode = SelectPomiar;
-                return j_odcinek;
+                return najNrPomiaru;
             }
             return -1;
         }
@@ -575,7 +575,7 @@ namespace CaveExplorer3
         /// Moves the grid selection into Selected and scrolls the views so the selected station
         /// comes into view.
         /// </summary>
-        private void listBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+        private void dataGrid1_CurrentCellChanged(object sender, System.EventArgs e)
         {
             {
                 int nr;
@@ -729,7 +729,7 @@ namespace CaveExplorer3
             int y0 = 3;
             s = PoliczSkale();
             s *= Zoom;
-            int FirstScr = 1;
+            int rozmiar = 1;
             Pen pen = new Pen(System.Drawing.Color.Blue);
             pen.Color = System.Drawing.Color.Green;
             // Above 20 px per unit a 1-unit bar is used. Above 2.3 a 10-unit bar, otherwise a
@@ -738,7 +738,7 @@ namespace CaveExplorer3
             {
                 if (s > 20f)
                 {
-                    FirstScr = Convert.ToInt32(s);
+                    rozmiar = Convert.ToInt32(s);
                     labelPodzialka.Text = "1m";
                 }
                 else
@@ -746,12 +746,12 @@ namespace CaveExplorer3
                     if (s > 2.3)
                     {
                         labelPodzialka.Text = "10m";
-                        FirstScr = Convert.ToInt32(s * 10);
+                        rozmiar = Convert.ToInt32(s * 10);
                     }
                     else
                     {
                         labelPodzialka.Text = "100m";
-                        FirstScr = Convert.ToInt32(s * 100);
+                        rozmiar = Convert.ToInt32(s * 100);
                     }
                 }
             }
@@ -759,7 +759,7 @@ namespace CaveExplorer3
             {
                 if (s > 20f)
                 {
-                    FirstScr = Convert.ToInt32(s);
+                    rozmiar = Convert.ToInt32(s);
                     labelPodzialka.Text = "1ft";
                 }
                 else
@@ -767,20 +767,20 @@ namespace CaveExplorer3
                     if (s > 2.3)
                     {
                         labelPodzialka.Text = "10ft";
-                        FirstScr = Convert.ToInt32(s * 10);
+                        rozmiar = Convert.ToInt32(s * 10);
                     }
                     else
                     {
                         labelPodzialka.Text = "100ft";
-                        FirstScr = Convert.ToInt32(s * 100);
+                        rozmiar = Convert.ToInt32(s * 100);
                     }
                 }
             }
 
-            pg.DrawLine(pen, x0, y0, x0 + FirstScr, y0);
+            pg.DrawLine(pen, x0, y0, x0 + rozmiar, y0);
 
             pg.DrawLine(pen, x0, y0, x0, y0 + 3);
-            pg.DrawLine(pen, x0 + FirstScr, y0, x0 + FirstScr, y0 + 3);
+            pg.DrawLine(pen, x0 + rozmiar, y0, x0 + rozmiar, y0 + 3);
 
             pen.Dispose();
 

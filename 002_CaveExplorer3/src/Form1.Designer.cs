@@ -70,7 +70,7 @@ namespace CaveExplorer3
 			this.label4 = new System.Windows.Forms.Label();
 			this.textBoxSzerokoscSekundy = new System.Windows.Forms.TextBox();
 			this.label5 = new System.Windows.Forms.Label();
-			this.textBoxSerokoscMinuty = new System.Windows.Forms.TextBox();
+			this.textBoxSzerokoscMinuty = new System.Windows.Forms.TextBox();
 			this.label6 = new System.Windows.Forms.Label();
 			this.textBoxSzerokoscStopnie = new System.Windows.Forms.TextBox();
 			this.label3 = new System.Windows.Forms.Label();
@@ -78,14 +78,14 @@ namespace CaveExplorer3
 			this.label2 = new System.Windows.Forms.Label();
 			this.textBoxDlugoscMinuty = new System.Windows.Forms.TextBox();
 			this.label1 = new System.Windows.Forms.Label();
-			this.textBoxDlogoscStopnie = new System.Windows.Forms.TextBox();
+			this.textBoxDlugoscStopnie = new System.Windows.Forms.TextBox();
 			this.labelAltitude = new System.Windows.Forms.Label();
 			this.labelLongitude = new System.Windows.Forms.Label();
 			this.labelLatitude = new System.Windows.Forms.Label();
 			this.labelIloscSatelitowValue = new System.Windows.Forms.Label();
 			this.labelIloscSatelitow = new System.Windows.Forms.Label();
 			this.labelSource = new System.Windows.Forms.Label();
-			this.labelSuorceValue = new System.Windows.Forms.Label();
+			this.labelSourceValue = new System.Windows.Forms.Label();
 			this.buttonGPSOK = new System.Windows.Forms.Button();
 			this.buttonGetFromGPS = new System.Windows.Forms.Button();
 			this.buttonGPSReadFromFile = new System.Windows.Forms.Button();
@@ -420,7 +420,7 @@ namespace CaveExplorer3
 			this.dataGrid1.Name = "dataGrid1";
 			this.dataGrid1.Size = new System.Drawing.Size(167, 69);
 			this.dataGrid1.TabIndex = 7;
-			this.dataGrid1.CurrentCellChanged += new System.EventHandler(this.listBox1_SelectedIndexChanged);
+			this.dataGrid1.CurrentCellChanged += new System.EventHandler(this.dataGrid1_CurrentCellChanged);
 			// 
 			// panelXml
 			// 
@@ -484,7 +484,7 @@ namespace CaveExplorer3
 			this.panelGPS.Controls.Add(this.label4);
 			this.panelGPS.Controls.Add(this.textBoxSzerokoscSekundy);
 			this.panelGPS.Controls.Add(this.label5);
-			this.panelGPS.Controls.Add(this.textBoxSerokoscMinuty);
+			this.panelGPS.Controls.Add(this.textBoxSzerokoscMinuty);
 			this.panelGPS.Controls.Add(this.label6);
 			this.panelGPS.Controls.Add(this.textBoxSzerokoscStopnie);
 			this.panelGPS.Controls.Add(this.label3);
@@ -492,14 +492,14 @@ namespace CaveExplorer3
 			this.panelGPS.Controls.Add(this.label2);
 			this.panelGPS.Controls.Add(this.textBoxDlugoscMinuty);
 			this.panelGPS.Controls.Add(this.label1);
-			this.panelGPS.Controls.Add(this.textBoxDlogoscStopnie);
+			this.panelGPS.Controls.Add(this.textBoxDlugoscStopnie);
 			this.panelGPS.Controls.Add(this.labelAltitude);
 			this.panelGPS.Controls.Add(this.labelLongitude);
 			this.panelGPS.Controls.Add(this.labelLatitude);
 			this.panelGPS.Controls.Add(this.labelIloscSatelitowValue);
 			this.panelGPS.Controls.Add(this.labelIloscSatelitow);
 			this.panelGPS.Controls.Add(this.labelSource);
-			this.panelGPS.Controls.Add(this.labelSuorceValue);
+			this.panelGPS.Controls.Add(this.labelSourceValue);
 			this.panelGPS.Controls.Add(this.buttonGPSOK);
 			this.panelGPS.Controls.Add(this.buttonGetFromGPS);
 			this.panelGPS.Controls.Add(this.buttonGPSReadFromFile);
@@ -574,16 +574,16 @@ namespace CaveExplorer3
 			this.label5.TabIndex = 30;
 			this.label5.Text = "'";
 			// 
-			// textBoxSerokoscMinuty
+			// textBoxSzerokoscMinuty
 			// 
-			this.textBoxSerokoscMinuty.Font = new System.Drawing.Font("Courier New", 9F);
-			this.textBoxSerokoscMinuty.Location = new System.Drawing.Point(115, 71);
-			this.textBoxSerokoscMinuty.Name = "textBoxSerokoscMinuty";
-			this.textBoxSerokoscMinuty.Size = new System.Drawing.Size(24, 21);
-			this.textBoxSerokoscMinuty.TabIndex = 23;
-			this.textBoxSerokoscMinuty.Text = "0";
-			this.textBoxSerokoscMinuty.TextChanged += new System.EventHandler(this.textBox_LostFocus);
-			this.textBoxSerokoscMinuty.LostFocus += new System.EventHandler(this.textBox_LostFocus);
+			this.textBoxSzerokoscMinuty.Font = new System.Drawing.Font("Courier New", 9F);
+			this.textBoxSzerokoscMinuty.Location = new System.Drawing.Point(115, 71);
+			this.textBoxSzerokoscMinuty.Name = "textBoxSzerokoscMinuty";
+			this.textBoxSzerokoscMinuty.Size = new System.Drawing.Size(24, 21);
+			this.textBoxSzerokoscMinuty.TabIndex = 23;
+			this.textBoxSzerokoscMinuty.Text = "0";
+			this.textBoxSzerokoscMinuty.TextChanged += new System.EventHandler(this.textBox_LostFocus);
+			this.textBoxSzerokoscMinuty.LostFocus += new System.EventHandler(this.textBox_LostFocus);
 			// 
 			// label6
 			// 
@@ -650,16 +650,16 @@ namespace CaveExplorer3
 			this.label1.TabIndex = 34;
 			this.label1.Text = "°";
 			// 
-			// textBoxDlogoscStopnie
+			// textBoxDlugoscStopnie
 			// 
-			this.textBoxDlogoscStopnie.Font = new System.Drawing.Font("Courier New", 9F);
-			this.textBoxDlogoscStopnie.Location = new System.Drawing.Point(67, 39);
-			this.textBoxDlogoscStopnie.Name = "textBoxDlogoscStopnie";
-			this.textBoxDlogoscStopnie.Size = new System.Drawing.Size(34, 21);
-			this.textBoxDlogoscStopnie.TabIndex = 13;
-			this.textBoxDlogoscStopnie.Text = "0";
-			this.textBoxDlogoscStopnie.TextChanged += new System.EventHandler(this.textBox_LostFocus);
-			this.textBoxDlogoscStopnie.LostFocus += new System.EventHandler(this.textBox_LostFocus);
+			this.textBoxDlugoscStopnie.Font = new System.Drawing.Font("Courier New", 9F);
+			this.textBoxDlugoscStopnie.Location = new System.Drawing.Point(67, 39);
+			this.textBoxDlugoscStopnie.Name = "textBoxDlugoscStopnie";
+			this.textBoxDlugoscStopnie.Size = new System.Drawing.Size(34, 21);
+			this.textBoxDlugoscStopnie.TabIndex = 13;
+			this.textBoxDlugoscStopnie.Text = "0";
+			this.textBoxDlugoscStopnie.TextChanged += new System.EventHandler(this.textBox_LostFocus);
+			this.textBoxDlugoscStopnie.LostFocus += new System.EventHandler(this.textBox_LostFocus);
 			// 
 			// labelAltitude
 			// 
@@ -709,13 +709,13 @@ namespace CaveExplorer3
 			this.labelSource.TabIndex = 40;
 			this.labelSource.Text = "source :";
 			// 
-			// labelSuorceValue
+			// labelSourceValue
 			// 
-			this.labelSuorceValue.Location = new System.Drawing.Point(123, 8);
-			this.labelSuorceValue.Name = "labelSuorceValue";
-			this.labelSuorceValue.Size = new System.Drawing.Size(92, 20);
-			this.labelSuorceValue.TabIndex = 41;
-			this.labelSuorceValue.Text = "???";
+			this.labelSourceValue.Location = new System.Drawing.Point(123, 8);
+			this.labelSourceValue.Name = "labelSourceValue";
+			this.labelSourceValue.Size = new System.Drawing.Size(92, 20);
+			this.labelSourceValue.TabIndex = 41;
+			this.labelSourceValue.Text = "???";
 			// 
 			// buttonGPSOK
 			// 

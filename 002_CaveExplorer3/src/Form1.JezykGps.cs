@@ -218,18 +218,18 @@ namespace CaveExplorer3
         private void menuItem18_Click(object sender, System.EventArgs e)
         {
             int i;
-            String[] Tab;
+            String[] PlikiXml;
             String ParentDir = WorkDir;
             ParentDir += @"\Country";
             try
             {
-                Tab = Directory.GetFiles(ParentDir, "*.xml");
+                PlikiXml = Directory.GetFiles(ParentDir, "*.xml");
                 ListaPlikowXml.Clear();
                 ListaPlikowXmlBezSciezki.Clear();
                 // Files whose path contains "Geo" are left out of the language list. The check is
                 // case-sensitive and applies to the whole path, directory part included.
-                for (i = 0; i < Tab.Length; i++) if (Tab[i].IndexOf("Geo") < 0) ListaPlikowXml.Add(Tab[i]);
-                for (i = 0; i < Tab.Length; i++) if (Tab[i].IndexOf("Geo") < 0) ListaPlikowXmlBezSciezki.Add(BezSciezki(Tab[i]));
+                for (i = 0; i < PlikiXml.Length; i++) if (PlikiXml[i].IndexOf("Geo") < 0) ListaPlikowXml.Add(PlikiXml[i]);
+                for (i = 0; i < PlikiXml.Length; i++) if (PlikiXml[i].IndexOf("Geo") < 0) ListaPlikowXmlBezSciezki.Add(BezSciezki(PlikiXml[i]));
 
                 // With no files the panel stays hidden. A missing directory throws and is silently
                 // ignored.
@@ -350,12 +350,12 @@ namespace CaveExplorer3
         /// </summary>
         private void ZmianaIlosciSatelitow()
         {
-            Int32 SaliteCount = 0;
+            Int32 IloscSatelitow = 0;
 
             for (int i = 0; i < Interpreter.Satellites.Count; i++)
-                if (Interpreter.Satellites[i].IsFixed) SaliteCount++;
+                if (Interpreter.Satellites[i].IsFixed) IloscSatelitow++;
 
-            labelIloscSatelitowValue.Text = SaliteCount.ToString();
+            labelIloscSatelitowValue.Text = IloscSatelitow.ToString();
             Dokladnosc.Text = Interpreter.HorizontalPositionError.ToString("F", GPSCI1);
             panelGPS.Refresh();
         }
@@ -364,7 +364,7 @@ namespace CaveExplorer3
         {
             // Display the position
             AktualnaPozycja.P = e.Position;
-            labelSuorceValue.Text = strZrodloPozycjiGPS;
+            labelSourceValue.Text = strZrodloPozycjiGPS;
 
             ZmianaIlosciSatelitow();
             // A new fix from the receiver replaces any manually typed position.
@@ -484,7 +484,7 @@ namespace CaveExplorer3
         private tGPSPozycja LiniaToGPSPozycja(String s)
         {
             tElement e;
-            float Jednostka;
+            float Wysokosc;
             tGPSPozycja Wynik;
             e = dajElement(s, 0);
             e = dajElement(s, e.IndexKonca + 1);
@@ -492,12 +492,12 @@ namespace CaveExplorer3
             e = dajElement(s, e.IndexKonca + 1);
             Wynik.Szerokosc = Convert.ToDouble(e.s, GPSCI.NumberFormat);
             e = dajElement(s, e.IndexKonca + 1);
-            Jednostka = Convert.ToSingle(e.s, GPSCI.NumberFormat);
+            Wysokosc = Convert.ToSingle(e.s, GPSCI.NumberFormat);
             // IndexOf > 0 works here because the unit word is never at the start of the line.
-            if (s.IndexOf(@"Meter") > 0) Jednostka = MetryToUnits(Jednostka);
-            if (s.IndexOf(@"Feet") > 0) Jednostka = FeetsToUnits(Jednostka);
+            if (s.IndexOf(@"Meter") > 0) Wysokosc = MetryToUnits(Wysokosc);
+            if (s.IndexOf(@"Feet") > 0) Wysokosc = FeetsToUnits(Wysokosc);
 
-            Wynik.Wysokosc = Jednostka;
+            Wynik.Wysokosc = Wysokosc;
             return Wynik;
         }
 
@@ -573,7 +573,7 @@ namespace CaveExplorer3
                 ChwilowaPozycja = pss;                
                 AktualnaPozycja = PodstawPosDoPosGeo(pss);              
 
-                labelSuorceValue.Text = strZrodloPozycjiFile;
+                labelSourceValue.Text = strZrodloPozycjiFile;
                 panelGPS.Refresh();
                 BylaEdycjaPozycji = false;
 
@@ -594,10 +594,10 @@ namespace CaveExplorer3
 
                 // Hours is used for the whole-degree part of the angle.
                 textBoxSzerokoscStopnie.Text = AktualnaPozycja.P.Latitude.Hours.ToString("F", GPSCI0);
-                textBoxSerokoscMinuty.Text = AktualnaPozycja.P.Latitude.Minutes.ToString("F", GPSCI0);
+                textBoxSzerokoscMinuty.Text = AktualnaPozycja.P.Latitude.Minutes.ToString("F", GPSCI0);
                 textBoxSzerokoscSekundy.Text = AktualnaPozycja.P.Latitude.Seconds.ToString("F", GPSCI2);
 
-                textBoxDlogoscStopnie.Text = AktualnaPozycja.P.Longitude.Hours.ToString("F", GPSCI0);
+                textBoxDlugoscStopnie.Text = AktualnaPozycja.P.Longitude.Hours.ToString("F", GPSCI0);
                 textBoxDlugoscMinuty.Text = AktualnaPozycja.P.Longitude.Minutes.ToString("F", GPSCI0);
                 textBoxDlugoscSekundy.Text = AktualnaPozycja.P.Longitude.Seconds.ToString("F", GPSCI2);
                 if (SelUnit == SelUnitMetry)
@@ -616,10 +616,10 @@ namespace CaveExplorer3
             else
             {
                 textBoxSzerokoscStopnie.Text = "0";
-                textBoxSerokoscMinuty.Text = "0";
+                textBoxSzerokoscMinuty.Text = "0";
                 textBoxSzerokoscSekundy.Text = "0.0";
 
-                textBoxDlogoscStopnie.Text = "0";
+                textBoxDlugoscStopnie.Text = "0";
                 textBoxDlugoscMinuty.Text = "0";
                 textBoxDlugoscSekundy.Text = "0.0";
                 textBoxWysokosc.Text = "0";
@@ -660,12 +660,12 @@ namespace CaveExplorer3
                 if (!BlokadaZmianBoxowGPS)
                 {
                     ChwilowaPozycja.Szerokosc = Convert.ToDouble(textBoxSzerokoscStopnie.Text, GPSCI.NumberFormat);
-                    double Znak = (textBoxSzerokoscStopnie.Text + textBoxSerokoscMinuty.Text + textBoxSzerokoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
-                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
+                    double Znak = (textBoxSzerokoscStopnie.Text + textBoxSzerokoscMinuty.Text + textBoxSzerokoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Szerokosc += Znak * Math.Abs(Convert.ToDouble(textBoxSzerokoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
-                    ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlogoscStopnie.Text, GPSCI.NumberFormat);
-                    Znak = (textBoxDlogoscStopnie.Text + textBoxDlugoscMinuty.Text + textBoxDlugoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
+                    ChwilowaPozycja.Dlugosc = Convert.ToDouble(textBoxDlugoscStopnie.Text, GPSCI.NumberFormat);
+                    Znak = (textBoxDlugoscStopnie.Text + textBoxDlugoscMinuty.Text + textBoxDlugoscSekundy.Text).Contains("-") ? -1.0 : 1.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscMinuty.Text, GPSCI.NumberFormat)) / 60.0;
                     ChwilowaPozycja.Dlugosc += Znak * Math.Abs(Convert.ToDouble(textBoxDlugoscSekundy.Text, GPSCI.NumberFormat)) / 3600.0;
 
@@ -749,7 +749,7 @@ namespace CaveExplorer3
             NumberFormatInfo numbInfo = new CultureInfo("en-US", false).NumberFormat;
             String Temp1 = "";
             int i, df;
-            float DlugoscSumieMetry, max, min, h;
+            float DlugoscSumieMetry, zmax, zmin, h;
             DlugoscSumieMetry =0;    
 
             try
@@ -777,12 +777,12 @@ namespace CaveExplorer3
                       // not a count of distinct series.
                       df = 0;  // Ciagi
                    
-                    tNumerPunktu Od;
+                    tNumerPunktu Numer;
                     for (i = 0; i < Pomiary.Length; i++)
                         if (!Pomiary[i].Domiar)
                         {
-                            Od = Rozklad(BezPrefixu(Pomiary[i].To));
-                            if (Od.Ciag > df) df = Od.Ciag;
+                            Numer = Rozklad(BezPrefixu(Pomiary[i].To));
+                            if (Numer.Ciag > df) df = Numer.Ciag;
                         }
                     Temp1 += strIloscCiagow;
                     Temp1 += df;
@@ -791,14 +791,14 @@ namespace CaveExplorer3
                     // Counts shots whose both ends are in series 0, that is, names that start
                     // without a letter.
                     df = 0;   // Ciag glowny
-                    tNumerPunktu Od1, Od2;
+                    tNumerPunktu Numer1, Numer2;
                     for (i = 0; i < Pomiary.Length; i++)
                         if (!Pomiary[i].Domiar)
                         {
 
-                            Od1 = Rozklad(BezPrefixu(Pomiary[i].From));
-                            Od2 = Rozklad(BezPrefixu(Pomiary[i].To));
-                            if (Od1.Ciag == 0 && Od2.Ciag == 0) df++;
+                            Numer1 = Rozklad(BezPrefixu(Pomiary[i].From));
+                            Numer2 = Rozklad(BezPrefixu(Pomiary[i].To));
+                            if (Numer1.Ciag == 0 && Numer2.Ciag == 0) df++;
                         }
                     Temp1 += strIloscwCiaguGlownym;
                     Temp1 += df;
@@ -847,32 +847,32 @@ namespace CaveExplorer3
 
 
                      DlugoscSumieMetry = 0;
-                     // max and min start at 0, so the reported range always includes 0. For
-                     // heights 5 to 12, min stays 0 and the range is 12.
-                     max = 0;
-                     min = 0;
+                     // zmax and zmin start at 0, so the reported range always includes 0. For
+                     // heights 5 to 12, zmin stays 0 and the range is 12.
+                     zmax = 0;
+                     zmin = 0;
 
                      for (i = 0; i < Punkty.Length; i++)
                      { h =Convert.ToSingle(Punkty[i].z);
-                       if (h > max) max= h;
-                       if (h < min) min= h;
+                       if (h > zmax) zmax= h;
+                       if (h < zmin) zmin= h;
                      }
                    
                    
                            Temp1 += LF;
                            Temp1 += strDeniwelacja;
                            Temp1 += " ";
-                           Temp1 += (max-min).ToString("F", numbInfo);
+                           Temp1 += (zmax-zmin).ToString("F", numbInfo);
 
                            Temp1 += LF;
                            Temp1 += strDeniwelacjaMax;
                            Temp1 += " ";
-                           Temp1 += (max).ToString("F", numbInfo);
+                           Temp1 += (zmax).ToString("F", numbInfo);
 
                            Temp1 += LF;
                            Temp1 += strDeniwelacjaMin;
                            Temp1 += " ";
-                           Temp1 += (min).ToString("F", numbInfo);
+                           Temp1 += (zmin).ToString("F", numbInfo);
                      MessageBox.Show(Temp1);
                 }
             }

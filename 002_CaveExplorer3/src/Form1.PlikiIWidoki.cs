@@ -194,7 +194,7 @@ namespace CaveExplorer3
         /// </summary>
         private void PobierzDane_Click(object sender, System.EventArgs e)
         {
-            string komenda;
+            string liniaPomiaru;
             string linia;
             int i, ii;
             StreamWriter f;
@@ -260,8 +260,8 @@ namespace CaveExplorer3
                     for (ii = 0; ii < IloscPomiarow; ii++)
                     {
                         serialPort1.Write("Point");
-                        komenda = serialPort1.ReadLine();
-                        f.Write(komenda);
+                        liniaPomiaru = serialPort1.ReadLine();
+                        f.Write(liniaPomiaru);
                     }
                     // Device data carries no passage dimensions and is not a .dat file, so the
                     // text saver later writes the header without dimensions.
@@ -299,8 +299,8 @@ namespace CaveExplorer3
         private void Wyszukaj()
         {
             int nPorty;
-            string name;
-            string prefix = "COM";
+            string WersjaOSTXT;
+            string AktualnyPort = "COM";
             string[] ports = SerialPort.GetPortNames();
             int i;
             string linia = "";
@@ -310,10 +310,10 @@ namespace CaveExplorer3
             if (serialPort1.IsOpen)
                 serialPort1.Close();
                 
-            name = Environment.OSVersion.ToString();
+            WersjaOSTXT = Environment.OSVersion.ToString();
             // On Windows CE only COM0-COM9 are tried, which keeps the scan short. Elsewhere up to
             // COM99 is tried.
-            if (name.IndexOf("CE") > 0)
+            if (WersjaOSTXT.IndexOf("CE") > 0)
                 nPorty = 10;
             else
                 nPorty = 100;
@@ -322,11 +322,11 @@ namespace CaveExplorer3
             i = 0;
             while (i < nPorty)
             {
-                prefix = "COM";
-                prefix += i.ToString();
+                AktualnyPort = "COM";
+                AktualnyPort += i.ToString();
                 try
                 {
-                    serialPort1.PortName = prefix;
+                    serialPort1.PortName = AktualnyPort;
                     // A short 3 s read timeout keeps each absent or silent port from stalling the
                     // scan for long.
                     serialPort1.ReadTimeout = 3000;
@@ -340,7 +340,7 @@ namespace CaveExplorer3
                     linia = serialPort1.ReadLine();
                     if ((linia.IndexOf("CaveSniper") >= 0) | (linia.IndexOf("Krecik") >= 0) | (linia.IndexOf("krecik") >= 0))
                     {
-                        PortKrecika = prefix;
+                        PortKrecika = AktualnyPort;
                         SaveKonfig();
                         menuItem10.Text = "Sniper " + PortKrecika;
                         this.Refresh();

@@ -36,10 +36,10 @@ namespace CaveExplorer3
             trPunktPomiarowy Punkt = new trPunktPomiarowy();
             ArrayList Pomiary1 = new ArrayList();
             ArrayList Punkty1 = new ArrayList();
-            Boolean jestPozaBlokiem = false, isSRedniaCiag = false, jestPozaZbiorem = false; bool PunktDodanyWcześniej = false;
+            Boolean jestPozaBlokiem = false, PomijajDomiary = false, jestPozaZbiorem = false; bool PunktDodanyWcześniej = false;
             Boolean byłaPozycjaWpliku = false;
-            bool PrzyszłaPozycjaZpliku = false;
-            tGPSPozycjaGeo AktualnaPozycja1;
+            bool WspolnyPunkt = false;
+            tGPSPozycjaGeo PozycjaZGPS;
             String Tabulacja = Convert.ToString(Tab);
             tPomiar[] Pomiary2;
             trPunktPomiarowy[] Punkty2;
@@ -84,7 +84,7 @@ namespace CaveExplorer3
                 MaxSizeDo = 0;
                 MaxSizeKomentarz = 0;
             }
-            isSRedniaCiag = false;
+            PomijajDomiary = false;
             i = 0;
             Punkt.x = 0;
             Punkt.y = 0;
@@ -95,10 +95,10 @@ namespace CaveExplorer3
             Punkt.Domiar = false;
             Punkt.Wyliczony = false;
             FileUnit = 0;
-            PrzyszłaPozycjaZpliku = false;
+            WspolnyPunkt = false;
             // Defaults to the current position. It is replaced only when an appended .TXT file
             // carries its own GPS line.
-            AktualnaPozycja1 = AktualnaPozycja;
+            PozycjaZGPS = AktualnaPozycja;
             // IndexOf > 0 rather than >= 0, so the extension must come after at least one
             // character of the name.
             if (fnreduced.IndexOf(".TXT") > 0)
@@ -190,7 +190,7 @@ namespace CaveExplorer3
                 if(!Dodawanie) ZbiorPosiadaPozycjeGPS = false;
                 byłaPozycjaWpliku = false;
                 // An optional GPS line follows the units line. On a fresh load it becomes the
-                // survey position. On an append it is kept only in AktualnaPozycja1, to tie the
+                // survey position. On an append it is kept only in PozycjaZGPS, to tie the
                 // two surveys together later.
                 if (DaneTemp.IndexOf("GPS") >= 0)
                 {
@@ -200,11 +200,11 @@ namespace CaveExplorer3
                         PozycjaZbioru = PodstawPosDoPosGeo(Pozycja);
                         AktualnaPozycja = PozycjaZbioru;
                         ZbiorPosiadaPozycjeGPS = true;
-                        labelSuorceValue.Text = strZrodloPozycjiFile;
+                        labelSourceValue.Text = strZrodloPozycjiFile;
                     }
                     else
                     {
-                        AktualnaPozycja1 = PodstawPosDoPosGeo(Pozycja);
+                        PozycjaZGPS = PodstawPosDoPosGeo(Pozycja);
                         byłaPozycjaWpliku = true;
                     }
 
@@ -497,7 +497,7 @@ namespace CaveExplorer3
                 TypPliku = 1;
                 BylWczytanyPlikDat = true;
                 jestPozaZbiorem = false;
-                isSRedniaCiag = true;
+                PomijajDomiary = true;
                 p.Domiar = false;
                 p.Wygas = false;
                 p.Komentarz = "";
@@ -644,7 +644,7 @@ namespace CaveExplorer3
                     if (((FromInt >= 0) & (FromInt < RozmiarOldPunkty) |
                         (ToInt >= 0) & (ToInt < RozmiarOldPunkty)))
                     {
-                        PrzyszłaPozycjaZpliku = true;
+                        WspolnyPunkt = true;
                         break;
                     }
                 }
@@ -652,7 +652,7 @@ namespace CaveExplorer3
             // Otherwise, when both surveys carry a GPS position, a synthetic shot is added. It
             // runs from the first old station to the first new station. It is flagged Wygas and
             // marked with #|PCL#.
-            if (Dodawanie & ZbiorPosiadaPozycjeGPS & byłaPozycjaWpliku & (!PrzyszłaPozycjaZpliku))
+            if (Dodawanie & ZbiorPosiadaPozycjeGPS & byłaPozycjaWpliku & (!WspolnyPunkt))
             {
                 // obliczanie pomiaru z pozycji GPS:       
                 p.From = Pomiary[0].From;
@@ -665,7 +665,7 @@ namespace CaveExplorer3
                 p.Wygas = true;
                 p.Komentarz = "#|PCL#";
                 Position3D P3D = new Position3D(PozycjaZbioru.P.Latitude, PozycjaZbioru.P.Longitude, PozycjaZbioru.D);
-                Position3D P3D_1 = new Position3D(AktualnaPozycja1.P.Latitude, AktualnaPozycja1.P.Longitude, AktualnaPozycja1.D);
+                Position3D P3D_1 = new Position3D(PozycjaZGPS.P.Latitude, PozycjaZGPS.P.Longitude, PozycjaZGPS.D);
                 CartesianPoint CP = P3D.ToCartesianPoint(Ellipsoid.Wgs1984);
                 CartesianPoint CP_1 = P3D_1.ToCartesianPoint(Ellipsoid.Wgs1984);
                 // The difference of the Earth-centred WGS84 coordinates gives the straight-line
@@ -674,7 +674,7 @@ namespace CaveExplorer3
                 float Y = Convert.ToSingle(CP.Y.ToMeters().Value - CP_1.Y.ToMeters().Value);
                 float Z = Convert.ToSingle(CP.Z.ToMeters().Value - CP_1.Z.ToMeters().Value);
                 p.Odleglosc = MetryToUnits(Convert.ToSingle(System.Math.Sqrt((X * X + Y * Y + Z * Z))));
-                p.Azymut = Convert.ToSingle(P3D.BearingTo(AktualnaPozycja1.P).DecimalDegrees);
+                p.Azymut = Convert.ToSingle(P3D.BearingTo(PozycjaZGPS.P).DecimalDegrees);
                 // The height difference is converted to the same units as the distance before
                 // dividing, so the ratio has no unit. Example: distance 100 and rise 50 give
                 // asin(0.5) = 30°.
@@ -755,7 +755,7 @@ namespace CaveExplorer3
             {
                 // Splay flags are derived from SeparatorDomiaru in the To name only for .TXT data.
                 // The guard keeps old plus TItems inside the array, which a short read leaves shorter.
-                if (!isSRedniaCiag & Pomiary.Length >= StaraIloscPomiarow + TItems)
+                if (!PomijajDomiary & Pomiary.Length >= StaraIloscPomiarow + TItems)
                     for (i = StaraIloscPomiarow; i < StaraIloscPomiarow + TItems; i++)
                         if (Pomiary[i].To.IndexOf(SeparatorDomiaru) >= 0)
                             Pomiary[i].Domiar = true;
@@ -841,7 +841,7 @@ namespace CaveExplorer3
                                     }
                                     if (Punkty[TonewI].Domiar)
                                     {
-                                        double TempFloat;
+                                        double dpom;
                                             // For a splay, the profile uses only the part of its
                                             // horizontal length along the preceding shot from the
                                             // same From station. The angle difference is wrapped
@@ -850,10 +850,10 @@ namespace CaveExplorer3
                                             // shot ending there is taken instead.
                                             int Odniesienie = PomiarZnumeremFromOdTylu(Pomiary[i].From, 0);
                                             if (Odniesienie < 0) Odniesienie = PomiarZnumeremTo(Pomiary[i].From);
-                                            TempFloat = Pomiary[i].Azymut * System.Math.PI / 180 - Pomiary[Odniesienie].Azymut * System.Math.PI / 180;
-                                        if (TempFloat > System.Math.PI) TempFloat = TempFloat - 2 * System.Math.PI;
-                                        if (TempFloat < -System.Math.PI) TempFloat = TempFloat + 2 * System.Math.PI;
-                                        BocznyRoz[TonewI].x = BocznyRoz[FromnewI].x + Convert.ToSingle(Pomiary[i].Odleglosc * System.Math.Cos(Pomiary[i].Upad * System.Math.PI / 180) * System.Math.Cos(TempFloat));
+                                            dpom = Pomiary[i].Azymut * System.Math.PI / 180 - Pomiary[Odniesienie].Azymut * System.Math.PI / 180;
+                                        if (dpom > System.Math.PI) dpom = dpom - 2 * System.Math.PI;
+                                        if (dpom < -System.Math.PI) dpom = dpom + 2 * System.Math.PI;
+                                        BocznyRoz[TonewI].x = BocznyRoz[FromnewI].x + Convert.ToSingle(Pomiary[i].Odleglosc * System.Math.Cos(Pomiary[i].Upad * System.Math.PI / 180) * System.Math.Cos(dpom));
                                     }
 
                                 }
@@ -890,9 +890,9 @@ namespace CaveExplorer3
                         }
                     }
                     // Runs only when neither pass progressed. An unplaced From station copies the
-                    // position of the last non-splay To station seen, and scanning restarts. newj
+                    // position of the last non-splay To station seen, and scanning restarts. OstatniPunktCiagu
                     // starts at -1 until such a station has been seen.
-                    int newj = -1;
+                    int OstatniPunktCiagu = -1;
                     for (i = 0; i < Pomiary.Length & !Kontynuuj; i++)
                     {
                         int FromnewI = PunktOnumerze(Pomiary[i].From);
@@ -900,28 +900,28 @@ namespace CaveExplorer3
                         {
                             if (!((trPunktPomiarowy)Punkty[FromnewI]).Wyliczony)
                             {
-                                Punkty[FromnewI].x = Punkty[newj].x;
-                                Punkty[FromnewI].y = Punkty[newj].y;
-                                Punkty[FromnewI].z = Punkty[newj].z;
-                                Punkty[FromnewI].ScrX = Punkty[newj].ScrX;
-                                Punkty[FromnewI].ScrY = Punkty[newj].ScrY;
-                                Punkty[FromnewI].Wyliczony = Punkty[newj].Wyliczony;
-                                BocznyRoz[FromnewI].x = BocznyRoz[newj].x;
-                                BocznyRoz[FromnewI].y = BocznyRoz[newj].y;
-                                BocznyRoz[FromnewI].z = BocznyRoz[newj].z;
-                                BocznyRoz[FromnewI].Wyliczony = BocznyRoz[newj].Wyliczony;
-                                BocznyRoz[FromnewI].ScrX = BocznyRoz[newj].ScrX;
-                                BocznyRoz[FromnewI].ScrY = BocznyRoz[newj].ScrY;
+                                Punkty[FromnewI].x = Punkty[OstatniPunktCiagu].x;
+                                Punkty[FromnewI].y = Punkty[OstatniPunktCiagu].y;
+                                Punkty[FromnewI].z = Punkty[OstatniPunktCiagu].z;
+                                Punkty[FromnewI].ScrX = Punkty[OstatniPunktCiagu].ScrX;
+                                Punkty[FromnewI].ScrY = Punkty[OstatniPunktCiagu].ScrY;
+                                Punkty[FromnewI].Wyliczony = Punkty[OstatniPunktCiagu].Wyliczony;
+                                BocznyRoz[FromnewI].x = BocznyRoz[OstatniPunktCiagu].x;
+                                BocznyRoz[FromnewI].y = BocznyRoz[OstatniPunktCiagu].y;
+                                BocznyRoz[FromnewI].z = BocznyRoz[OstatniPunktCiagu].z;
+                                BocznyRoz[FromnewI].Wyliczony = BocznyRoz[OstatniPunktCiagu].Wyliczony;
+                                BocznyRoz[FromnewI].ScrX = BocznyRoz[OstatniPunktCiagu].ScrX;
+                                BocznyRoz[FromnewI].ScrY = BocznyRoz[OstatniPunktCiagu].ScrY;
                                 Kontynuuj = true;
                                 i = 0;
                             }
                         }
-                        int ToInteger = PunktOnumerze(Pomiary[i].To);
-                        if (ToInteger >= 0)
+                        int TonewI = PunktOnumerze(Pomiary[i].To);
+                        if (TonewI >= 0)
                         {
-                            if (!((trPunktPomiarowy)Punkty[ToInteger]).Domiar)
+                            if (!((trPunktPomiarowy)Punkty[TonewI]).Domiar)
                             {
-                                newj = ToInteger;
+                                OstatniPunktCiagu = TonewI;
                             }
                         }
                     }
@@ -936,23 +936,23 @@ namespace CaveExplorer3
                 // OldPunkt tracks the last non-splay shot. Each splay is expressed in that shot's
                 // direction and rotated by ObrocOZ. Its left, right, up and down parts only ever
                 // enlarge that shot's LRUD.
-                for (int TempInteger = StaraIloscPomiarow; TempInteger < Pomiary.Length; TempInteger++)
+                for (int nrPom = StaraIloscPomiarow; nrPom < Pomiary.Length; nrPom++)
                 {
-                    Pomiary[TempInteger].Lewy = 0;
-                    Pomiary[TempInteger].Prawy = 0;
-                    Pomiary[TempInteger].Gora = 0;
-                    Pomiary[TempInteger].Dol = 0;
-                    dataGrid1[TempInteger, 5] = Wyspacjuj((Pomiary[TempInteger].Lewy).ToString("F", nfi1), 5);
-                    dataGrid1[TempInteger, 6] = Wyspacjuj((Pomiary[TempInteger].Prawy).ToString("F", nfi1), 5);
-                    dataGrid1[TempInteger, 7] = Wyspacjuj((Pomiary[TempInteger].Gora).ToString("F", nfi1), 5);
-                    dataGrid1[TempInteger, 8] = Wyspacjuj((Pomiary[TempInteger].Dol).ToString("F", nfi1), 5);
-                    if (Pomiary[TempInteger].Domiar)
+                    Pomiary[nrPom].Lewy = 0;
+                    Pomiary[nrPom].Prawy = 0;
+                    Pomiary[nrPom].Gora = 0;
+                    Pomiary[nrPom].Dol = 0;
+                    dataGrid1[nrPom, 5] = Wyspacjuj((Pomiary[nrPom].Lewy).ToString("F", nfi1), 5);
+                    dataGrid1[nrPom, 6] = Wyspacjuj((Pomiary[nrPom].Prawy).ToString("F", nfi1), 5);
+                    dataGrid1[nrPom, 7] = Wyspacjuj((Pomiary[nrPom].Gora).ToString("F", nfi1), 5);
+                    dataGrid1[nrPom, 8] = Wyspacjuj((Pomiary[nrPom].Dol).ToString("F", nfi1), 5);
+                    if (Pomiary[nrPom].Domiar)
                     {
                         trPkt3D vec;
-                        vec.x = Convert.ToSingle(System.Math.Sin(Pomiary[OldPunkt].Azymut * System.Math.PI / 180) * System.Math.Cos(Pomiary[TempInteger].Upad * System.Math.PI / 180) * Pomiary[TempInteger].Odleglosc);
-                        vec.y = Convert.ToSingle(System.Math.Cos(Pomiary[OldPunkt].Azymut * System.Math.PI / 180) * System.Math.Cos(Pomiary[TempInteger].Upad * System.Math.PI / 180) * Pomiary[TempInteger].Odleglosc);
-                        vec.z = Convert.ToSingle(System.Math.Sin(Pomiary[TempInteger].Upad * System.Math.PI / 180) * Pomiary[TempInteger].Odleglosc);
-                        vec = ObrocOZ(vec, Convert.ToSingle(Pomiary[TempInteger].Azymut * System.Math.PI / 180));
+                        vec.x = Convert.ToSingle(System.Math.Sin(Pomiary[OldPunkt].Azymut * System.Math.PI / 180) * System.Math.Cos(Pomiary[nrPom].Upad * System.Math.PI / 180) * Pomiary[nrPom].Odleglosc);
+                        vec.y = Convert.ToSingle(System.Math.Cos(Pomiary[OldPunkt].Azymut * System.Math.PI / 180) * System.Math.Cos(Pomiary[nrPom].Upad * System.Math.PI / 180) * Pomiary[nrPom].Odleglosc);
+                        vec.z = Convert.ToSingle(System.Math.Sin(Pomiary[nrPom].Upad * System.Math.PI / 180) * Pomiary[nrPom].Odleglosc);
+                        vec = ObrocOZ(vec, Convert.ToSingle(Pomiary[nrPom].Azymut * System.Math.PI / 180));
                         if (-vec.x > Pomiary[OldPunkt].Prawy) Pomiary[OldPunkt].Prawy = -vec.x;
                         if (vec.x > Pomiary[OldPunkt].Lewy) Pomiary[OldPunkt].Lewy = vec.x;
                         if (vec.z > Pomiary[OldPunkt].Gora) Pomiary[OldPunkt].Gora = vec.z;
@@ -964,7 +964,7 @@ namespace CaveExplorer3
                     }
                     else
                     {
-                        OldPunkt = TempInteger;
+                        OldPunkt = nrPom;
                     }
                 }
                 dataGrid1.Visible = true;

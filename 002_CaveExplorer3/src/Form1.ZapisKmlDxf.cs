@@ -87,7 +87,7 @@ namespace CaveExplorer3
 			try
 			{
 			tGPSPozycjaGeo Pozycja;
-			bool wykryto_blad = false;
+			bool Zakoncz = false;
 			string aux;
 			string NazwaPunktu;
 			bool flaga;
@@ -137,14 +137,14 @@ namespace CaveExplorer3
 				i++;
 				if (i>=Pomiary.Length)
 				{
-					wykryto_blad = true;
+					Zakoncz = true;
 					break;
 				}
 			}
 			// Each pass places one station, then looks for the next shot whose From is that
 			// station and whose To name again has neither '.' nor ':'. The walk ends when no such
 			// shot follows later in the list.
-			while (!wykryto_blad)
+			while (!Zakoncz)
 			{
 				Pozycja = PrzeliczPozycje(Pozycja,i);
 				f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
@@ -161,14 +161,14 @@ namespace CaveExplorer3
 				{
 					++i;
 					if (i>=Pomiary.Length)
-						wykryto_blad = true;
+						Zakoncz = true;
 					else
 					{
 						// The search only looks forward from i, so the main line follows the order
 						// of the list and never goes back to earlier shots.
 						i = PomiarZnumeremFrom(NazwaPunktu,i);
 						if (i<0)
-							wykryto_blad = true;
+							Zakoncz = true;
 						else
 						{
 							if (((Pomiary[i].To.IndexOf(".")<0) & (Pomiary[i].To.IndexOf(":")<0)))
@@ -178,7 +178,7 @@ namespace CaveExplorer3
 						}
 					}
 				}
-				while ((!flaga) & (!wykryto_blad));
+				while ((!flaga) & (!Zakoncz));
 			}
 			f.WriteLine("</coordinates>");
 			f.WriteLine("</LineString>");
@@ -209,10 +209,10 @@ namespace CaveExplorer3
 						Pozycja = PozycjeWspolrzedne[ii];
 						f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
 						PomiarJuzBylKml[iii] = true;
-						// wykryto_blad is reused as the stop flag for the inner walk, so it is
+						// Zakoncz is reused as the stop flag for the inner walk, so it is
 						// reset here before each new line.
-						wykryto_blad = false;
-						while(!wykryto_blad)
+						Zakoncz = false;
+						while(!Zakoncz)
 						{
 							Pozycja = PrzeliczPozycje(Pozycja,iii);
 							f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
@@ -229,12 +229,12 @@ namespace CaveExplorer3
 							{
 								++iii;
 								if (iii>=Pomiary.Length)
-									wykryto_blad = true;
+									Zakoncz = true;
 								else
 								{
 									iii = PomiarZnumeremFrom(NazwaPunktu,iii);
 									if (iii<0)
-										wykryto_blad = true;
+										Zakoncz = true;
 									else
 									{
 										// In side lines, shots already drawn, Domiar and Wygas
@@ -247,7 +247,7 @@ namespace CaveExplorer3
 									}
 								}
 							}
-							while ((!flaga) & (!wykryto_blad));
+							while ((!flaga) & (!Zakoncz));
 						}
 						f.WriteLine("</coordinates>");
 						f.WriteLine("</LineString>");
@@ -278,8 +278,8 @@ namespace CaveExplorer3
 						Pozycja = PozycjeWspolrzedne[ii];
 						f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
 						PomiarJuzBylKml[iii] = true;
-						wykryto_blad = false;
-						while(!wykryto_blad)
+						Zakoncz = false;
+						while(!Zakoncz)
 						{
 							Pozycja = PrzeliczPozycjeWstecz(Pozycja,iii);
 							f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
@@ -298,12 +298,12 @@ namespace CaveExplorer3
 								// the walk in reverse order.
 								--iii;
 								if (iii<0)
-									wykryto_blad = true;
+									Zakoncz = true;
 								else
 								{
 									iii = PomiarZnumeremTo(aux,iii);
 									if (iii<0)
-										wykryto_blad = true;
+										Zakoncz = true;
 									else
 									{
 										if (!(PomiarJuzBylKml[iii] | Pomiary[iii].Domiar | Pomiary[iii].Wygas))
@@ -313,7 +313,7 @@ namespace CaveExplorer3
 									}
 								}
 							}
-							while ((!flaga) & (!wykryto_blad));
+							while ((!flaga) & (!Zakoncz));
 						}
 						f.WriteLine("</coordinates>");
 						f.WriteLine("</LineString>");

@@ -166,7 +166,7 @@ namespace CaveExplorer3
         private Button buttonGetFromGPS;
         private Button buttonGPSReadFromFile;
         private Button buttonGPSOK;
-        private Label labelSuorceValue;
+        private Label labelSourceValue;
         private Label labelSource;
         private Label labelIloscSatelitow;
         private Label labelIloscSatelitowValue;
@@ -174,7 +174,7 @@ namespace CaveExplorer3
         private Label labelAltitude;
         private Label labelLongitude;
 
-        private TextBox textBoxDlogoscStopnie;
+        private TextBox textBoxDlugoscStopnie;
         private Label label3;
         private TextBox textBoxDlugoscSekundy;
         private Label label2;
@@ -185,7 +185,7 @@ namespace CaveExplorer3
         private Label label4;
         private TextBox textBoxSzerokoscSekundy;
         private Label label5;
-        private TextBox textBoxSerokoscMinuty;
+        private TextBox textBoxSzerokoscMinuty;
         private Label label6;
         private TextBox textBoxSzerokoscStopnie;
         private MenuItem menuItem19;
