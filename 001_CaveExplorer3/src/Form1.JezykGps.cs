@@ -62,10 +62,10 @@ namespace CaveExplorer3
         {
             switch (SelUnit)
             {
-                case 0: // Metry
+                case SelUnitMetry: // Metry
                     // A value in feet is scaled by Stopa to get meters.
                     return f*Stopa;
-                case 1: // Feety
+                case SelUnitStopy: // Feety
                     return f;
                 default:
                     return f;
@@ -76,9 +76,9 @@ namespace CaveExplorer3
         {
             switch (SelUnit)
             {
-                case 0: // Metry
+                case SelUnitMetry: // Metry
                     return m;
-                case 1: // Feety
+                case SelUnitStopy: // Feety
                     return m/Stopa;
                 default:
                     return m;
@@ -89,9 +89,9 @@ namespace CaveExplorer3
         {
             switch (SelUnit)
             {
-                case 0: // Metry
+                case SelUnitMetry: // Metry
                     return u/Stopa;
-                case 1: // Feety
+                case SelUnitStopy: // Feety
                     return u;
                 default:
                     return u;
@@ -107,9 +107,9 @@ namespace CaveExplorer3
         {
             switch (FileUnit)
             {
-                case 0: // Plik w metrach
+                case SelUnitMetry: // Plik w metrach
                     return MetryToUnits(x);
-                case 1: // Plik w footach
+                case SelUnitStopy: // Plik w footach
                     return FeetsToUnits(x);
                 default:
                     return x;
@@ -395,7 +395,7 @@ namespace CaveExplorer3
 
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
-                    Widok = 0; 
+                    Widok = ViewTxt; 
                     
                     this.Refresh();
                 }
@@ -446,7 +446,7 @@ namespace CaveExplorer3
         private void Interpreter_AltitudeChanged(object sender, GeoFramework.DistanceEventArgs e)
         {
             // The altitude is kept in the selected unit, like every height that is added to it.
-            AktualnaPozycja.D = SelUnit == 1 ? e.Distance.ToFeet() : e.Distance.ToMeters();
+            AktualnaPozycja.D = SelUnit == SelUnitStopy ? e.Distance.ToFeet() : e.Distance.ToMeters();
             ZmianaIlosciSatelitow();            
             BylaEdycjaPozycji = false;
         }
@@ -523,9 +523,9 @@ namespace CaveExplorer3
 
             o.P = new Position(L2, L1);
 
-            if (SelUnit == 0)
+            if (SelUnit == SelUnitMetry)
                 o.D = new Distance(Pos.Wysokosc, DistanceUnit.Meter);
-            else if (SelUnit == 1)
+            else if (SelUnit == SelUnitStopy)
                 o.D = new Distance(Pos.Wysokosc, DistanceUnit.Feet);
             else
                 o.D = new Distance(Pos.Wysokosc, DistanceUnit.Meter);
@@ -552,8 +552,8 @@ namespace CaveExplorer3
                 SW.Write(" ");
                 SW.Write(AktualnaPozycja.D.Value.ToString("F",GPSCI));
 
-                if (SelUnit == 0) SW.WriteLine(" Meter");
-                if (SelUnit == 1) SW.WriteLine(" Feet");
+                if (SelUnit == SelUnitMetry) SW.WriteLine(" Meter");
+                if (SelUnit == SelUnitStopy) SW.WriteLine(" Feet");
 
 
                 SW.Close();
@@ -602,9 +602,9 @@ namespace CaveExplorer3
             s +=" , ";
             s += Pos.P.Latitude.DecimalDegrees.ToString("F", GPSCI);
             s +=" , ";
-            if (SelUnit == 0)
+            if (SelUnit == SelUnitMetry)
                 s += Pos.D.ToMeters().Value.ToString("F", GPSCI);
-            if (SelUnit == 1)
+            if (SelUnit == SelUnitStopy)
                 s += Pos.D.ToFeet().Value.ToString("F", GPSCI);
             return s;
         }
@@ -690,12 +690,12 @@ namespace CaveExplorer3
                 textBoxDlugoscMinuty.Text = AktualnaPozycja.P.Longitude.Minutes.ToString("F",GPSCI0);
                 textBoxDlugoscSekundy.Text = AktualnaPozycja.P.Longitude.Seconds.ToString("F",GPSCI2);
 
-                if (SelUnit == 0)
+                if (SelUnit == SelUnitMetry)
                 {
                     textBoxWysokosc.Text = AktualnaPozycja.D.ToMeters().Value.ToString(GPSCI);
                     labelWysokoscJednostki.Text = "m";
                 }
-                if (SelUnit == 1)
+                if (SelUnit == SelUnitStopy)
                 {
                     textBoxWysokosc.Text = AktualnaPozycja.D.ToFeet().Value.ToString(GPSCI);
                     labelWysokoscJednostki.Text = "ft";
@@ -712,11 +712,11 @@ namespace CaveExplorer3
                 textBoxDlugoscMinuty.Text = "0";
                 textBoxDlugoscSekundy.Text = "0.0";
                 textBoxWysokosc.Text = "0";
-                if (SelUnit == 0)
+                if (SelUnit == SelUnitMetry)
                 {
                     labelWysokoscJednostki.Text = "m";
                 }
-                if (SelUnit == 1)
+                if (SelUnit == SelUnitStopy)
                 {
                     labelWysokoscJednostki.Text = "ft";
                 }
@@ -822,7 +822,7 @@ namespace CaveExplorer3
         /// </summary>
         private void menuItem19_Click(object sender, EventArgs e)
         {
-            SelUnit = 0;
+            SelUnit = SelUnitMetry;
             // The position's altitude goes over to the new unit with the survey.
             AktualnaPozycja.D = AktualnaPozycja.D.ToMeters();
 
@@ -844,7 +844,7 @@ namespace CaveExplorer3
         /// </summary>
         private void menuItem20_Click(object sender, EventArgs e)
         {
-            SelUnit = 1;
+            SelUnit = SelUnitStopy;
             AktualnaPozycja.D = AktualnaPozycja.D.ToFeet();
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;

@@ -589,24 +589,24 @@ private void PoliczPunktyScreen()
 
 		switch ( Widok )
 		{
-			case 1:
+			case View2d:
 			
 				cx = fcx();		
 				cy = Convert.ToInt32( Math.Round( Height/2 - size.y*skala/2 + Margines/2 ));
 				break;
 
-			case 2:
+			case ViewNZ:
 				cx = Convert.ToInt32( Math.Round((Width-panel1.Width)/2 - size.y*skala/2 + Margines/2));
 				cy = Convert.ToInt32( Math.Round(Height/2 - size.z*skala/2 + Margines/2));
 				break;
 
-			case 3:
+			case ViewEZ:
 				
 				cx = fcx();		
 				cy = Convert.ToInt32( Math.Round(Height/2 - size.z*skala/2 + Margines/2));
 				break;
 
-			case 4:
+			case ViewBR:
 				
 				cx = Convert.ToInt32((Width-panel1.Width)/2 + Margines/2);		
 				cy = Convert.ToInt32( Math.Round(Height/2 - size.z*skala/2 + Margines/2));
@@ -620,28 +620,28 @@ private void PoliczPunktyScreen()
 		
 			switch ( Widok )
 			{
-				case 1:
+				case View2d:
 					x = (Punkty[i].x - min.x)*skala;
 					y = (Punkty[i].y - min.y)*skala;
 					Punkty[i].ScrX = Convert.ToInt32( Math.Round(x)) + cx;
 					Punkty[i].ScrY = Convert.ToInt32( Math.Round(y)) + cy;
 					break;
 
-				case 2:
+				case ViewNZ:
 					x = (Punkty[i].y - min.y)*skala;
 					y = (Punkty[i].z - min.z)*skala;
 					Punkty[i].ScrX = Convert.ToInt32( Math.Round(x)) + cx;
 					Punkty[i].ScrY = Convert.ToInt32( Math.Round(y)) + cy;
 					break;
 
-				case 3:
+				case ViewEZ:
 					x = (Punkty[i].x - min.x)*skala;
 					y = (Punkty[i].z - min.z)*skala;
 					Punkty[i].ScrX = Convert.ToInt32( Math.Round(x)) + cx;
 					Punkty[i].ScrY = Convert.ToInt32( Math.Round(y)) + cy;
 					break;
 
-				case 4:
+				case ViewBR:
 					
 					// The extended view uses the unrolled x offset as it is, with no min.x
 					// subtraction, and only z is shifted by min.z.
@@ -673,7 +673,7 @@ private void PoliczPunktyScreen()
 
 private void view2d_Click(object sender, System.EventArgs e)
 {
-	Widok = 1;
+	Widok = View2d;
 	labelWidok.Text = "XY";
 	dataGrid1.Dock = DockStyle.None;
 	dataGrid1.Visible = false;
@@ -756,7 +756,7 @@ private void view2dPaint()
 
 		private void ViewNZ_Click(object sender, System.EventArgs e)
 {
-	Widok = 2;
+	Widok = ViewNZ;
 	labelWidok.Text = "SN";
 	dataGrid1.Dock = DockStyle.None;
 	dataGrid1.Visible = false;
@@ -825,7 +825,7 @@ private void ViewNZPaint()
 
 private void ViewEZ_Click(object sender, System.EventArgs e)
 {
-	Widok = 3;
+	Widok = ViewEZ;
 	labelWidok.Text = "WE";
 	dataGrid1.Dock = DockStyle.None;
 	dataGrid1.Visible = false;
@@ -888,7 +888,7 @@ private void ViewEZPaint()
 //---------
 private void BocznyRozwiniety_Click(object sender, System.EventArgs e)
 {
-Widok = 4;
+Widok = ViewBR;
 labelWidok.Text = "BR";
 dataGrid1.Dock = DockStyle.None;
 dataGrid1.Visible = false;
@@ -1021,13 +1021,13 @@ private void ZapiszDoZbioruTxt( string name )
 	// SelUnit is 0 or 1.
 	nrZapisywanejLini = ZapiszKomentarz( f, nrZapisywanejLini );
 
-	if( SelUnit == 1 )
+	if( SelUnit == SelUnitStopy )
 	{
 		f.WriteLine("Unit=Feet" );
 		nrZapisywanejLini++;
 
 	}
-	if( SelUnit == 0 )
+	if( SelUnit == SelUnitMetry )
 	{
 		f.WriteLine("Unit=Meter" );
 		nrZapisywanejLini++;
@@ -1081,11 +1081,11 @@ private void ZapiszDoZbioruWalls( string name )
 
 	f = File.CreateText(name);
 
-	if( SelUnit == 1 )
+	if( SelUnit == SelUnitStopy )
 	{
 		f.WriteLine("#units feet" );
 	}
-	if( SelUnit == 0 )
+	if( SelUnit == SelUnitMetry )
 	{
 		f.WriteLine("#units meters" );
 	}

@@ -59,8 +59,8 @@ namespace CaveExplorer3
             nfi2.NumberDecimalSeparator = ".";
             // SelUnit 0 shows distances with 3 decimals and SelUnit 1 with 2, for example 12.345
             // versus 12.35. Any other value keeps the culture default.
-            if (SelUnit == 0) nfi2.NumberDecimalDigits = 3;
-            if (SelUnit == 1) nfi2.NumberDecimalDigits = 2;
+            if (SelUnit == SelUnitMetry) nfi2.NumberDecimalDigits = 3;
+            if (SelUnit == SelUnitStopy) nfi2.NumberDecimalDigits = 2;
             nfi3.NumberDecimalSeparator = ".";
             nfi3.NumberDecimalDigits = 1;
 
@@ -109,14 +109,14 @@ namespace CaveExplorer3
             PomocniczyPunkt.nrPunktu = "";
             PomocniczyPunkt.Domiar = false;
             PomocniczyPunkt.Wyliczony = false;
-            FileUnit = 0;//(Meter);
+            FileUnit = SelUnitMetry;//(Meter);
             WspolnyPunkt = false;
             // By default the dataset position is the current position. It is overwritten only when
             // an appended file carries its own GPS line.
             tGPSPozycjaGeo PozycjaZGPS = AktualnaPozycja;
             if (fname2.IndexOf(".TXT") > 0)
             {
-                TypPliku = 0;
+                TypPliku = TypPlikuTxt;
                 bool HaveUnit = false;
                 // First pass over the TXT file: skip leading ';' comment lines, at most one blank
                 // line, then more comments. These reads assume each line exists, so a file that
@@ -138,7 +138,7 @@ namespace CaveExplorer3
                 // sees it.
                 if ((WORD.IndexOf("METER") >= 0) | (WORD.IndexOf("METR") >= 0))
                 {
-                    FileUnit = 0;//Meter;
+                    FileUnit = SelUnitMetry;//Meter;
                     s = myFile.ReadLine();//wiersz unit
                     if (s.Length>0) while (s.Length > 0 && s[0] == ';') {
                         s=myFile.ReadLine();
@@ -156,7 +156,7 @@ namespace CaveExplorer3
                 {
                     if (WORD.IndexOf("FEET") >= 0)
                     {
-                        FileUnit = 1;//Feet;
+                        FileUnit = SelUnitStopy;//Feet;
                         s = myFile.ReadLine();//wiersz unit
                         if (s.Length > 0) while (s.Length > 0 && s[0] == ';')
                             {
@@ -434,7 +434,7 @@ namespace CaveExplorer3
             // example 10 ft gives 3.05 m. The field order is L U D R, unlike L R U D in TXT.
             if (fname2.IndexOf(".DAT") > 0)
             {
-                TypPliku = 1;
+                TypPliku = TypPlikuDat;
                 BylWczytanyPlikDat = true;
                 // PomijajDomiary stays true for DAT, so the splay (Domiar) flags are not derived from
                 // SeparatorDomiaru for these shots. They keep Domiar = false.
@@ -607,7 +607,7 @@ namespace CaveExplorer3
                 // The inclination comes from the height difference over the slant distance,
                 // asin(dh/d) in degrees, for example 5 m up over 10 m gives 30. Both values are in
                 // display units, so the ratio holds. A zero distance gives NaN.
-                Downw = Convert.ToSingle(Math.Asin(Downw / Pomiar.Odleglosc)*180/3.141592653589793);
+                Downw = Convert.ToSingle(Math.Asin(Downw / Pomiar.Odleglosc)*180/Math.PI);
                 Pomiar.Upad = Downw;
                 dr = dt.NewRow();
                 dr["Od"] = Pomiar.From;
@@ -756,18 +756,18 @@ namespace CaveExplorer3
                                 // Plan offset from distance d, inclination u and azimuth a: dx =
                                 // d·cos u·sin a (east), dy = d·cos u·cos a (north), dz = d·sin u.
                                 // For example d 10, u 0, a 90 gives dx 10, dy 0.
-                                Punkty[n].x = Punkty[nrindexu].x + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * 3.141592653589793 / 180)
-                                               * Math.Sin(Pomiary[ii].Azymut * 3.141592653589793 / 180));
-                                Punkty[n].y = Punkty[nrindexu].y + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * 3.141592653589793 / 180)
-                                               * Math.Cos(Pomiary[ii].Azymut * 3.141592653589793 / 180));
+                                Punkty[n].x = Punkty[nrindexu].x + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * Math.PI / 180)
+                                               * Math.Sin(Pomiary[ii].Azymut * Math.PI / 180));
+                                Punkty[n].y = Punkty[nrindexu].y + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * Math.PI / 180)
+                                               * Math.Cos(Pomiary[ii].Azymut * Math.PI / 180));
                                 Punkty[n].z = Punkty[nrindexu].z
-                                               + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(Pomiary[ii].Upad * 3.141592653589793 / 180));
+                                               + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(Pomiary[ii].Upad * Math.PI / 180));
 
                                 // The side profile unrolls the survey: x advances by the
                                 // horizontal length, and y is always 0.
-                                BocznyRoz[n].x = BocznyRoz[nrindexu].x + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * 3.141592653589793 / 180));
+                                BocznyRoz[n].x = BocznyRoz[nrindexu].x + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * Math.PI / 180));
                                 BocznyRoz[n].y = 0;
-                                BocznyRoz[n].z = BocznyRoz[nrindexu].z + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(Pomiary[ii].Upad * 3.141592653589793 / 180));
+                                BocznyRoz[n].z = BocznyRoz[nrindexu].z + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(Pomiary[ii].Upad * Math.PI / 180));
                                 BocznyRoz[n].ScrX = 0;
                                 BocznyRoz[n].ScrY = 0;
 
@@ -791,10 +791,10 @@ namespace CaveExplorer3
                                     double dpom;
                                     int odniesienie = PomiarZnumeremFromOdTylu(Pomiary[ii].From, 0);
                                     if (odniesienie < 0) odniesienie = PomiarZnumeremTo(Pomiary[ii].From);
-                                    dpom = Pomiary[ii].Azymut * 3.141592653589793 / 180 - Pomiary[odniesienie].Azymut * 3.141592653589793 / 180;
-                                    if (dpom > 3.141592653589793) dpom = dpom - 3.141592653589793 * 2;
-                                    if (dpom < -3.141592653589793) dpom = dpom + 3.141592653589793 * 2;
-                                    BocznyRoz[n].x = BocznyRoz[nrindexu].x + (float)(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * 3.141592653589793 / 180) * Math.Cos(dpom));
+                                    dpom = Pomiary[ii].Azymut * Math.PI / 180 - Pomiary[odniesienie].Azymut * Math.PI / 180;
+                                    if (dpom > Math.PI) dpom = dpom - Math.PI * 2;
+                                    if (dpom < -Math.PI) dpom = dpom + Math.PI * 2;
+                                    BocznyRoz[n].x = BocznyRoz[nrindexu].x + (float)(Pomiary[ii].Odleglosc * Math.Cos(Pomiary[ii].Upad * Math.PI / 180) * Math.Cos(dpom));
                                 }
                             }
                         }
@@ -817,15 +817,15 @@ namespace CaveExplorer3
                                 // Backward pass: reversing the shot turns the azimuth +180 and
                                 // negates the inclination, and the profile x moves back by the
                                 // horizontal length.
-                                Punkty[n].x = Punkty[nrindexu].x + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(-Pomiary[ii].Upad * 3.141592653589793 / 180)
-                                               * Math.Sin((Pomiary[ii].Azymut + 180) * 3.141592653589793 / 180));
-                                Punkty[n].y = Punkty[nrindexu].y + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(-Pomiary[ii].Upad * 3.141592653589793 / 180)
-                                               * Math.Cos((Pomiary[ii].Azymut + 180) * 3.141592653589793 / 180));
+                                Punkty[n].x = Punkty[nrindexu].x + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(-Pomiary[ii].Upad * Math.PI / 180)
+                                               * Math.Sin((Pomiary[ii].Azymut + 180) * Math.PI / 180));
+                                Punkty[n].y = Punkty[nrindexu].y + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(-Pomiary[ii].Upad * Math.PI / 180)
+                                               * Math.Cos((Pomiary[ii].Azymut + 180) * Math.PI / 180));
                                 Punkty[n].z = Punkty[nrindexu].z
-                                               + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(-Pomiary[ii].Upad * 3.141592653589793 / 180));
-                                BocznyRoz[n].x = BocznyRoz[nrindexu].x - Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(-Pomiary[ii].Upad * 3.141592653589793 / 180));
+                                               + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(-Pomiary[ii].Upad * Math.PI / 180));
+                                BocznyRoz[n].x = BocznyRoz[nrindexu].x - Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Cos(-Pomiary[ii].Upad * Math.PI / 180));
                                 BocznyRoz[n].y = 0;
-                                BocznyRoz[n].z = BocznyRoz[nrindexu].z + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(-Pomiary[ii].Upad * 3.141592653589793 / 180));
+                                BocznyRoz[n].z = BocznyRoz[nrindexu].z + Convert.ToSingle(Pomiary[ii].Odleglosc * Math.Sin(-Pomiary[ii].Upad * Math.PI / 180));
                                 BocznyRoz[n].ScrX = 0;
                                 BocznyRoz[n].ScrY = 0;
 
@@ -876,7 +876,7 @@ namespace CaveExplorer3
             }
 
             // wymiary korytarza z pomiarów bocznych, gdy plik tekstowy nie miał domiarów
-            if ((TypPliku == 0) & (!BylyDomiaryWTxt))
+            if ((TypPliku == TypPlikuTxt) & (!BylyDomiaryWTxt))
             {
                 dataGrid1.Visible = false;
                 // Without passage sizes in the TXT file, each main shot's LRUD is rebuilt from the
@@ -898,10 +898,10 @@ namespace CaveExplorer3
                         // The splay vector is built with the azimuth of the current main shot
                         // (BiegR) and then turned about Z by the splay's own azimuth. Its x then
                         // gives left (+) or right (-) and its z gives up (+) or down (-).
-                        Wektor.x = Convert.ToSingle(Math.Sin(Pomiary[BiegR].Azymut * 3.141592653589793 / 180) * Math.Cos(Pomiary[nrPom].Upad * 3.141592653589793 / 180) * Pomiary[nrPom].Odleglosc);
-                        Wektor.y = Convert.ToSingle(Math.Cos(Pomiary[BiegR].Azymut * 3.141592653589793 / 180) * Math.Cos(Pomiary[nrPom].Upad * 3.141592653589793 / 180) * Pomiary[nrPom].Odleglosc);
-                        Wektor.z = Convert.ToSingle(Math.Sin(Pomiary[nrPom].Upad * 3.141592653589793 / 180) * Pomiary[nrPom].Odleglosc);
-                        Wektor = ObrocOZ(Wektor, Convert.ToSingle(Pomiary[nrPom].Azymut * 3.141592653589793 / 180));
+                        Wektor.x = Convert.ToSingle(Math.Sin(Pomiary[BiegR].Azymut * Math.PI / 180) * Math.Cos(Pomiary[nrPom].Upad * Math.PI / 180) * Pomiary[nrPom].Odleglosc);
+                        Wektor.y = Convert.ToSingle(Math.Cos(Pomiary[BiegR].Azymut * Math.PI / 180) * Math.Cos(Pomiary[nrPom].Upad * Math.PI / 180) * Pomiary[nrPom].Odleglosc);
+                        Wektor.z = Convert.ToSingle(Math.Sin(Pomiary[nrPom].Upad * Math.PI / 180) * Pomiary[nrPom].Odleglosc);
+                        Wektor = ObrocOZ(Wektor, Convert.ToSingle(Pomiary[nrPom].Azymut * Math.PI / 180));
                         if (-Wektor.x > Pomiary[BiegR].Prawy) Pomiary[BiegR].Prawy = -Wektor.x;
                         if (Wektor.x > Pomiary[BiegR].Lewy) Pomiary[BiegR].Lewy = Wektor.x;
                         if (Wektor.z > Pomiary[BiegR].Gora) Pomiary[BiegR].Gora = Wektor.z;

@@ -38,7 +38,7 @@ namespace CaveExplorer3
 
             switch(this.Widok)
             {
-                case 0: //standard
+                case ViewTxt: //standard
                 for (i = 0; i < Pomiary.Length; i++)
                 {                    
                     // Handles are spaced ten apart per shot index, so polyline, vertices and
@@ -100,7 +100,7 @@ namespace CaveExplorer3
                     }
                 }
                 break;
-                case 1: //przekrój xy
+                case View2d: //przekrój xy
                     for (i = 0; i < Pomiary.Length; i++)
                     {
                         j = i * 10;
@@ -149,7 +149,7 @@ namespace CaveExplorer3
                 // Case 3 is the XZ section and case 2 the YZ section. The case order differs from
                 // the numbering, but each case must stay matched to the label case with the same
                 // number further down.
-                case 3://przekrój xz
+                case ViewEZ://przekrój xz
                     for (i = 0; i < Pomiary.Length; i++)
                     {
                         j = i * 10;
@@ -195,7 +195,7 @@ namespace CaveExplorer3
                         }
                     }
                 break;
-                case 2://przekrój yz
+                case ViewNZ://przekrój yz
                     for (i = 0; i < Pomiary.Length; i++)
                     {
                         j = i * 10;
@@ -244,7 +244,7 @@ namespace CaveExplorer3
                 // The side development takes its coordinates from BocznyRoz instead of Punkty,
                 // indexed by the same station lookup, so BocznyRoz must be filled for every
                 // station before saving in this view.
-                case 4://przekrój bocznego rozwinięcia xz
+                case ViewBR://przekrój bocznego rozwinięcia xz
                     for (i = 0; i < Pomiary.Length; i++)
                     {
                         j = i * 10;
@@ -310,7 +310,7 @@ namespace CaveExplorer3
             // A view value outside 0-4 writes no geometry and no view title, only the start label.
             switch(this.Widok)
             {
-                case 0:             
+                case ViewTxt:             
                     tekst.WriteLine("  0");
                     tekst.WriteLine("TEXT");
                     tekst.WriteLine("   8");
@@ -352,7 +352,7 @@ namespace CaveExplorer3
                         }
                     }
                 break;
-                case 1:
+                case View2d:
                     tekst.WriteLine("  0");
                     tekst.WriteLine("TEXT");
                     tekst.WriteLine("   8");
@@ -384,7 +384,7 @@ namespace CaveExplorer3
                         }
                     }
                     break;
-                case 3:
+                case ViewEZ:
                     tekst.WriteLine("  0");
                     tekst.WriteLine("TEXT");
                     tekst.WriteLine("   8");
@@ -416,7 +416,7 @@ namespace CaveExplorer3
                         }
                     }
                     break;
-                case 2:
+                case ViewNZ:
                     tekst.WriteLine("  0");
                     tekst.WriteLine("TEXT");
                     tekst.WriteLine("   8");
@@ -448,7 +448,7 @@ namespace CaveExplorer3
                         }
                     }
                     break;
-                case 4:
+                case ViewBR:
                     tekst.WriteLine("  0");
                     tekst.WriteLine("TEXT");
                     tekst.WriteLine("   8");

@@ -20,11 +20,11 @@ namespace CaveExplorer3
 			// tylko odleglosc skorygowana do rzutu poziomego
 			dist = Pomiary[i].Odleglosc * Math.Cos((Pomiary[i].Upad * Math.PI) / 180);
 			// A SelUnit of 1 reads the shot in feet. Any other value reads it in meters.
-			if (SelUnit == 0)
+			if (SelUnit == SelUnitMetry)
 			{
 				d = new Distance(dist, DistanceUnit.Meters);
 			}
-			else if (SelUnit == 1)
+			else if (SelUnit == SelUnitStopy)
 			{
 				d = new Distance(dist, DistanceUnit.Feet);
 			}
@@ -49,11 +49,11 @@ namespace CaveExplorer3
 			Ellipsoid Elipsoida = Ellipsoid.Wgs1984;
 			// tylko odleglosc skorygowana do rzutu poziomego
 			dist = Pomiary[i].Odleglosc * Math.Cos((Pomiary[i].Upad * Math.PI) / 180);
-			if (SelUnit == 0)
+			if (SelUnit == SelUnitMetry)
 			{
 				d = new Distance(dist, DistanceUnit.Meters);
 			}
-			else if (SelUnit == 1)
+			else if (SelUnit == SelUnitStopy)
 			{
 				d = new Distance(dist, DistanceUnit.Feet);
 			}
@@ -132,11 +132,11 @@ namespace CaveExplorer3
 				plik.WriteLine(GPSPozycjaGeoToStringKml(p));
 			// przechowanie pozycji
 				Pgeo[0].P=new Position(p.P); 
-				if (SelUnit == 0)
+				if (SelUnit == SelUnitMetry)
 				{
 					Pgeo[0].D = new Distance(p.D.Value, DistanceUnit.Meters); 
 				}
-				if (SelUnit == 1)
+				if (SelUnit == SelUnitStopy)
 				{
 					Pgeo[0].D = new Distance(p.D.Value, DistanceUnit.Feet);
 				}
@@ -162,11 +162,11 @@ namespace CaveExplorer3
 					// zapisuje do tablicy
 					b = PunktOnumerze((Pomiary[i].To));
 					Pgeo[b].P = new Position(p.P);
-					if (SelUnit == 0)
+					if (SelUnit == SelUnitMetry)
 					{
 						Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Meters);
 					}
-					if (SelUnit == 1)
+					if (SelUnit == SelUnitStopy)
 					{
 						Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Feet);
 					}
@@ -245,11 +245,11 @@ namespace CaveExplorer3
                             // komorki o ktorych juz wiemy dodajemy do listy znanych
                             b = PunktOnumerze(Pomiary[c].To);
                             Pgeo[b].P = new Position(p.P);
-                            if (SelUnit == 0)
+                            if (SelUnit == SelUnitMetry)
                             {
                                 Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Meters);
                             }
-                            if (SelUnit == 1)
+                            if (SelUnit == SelUnitStopy)
                             {
                                 Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Feet);
                             }
@@ -328,11 +328,11 @@ namespace CaveExplorer3
                             // komorki o ktorych juz wiemy dodajemy do listy znanych
                             b = PunktOnumerze(Pomiary[c].From);
                             Pgeo[b].P = new Position(p.P);
-                            if (SelUnit == 0)
+                            if (SelUnit == SelUnitMetry)
                             {
                                 Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Meters);
                             }
-                            if (SelUnit == 1)
+                            if (SelUnit == SelUnitStopy)
                             {
                                 Pgeo[b].D = new Distance(p.D.Value, DistanceUnit.Feet);
                             }

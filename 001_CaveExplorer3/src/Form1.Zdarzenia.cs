@@ -176,7 +176,7 @@ namespace CaveExplorer3
 		{
 			StreamReader sr=null;
 			try {
-				SelUnit=0;
+				SelUnit=SelUnitMetry;
 				sr=new StreamReader(KonfigName);
 				PortKrecika=sr.ReadLine();
 				SelUnit=System.Convert.ToInt32(sr.ReadLine());
@@ -279,7 +279,7 @@ namespace CaveExplorer3
 			// ZoomPosBR. A view outside 1..4 leaves both ends at (0,0).
 			switch (Widok)
 			{
-			case 1:
+			case View2d:
 				nrOd=PunktOnumerze(Pomiary[nr].From);
 				// A station that cannot be found (index -1) keeps its end at (0,0), so the leg is
 				// measured as if it started or ended at the screen origin.
@@ -295,7 +295,7 @@ namespace CaveExplorer3
 					PunktDoEkran.Y=Punkty[nrDo].ScrY+ZoomPos.y;
 				}
 				break;
-			case 2:
+			case ViewNZ:
 				nrOd=PunktOnumerze(Pomiary[nr].From);
 				if (nrOd >=0)
 				{
@@ -309,7 +309,7 @@ namespace CaveExplorer3
 					PunktDoEkran.Y=Punkty[nrDo].ScrY+ZoomPos.z;
 				}
 				break;
-			case 3:
+			case ViewEZ:
 				nrOd=PunktOnumerze(Pomiary[nr].From);
 				if (nrOd >=0)
 				{
@@ -323,7 +323,7 @@ namespace CaveExplorer3
 					PunktDoEkran.Y=Punkty[nrDo].ScrY+ZoomPos.z;
 				}
 				break;
-			case 4:
+			case ViewBR:
 				nrOd=PunktOnumerze(Pomiary[nr].From);
 				if (nrOd >=0)
 				{
@@ -502,7 +502,7 @@ namespace CaveExplorer3
 			i=D.RowNumber;
 			
 			k=dataGrid1.CurrentCell.ColumnNumber;
-			if (Widok==0)
+			if (Widok==ViewTxt)
 			{
 				if ((k==0) || (k==1))
 				{
@@ -536,24 +536,24 @@ namespace CaveExplorer3
 			
 			// Each view recentres only along the axis it does not pan with the mouse. The plan
 			// view, for example, changes only z.
-			case 0:
+			case ViewTxt:
 				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Punkty[ZoomToItem].x-min.x))*skala);
 				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Punkty[ZoomToItem].y-min.y))*skala);
 				ZoomPos.z=System.Convert.ToInt32((size.z/2-(Punkty[ZoomToItem].z-min.z))*skala);
 				break;
 			
-			case 1: // zoom na xy, 
+			case View2d: // zoom na xy, 
 				ZoomPos.z=System.Convert.ToInt32((size.z/2-(Punkty[ZoomToItem].z-min.z))*skala);
 				break;
 			
-			case 2:
+			case ViewNZ:
 				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Punkty[ZoomToItem].x-min.x))*skala);
 				break;
-			case 3:
+			case ViewEZ:
 				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Punkty[ZoomToItem].y-min.y))*skala);
 				break;
 				
-			case 4: // boczny rozwiniety
+			case ViewBR: // boczny rozwiniety
 				ZoomPos.x=System.Convert.ToInt32((size.x/2-(Punkty[ZoomToItem].x-min.x))*skala);
 				ZoomPos.y=System.Convert.ToInt32((size.y/2-(Punkty[ZoomToItem].y-min.y))*skala);
 				break;
@@ -562,7 +562,7 @@ namespace CaveExplorer3
 			
 			switch (Widok)
 			{
-			case 4:
+			case ViewBR:
 				break;
 			default:
 				// The extended profile keeps its own horizontal offset, derived from the BocznyRoz
@@ -615,24 +615,24 @@ namespace CaveExplorer3
 				{
 					switch (Widok)
 					{
-					case 1: // xy
+					case View2d: // xy
 						ZoomPos.x=ZoomPosStart.x+(System.Windows.Forms.Control.MousePosition.X-MouseStart.X);
 						// Screen Y grows downward while the drawing's vertical axis grows upward,
 						// so the vertical drag is subtracted.
 						ZoomPos.y=ZoomPosStart.y-(System.Windows.Forms.Control.MousePosition.Y-MouseStart.Y);	// y to -poprawka
 						view2dPaint();
 						break;
-					case 2:
+					case ViewNZ:
 						ZoomPos.y=ZoomPosStart.y+(System.Windows.Forms.Control.MousePosition.X-MouseStart.X);
 						ZoomPos.z=ZoomPosStart.z-(System.Windows.Forms.Control.MousePosition.Y-MouseStart.Y);	// y to -poprawka
 						ViewNZPaint();
 						break;
-					case 3: // zx
+					case ViewEZ: // zx
 						ZoomPos.x=ZoomPosStart.x+(System.Windows.Forms.Control.MousePosition.X-MouseStart.X);
 						ZoomPos.z=ZoomPosStart.z-(System.Windows.Forms.Control.MousePosition.Y-MouseStart.Y);	// y to -poprawka
 						ViewEZPaint();
 						break;
-					case 4:
+					case ViewBR:
 						ZoomPosBR.x=ZoomPosStartBR.x+(System.Windows.Forms.Control.MousePosition.X-MouseStart.X);
 						ZoomPos.z=ZoomPosStart.z-(System.Windows.Forms.Control.MousePosition.Y-MouseStart.Y);	// y to -poprawka
 						BocznyRozwinietyPaint();
@@ -659,7 +659,7 @@ namespace CaveExplorer3
 			rozmiar=1;
 			// 0 - m, 1 - ft
 			
-			if (SelUnit==0)
+			if (SelUnit==SelUnitMetry)
 			{
 				// Above 20 px per unit a single unit is long enough to read. Above 2.3 px per unit
 				// a 10 unit bar is at least 23 px long.
@@ -680,7 +680,7 @@ namespace CaveExplorer3
 					rozmiar=System.Convert.ToInt32(skala*100);
 				}
 			}
-			if (SelUnit==1)
+			if (SelUnit==SelUnitStopy)
 			{
 				if (skala>20)
 				{
@@ -714,7 +714,7 @@ namespace CaveExplorer3
 		/// </summary>
 		private void Form1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			if (Widok==0)
+			if (Widok==ViewTxt)
 			{
 				dataGrid1.Visible=true;
 				dataGrid1.Dock=System.Windows.Forms.DockStyle.Fill;
@@ -744,7 +744,7 @@ namespace CaveExplorer3
 				break;
 			}
 			
-			if (Widok!=0)
+			if (Widok!=ViewTxt)
 			{
 				RysujPodzialke();
 				
@@ -919,7 +919,7 @@ namespace CaveExplorer3
 			ZapiszDoZbioruTxt(TempName);
 			WczytajZbior(TempName, false);
 			Cursor.Current=System.Windows.Forms.Cursors.Default;
-			Widok=0;
+			Widok=ViewTxt;
 			this.Refresh();
 		}
 

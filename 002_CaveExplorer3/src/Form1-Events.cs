@@ -272,7 +272,7 @@ namespace CaveExplorer3
             System.IO.StreamReader sr = null;
             try
             {
-                SelUnit = 0;
+                SelUnit = SelUnitMetry;
                 sr = new System.IO.StreamReader(KonfigName);
                 PortKrecika = sr.ReadLine();
                 SelUnit = Convert.ToInt32(sr.ReadLine());
@@ -377,7 +377,7 @@ namespace CaveExplorer3
             tDystans dystans;
             switch (Widok)
             {
-                case 1: //Plan
+                case View2d: //Plan
                     nr_punktu1 = PunktOnumerze(Pomiary[nr].From);
                     if (nr_punktu1 >= 0)
                     {
@@ -391,7 +391,7 @@ namespace CaveExplorer3
                         p2.Y = Punkty[nr_punktu2].ScrY + ZoomPos.y;
                     }
                     break;
-                case 2: //Profil NZ
+                case ViewNZ: //Profil NZ
                     nr_punktu1 = PunktOnumerze(Pomiary[nr].From);
                     if (nr_punktu1 >= 0)
                     {
@@ -405,7 +405,7 @@ namespace CaveExplorer3
                         p2.Y = Punkty[nr_punktu2].ScrY + ZoomPos.z;
                     }
                     break;
-                case 3: //Profil EZ
+                case ViewEZ: //Profil EZ
                     nr_punktu1 = PunktOnumerze(Pomiary[nr].From);
                     if (nr_punktu1 >= 0)
                     {
@@ -419,7 +419,7 @@ namespace CaveExplorer3
                         p2.Y = Punkty[nr_punktu2].ScrY + ZoomPos.z;
                     }
                     break;
-                case 4: //Profil Boczny (Rozwinięty)
+                case ViewBR: //Profil Boczny (Rozwinięty)
                     nr_punktu1 = PunktOnumerze(Pomiary[nr].From);
                     if (nr_punktu1 >= 0)
                     {
@@ -614,7 +614,7 @@ namespace CaveExplorer3
                 skala *= Zoom;
                 switch (Widok)
                 {
-                    case 0:
+                    case ViewTxt:
                         // Offset equals half the extent minus the point's position above the
                         // minimum, times the scale. For example, size.x = 100, point 20 above
                         // min.x and skala 2 give (50 - 20) × 2 = 60.
@@ -622,16 +622,16 @@ namespace CaveExplorer3
                         ZoomPos.y = Convert.ToInt32((((size.y) / 2) - (Punkty[nr].y - min.y)) * skala);
                         ZoomPos.z = Convert.ToInt32((((size.z) / 2) - (Punkty[nr].z - min.z)) * skala);
                         break;
-                    case 1: //Widok z Góry
+                    case View2d: //Widok z Góry
                         ZoomPos.z = Convert.ToInt32((((size.z) / 2) - (Punkty[nr].z - min.z)) * skala);
                         break;
-                    case 2: //Przekrój N-S
+                    case ViewNZ: //Przekrój N-S
                         ZoomPos.x = Convert.ToInt32((((size.x) / 2) - (Punkty[nr].x - min.x)) * skala);
                         break;
-                    case 3: //Przekrój W-E
+                    case ViewEZ: //Przekrój W-E
                         ZoomPos.y = Convert.ToInt32((((size.y) / 2) - (Punkty[nr].y - min.y)) * skala);
                         break;
-                    case 4: //Profil
+                    case ViewBR: //Profil
                         ZoomPos.x = Convert.ToInt32((((size.x) / 2) - (Punkty[nr].x - min.x)) * skala);
                         ZoomPos.y = Convert.ToInt32((((size.y) / 2) - (Punkty[nr].y - min.y)) * skala);
                         break;
@@ -688,24 +688,24 @@ namespace CaveExplorer3
                 {
                     switch (Widok)
                     {
-                        case 1: //Widok z Góry
+                        case View2d: //Widok z Góry
                             ZoomPos.x = ZoomPosStart.x + (Control.MousePosition.X - MouseStart.X);
                             // Screen Y grows downwards and the drawing's Y grows upwards, hence
                             // the subtraction.
                             ZoomPos.y = ZoomPosStart.y - (Control.MousePosition.Y - MouseStart.Y);
                             view2dPaint();
                             break;
-                        case 2: //Przekrój N-Z
+                        case ViewNZ: //Przekrój N-Z
                             ZoomPos.y = ZoomPosStart.y + (Control.MousePosition.X - MouseStart.X);
                             ZoomPos.z = ZoomPosStart.z - (Control.MousePosition.Y - MouseStart.Y);
                             ViewNZPaint();
                             break;
-                        case 3: //Przekrój W-E
+                        case ViewEZ: //Przekrój W-E
                             ZoomPos.x = ZoomPosStart.x + (Control.MousePosition.X - MouseStart.X);
                             ZoomPos.z = ZoomPosStart.z - (Control.MousePosition.Y - MouseStart.Y);
                             ViewEZPaint();
                             break;
-                        case 4: //Profil Boczny
+                        case ViewBR: //Profil Boczny
                             // The extended profile pans horizontally on its own offset but shares
                             // the vertical offset with the other views.
                             ZoomPosBR.x = ZoomPosStartBR.x + (Control.MousePosition.X - MouseStart.X);
@@ -734,7 +734,7 @@ namespace CaveExplorer3
             pen.Color = System.Drawing.Color.Green;
             // Above 20 px per unit a 1-unit bar is used. Above 2.3 a 10-unit bar, otherwise a
             // 100-unit bar.
-            if (SelUnit == 0)
+            if (SelUnit == SelUnitMetry)
             {
                 if (s > 20f)
                 {
@@ -755,7 +755,7 @@ namespace CaveExplorer3
                     }
                 }
             }
-            if (SelUnit == 1)
+            if (SelUnit == SelUnitStopy)
             {
                 if (s > 20f)
                 {
@@ -807,19 +807,19 @@ namespace CaveExplorer3
             dataGrid1.Refresh();
             switch (Widok)
             {
-                case 0: //Widok0
+                case ViewTxt: //Widok0
                     PodgladTxtPaint();
                     break;
-                case 1: //Widok1
+                case View2d: //Widok1
                     view2dPaint();
                     break;
-                case 2: //Widok2
+                case ViewNZ: //Widok2
                     ViewNZPaint();
                     break;
-                case 3: //Widok3
+                case ViewEZ: //Widok3
                     ViewEZPaint();
                     break;
-                case 4: //Widok4
+                case ViewBR: //Widok4
                     BocznyRozwinietyPaint();
                     break;
             }

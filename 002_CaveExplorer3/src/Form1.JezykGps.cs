@@ -325,7 +325,7 @@ namespace CaveExplorer3
                     WczytajZbior(TempName, false);
                     Cursor.Current = Cursors.Default;
                     // Switches back to view 0 after reloading.
-                    Widok = 0;
+                    Widok = ViewTxt;
                     Refresh();
                 }
             }
@@ -712,7 +712,7 @@ namespace CaveExplorer3
         /// </summary>
         private void menuItem19_Click(object sender, EventArgs e)
         {
-            SelUnit = 0; //Metry
+            SelUnit = SelUnitMetry; //Metry
             // The position's altitude goes over to the new unit with the survey.
             AktualnaPozycja.D = AktualnaPozycja.D.ToMeters();
             Cursor.Current = Cursors.WaitCursor;
@@ -727,7 +727,7 @@ namespace CaveExplorer3
 
         private void menuItem20_Click(object sender, EventArgs e)
         {
-            SelUnit = 1; //Stopy
+            SelUnit = SelUnitStopy; //Stopy
             AktualnaPozycja.D = AktualnaPozycja.D.ToFeet();
             Cursor.Current = Cursors.WaitCursor;
             if (LastFileName != null)

@@ -451,25 +451,25 @@ namespace CaveExplorer3
                 // left edge instead of being centred horizontally.
                 switch (Widok)
                 {
-                    case 1:
+                    case View2d:
                     {
                         pxx = fcx();
                         pyy = Convert.ToInt32(Math.Round((this.Height / 2) - size.y * skala / 2 + Margines / 2));
                         break;
                     }
-                    case 2:
+                    case ViewNZ:
                     {
                         pxx = Convert.ToInt32(Math.Round((((this.Width - panel1.Width) / 2) - size.y * skala / 2) + Margines / 2));
                         pyy = Convert.ToInt32(Math.Round((this.Height / 2) - size.z * skala / 2 + Margines / 2));
                         break;
                     }
-                    case 3:
+                    case ViewEZ:
                     {
                         pxx = fcx();
                         pyy = Convert.ToInt32(Math.Round((this.Height / 2) - size.z * skala / 2 + Margines / 2));
                         break;
                     }
-                    case 4:
+                    case ViewBR:
                     {
                         pxx = Convert.ToInt32((this.Width - panel1.Width) / 2 + Margines / 2);
                         pyy = Convert.ToInt32(Math.Round((this.Height / 2) - size.z * skala / 2 + Margines / 2));
@@ -480,7 +480,7 @@ namespace CaveExplorer3
                 {
                     switch (Widok)
                     {
-                        case 1:
+                        case View2d:
                             {
                                 // Subtracting min places the lowest coordinate at the offset, so
                                 // all screen positions are non-negative before centring.
@@ -488,19 +488,19 @@ namespace CaveExplorer3
                                 Punkty[i].ScrY = Convert.ToInt32(Math.Round((Punkty[i].y - min.y) * skala)) + pyy;
                                 break;
                             }
-                        case 2:
+                        case ViewNZ:
                             {
                                 Punkty[i].ScrX = Convert.ToInt32(Math.Round((Punkty[i].y - min.y) * skala)) + pxx;
                                 Punkty[i].ScrY = Convert.ToInt32(Math.Round((Punkty[i].z - min.z) * skala)) + pyy;
                                 break;
                             }
-                        case 3:
+                        case ViewEZ:
                             {
                                 Punkty[i].ScrX = Convert.ToInt32(Math.Round((Punkty[i].x - min.x) * skala)) + pxx;
                                 Punkty[i].ScrY = Convert.ToInt32(Math.Round((Punkty[i].z - min.z) * skala)) + pyy;
                                 break;
                             }
-                        case 4:
+                        case ViewBR:
                             {
                                 // The extended-profile X is used without subtracting min. Only its
                                 // height is shifted by min.z.
@@ -519,7 +519,7 @@ namespace CaveExplorer3
 
         private void view2d_Click(object sender, System.EventArgs e)
         {
-            Widok = 1;
+            Widok = View2d;
             labelWidok.Text = "XY";
             dataGrid1.Dock = DockStyle.None;
             dataGrid1.Visible = false;
@@ -589,7 +589,7 @@ namespace CaveExplorer3
 
         private void ViewNZ_Click(object sender, System.EventArgs e)
         {
-            Widok = 2;
+            Widok = ViewNZ;
             labelWidok.Text = "SN";
             dataGrid1.Dock = DockStyle.None;
             dataGrid1.Visible = false;
@@ -649,7 +649,7 @@ namespace CaveExplorer3
 
         private void ViewEZ_Click(object sender, System.EventArgs e)
         {
-            Widok = 3;
+            Widok = ViewEZ;
             labelWidok.Text = "WE";
             dataGrid1.Dock = DockStyle.None;
             dataGrid1.Visible = false;
@@ -702,7 +702,7 @@ namespace CaveExplorer3
 
         private void BocznyRozwiniety_Click(object sender, System.EventArgs e)
         {
-            Widok = 4;
+            Widok = ViewBR;
             labelWidok.Text = "BR";
             dataGrid1.Dock = DockStyle.None;
             dataGrid1.Visible = false;
@@ -809,12 +809,12 @@ namespace CaveExplorer3
             nrLini = ZapiszKomentarz(f, nrLini);
 
             //----------------
-            if (SelUnit == 1)
+            if (SelUnit == SelUnitStopy)
             {
                 f.WriteLine("Unit=Feet");
                 nrLini++;
             }
-            if (SelUnit == 0)
+            if (SelUnit == SelUnitMetry)
             {
                 f.WriteLine("Unit=Meter");
                 nrLini++;
@@ -858,9 +858,9 @@ namespace CaveExplorer3
         {
 
             StreamWriter f = File.CreateText(name);
-            if (SelUnit == 1)
+            if (SelUnit == SelUnitStopy)
                 f.WriteLine("#units feet");
-            if (SelUnit == 0)
+            if (SelUnit == SelUnitMetry)
                 f.WriteLine("#units meters");
             for (int i = 0; i < IloscPomiarow; i++)
             {
@@ -933,7 +933,7 @@ namespace CaveExplorer3
             // assumed to start at that station.
             f.WriteLine(GPSPozycjaGeoToOziString(p,false));
             Pozycje[0].P = new Position(p.P);
-            Pozycje[0].D = new Distance(p.D.Value, (DistanceUnit)5);
+            Pozycje[0].D = new Distance(p.D.Value, DistanceUnit.Meters);
 
             // znajdujemy pierwszy pomiar ktory nie wychodzi ze stacji, 
             // zapisujemy wspolrzedne tego punktu
@@ -957,7 +957,7 @@ namespace CaveExplorer3
                     // zapisujemy nr linni
                     k = PunktOnumerze(Pomiary[i].To);
                     Pozycje[k].P = new Position(p.P);
-                    Pozycje[k].D = new Distance(p.D.Value, (DistanceUnit)5);
+                    Pozycje[k].D = new Distance(p.D.Value, DistanceUnit.Meters);
                     CzyZapisano[i] = true;
                     to = Pomiary[i].To;
                     break_loop = false;
@@ -1016,7 +1016,7 @@ namespace CaveExplorer3
                             // zapisujemy nr linni
                             k = PunktOnumerze(Pomiary[n].To);
                             Pozycje[k].P = new Position(p.P);
-                            Pozycje[k].D = new Distance(p.D.Value, (DistanceUnit)5);
+                            Pozycje[k].D = new Distance(p.D.Value, DistanceUnit.Meters);
                             CzyZapisano[n] = true;
                             to = Pomiary[n].To;
                             break_loop = false;
@@ -1078,7 +1078,7 @@ namespace CaveExplorer3
                             // zapisujemy nr linni
                             k = PunktOnumerze(Pomiary[n].From);
                             Pozycje[k].P = new Position(p.P);
-                            Pozycje[k].D = new Distance(p.D.Value, (DistanceUnit)5);
+                            Pozycje[k].D = new Distance(p.D.Value, DistanceUnit.Meters);
                             CzyZapisano[n] = true;
                             to = Pomiary[n].From;
                             break_loop = false;

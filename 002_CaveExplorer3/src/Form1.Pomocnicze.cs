@@ -109,7 +109,7 @@ namespace CaveExplorer3
 		/// Feet-to-metre factor used for unit conversion.
 		/// </summary>
 		float Stopa = 0.3048f; // 12inch
-		int Widok = 0; //0-przod, 1-tyl, 2-rzut pionowy, 3-rzut poziomy od gory, 4-rzut poziomy od dolu (na pelnym ekranie)
+		int Widok = ViewTxt; //0-przod, 1-tyl, 2-rzut pionowy, 3-rzut poziomy od gory, 4-rzut poziomy od dolu (na pelnym ekranie)
 		float Zoom = 1.0f;
 
 		Color KolorTla = Color.LightBlue;
@@ -118,9 +118,9 @@ namespace CaveExplorer3
 		Color KolorDomiar = Color.Yellow;
 
 		int FontWidth = 7;
-		int TypPliku = 0;
-		int SelUnit = 0; //0-meter, 1-feet, 2-fathom (default-None)
-		int FileUnit = 0; //0-meter, 1-feet, 2-fathom (default-None)
+		int TypPliku = TypPlikuTxt;
+		int SelUnit = SelUnitMetry; //0-meter, 1-feet, 2-fathom (default-None)
+		int FileUnit = SelUnitMetry; //0-meter, 1-feet, 2-fathom (default-None)
 		int bDomiar = 1;
 		int bPoczatekCiagu = 2;
 		int bKontynuacjaCiagu = 8;

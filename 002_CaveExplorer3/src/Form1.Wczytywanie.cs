@@ -52,8 +52,8 @@ namespace CaveExplorer3
             nfi0.NumberDecimalSeparator = ".";
             // Distances are shown with 3 decimals when SelUnit is 0 and 2 when it is 1. Any other
             // SelUnit keeps the culture default.
-            if (SelUnit == 0) nfi0.NumberDecimalDigits = 3;
-            if (SelUnit == 1) nfi0.NumberDecimalDigits = 2;
+            if (SelUnit == SelUnitMetry) nfi0.NumberDecimalDigits = 3;
+            if (SelUnit == SelUnitStopy) nfi0.NumberDecimalDigits = 2;
             nfi1.NumberDecimalSeparator = ".";
             nfi1.NumberDecimalDigits = 1;
             int TItems = 0;
@@ -94,7 +94,7 @@ namespace CaveExplorer3
             Punkt.nrPunktu = "";
             Punkt.Domiar = false;
             Punkt.Wyliczony = false;
-            FileUnit = 0;
+            FileUnit = SelUnitMetry;
             WspolnyPunkt = false;
             // Defaults to the current position. It is replaced only when an appended .TXT file
             // carries its own GPS line.
@@ -103,7 +103,7 @@ namespace CaveExplorer3
             // character of the name.
             if (fnreduced.IndexOf(".TXT") > 0)
             {
-                TypPliku = 0;
+                TypPliku = TypPlikuTxt;
                 Boolean jednostkaOK = false;
                 // Header of the first pass: ';' comment lines and one blank line are skipped
                 // before the units line. wypelniacz counts the skipped comment lines.
@@ -134,7 +134,7 @@ namespace CaveExplorer3
                 // again.
                 if ((DaneTemp.IndexOf("METER") >= 0) | (DaneTemp.IndexOf("METR") >= 0))
                 {
-                    FileUnit = 0;
+                    FileUnit = SelUnitMetry;
                     linia = sr.ReadLine();
 					if (linia.Length > 0)
 					{
@@ -161,7 +161,7 @@ namespace CaveExplorer3
                 {
                     if (DaneTemp.IndexOf("FEET") >= 0) // Jednostka Stopy
                     {
-                        FileUnit = 1;
+                        FileUnit = SelUnitStopy;
                         linia = sr.ReadLine();
 						if (linia.Length > 0)
 						{
@@ -494,7 +494,7 @@ namespace CaveExplorer3
             }
             if (fnreduced.IndexOf(".DAT") > 0)
             {
-                TypPliku = 1;
+                TypPliku = TypPlikuDat;
                 BylWczytanyPlikDat = true;
                 jestPozaZbiorem = false;
                 PomijajDomiary = true;
@@ -929,7 +929,7 @@ namespace CaveExplorer3
             }
             // A .TXT file without LRUD gets LRUD built from its splays. The grid is hidden during
             // the bulk cell updates.
-            if (TypPliku == 0 && !BylyDomiaryWTxt)
+            if (TypPliku == TypPlikuTxt && !BylyDomiaryWTxt)
             {
                 dataGrid1.Visible = false;
                 OldPunkt = StaraIloscPomiarow;

@@ -28,9 +28,9 @@ namespace CaveExplorer3
 			// Math.Sin.
 			Odleglosc_rzut = Pomiary[i].Odleglosc*Math.Cos(Pomiary[i].Upad*Math.PI/180.0);
 			// SelUnit 1 reads the shot length as feet; 0 and any other value read it as meters.
-			if (SelUnit == 0)
+			if (SelUnit == SelUnitMetry)
 				Odleglosc = new GeoFramework.Distance(Odleglosc_rzut,DistanceUnit.Meters);
-			else if (SelUnit==1)
+			else if (SelUnit==SelUnitStopy)
 				Odleglosc = new GeoFramework.Distance(Odleglosc_rzut,DistanceUnit.Feet);
 			else
 				Odleglosc = new GeoFramework.Distance(Odleglosc_rzut,DistanceUnit.Meters);
@@ -55,9 +55,9 @@ namespace CaveExplorer3
 			Ellipsoid WGS84;
 			WGS84 = Ellipsoid.Wgs1984;
 			Odleglosc_rzut = Pomiary[i].Odleglosc*Math.Cos(Pomiary[i].Upad*Math.PI/180.0);
-			if (SelUnit == 0)
+			if (SelUnit == SelUnitMetry)
 				Odleglosc = new GeoFramework.Distance(Odleglosc_rzut,DistanceUnit.Meters);
-			else if (SelUnit==1)
+			else if (SelUnit==SelUnitStopy)
 				Odleglosc = new GeoFramework.Distance(Odleglosc_rzut,DistanceUnit.Feet);
 			else
 				Odleglosc = new GeoFramework.Distance(Odleglosc_rzut,DistanceUnit.Meters);
@@ -124,9 +124,9 @@ namespace CaveExplorer3
 			// Index 0 holds the start point, so the start station is assumed to have number 0.
 			PozycjeWspolrzedne[0].P = new Position(Pozycja.P);
 			// The two ifs cover only SelUnit 0 and 1.
-			if (SelUnit == 0)
+			if (SelUnit == SelUnitMetry)
 				PozycjeWspolrzedne[0].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Meters);
-			if (SelUnit == 1)
+			if (SelUnit == SelUnitStopy)
 				PozycjeWspolrzedne[0].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Feet);
 			i = 0;
 			// The main traverse starts at the first shot whose To name has neither '.' nor ':'. If
@@ -150,9 +150,9 @@ namespace CaveExplorer3
 				f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
 				ii = PunktOnumerze(Pomiary[i].To);
 				PozycjeWspolrzedne[ii].P = new Position(Pozycja.P);
-				if (SelUnit == 0)
+				if (SelUnit == SelUnitMetry)
 					PozycjeWspolrzedne[ii].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Meters);
-				if (SelUnit == 1)
+				if (SelUnit == SelUnitStopy)
 					PozycjeWspolrzedne[ii].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Feet);
 				PomiarJuzBylKml[i] = true;
 				NazwaPunktu = Pomiary[i].To; // nazwa ostatniego przerobionego punktu
@@ -218,9 +218,9 @@ namespace CaveExplorer3
 							f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
 							ii = PunktOnumerze(Pomiary[iii].To);
 							PozycjeWspolrzedne[ii].P = new Position(Pozycja.P);
-							if (SelUnit == 0)
+							if (SelUnit == SelUnitMetry)
 								PozycjeWspolrzedne[ii].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Meters);
-							if (SelUnit == 1)
+							if (SelUnit == SelUnitStopy)
 								PozycjeWspolrzedne[ii].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Feet);
 							PomiarJuzBylKml[iii] = true;
 							NazwaPunktu = Pomiary[iii].To; // nazwa ostatniego przerobionego punktu
@@ -285,9 +285,9 @@ namespace CaveExplorer3
 							f.WriteLine(GPSPozycjaGeoToStringKml(Pozycja));
 							ii = PunktOnumerze(Pomiary[iii].From);
 							PozycjeWspolrzedne[ii].P = new Position(Pozycja.P);
-							if (SelUnit == 0)
+							if (SelUnit == SelUnitMetry)
 								PozycjeWspolrzedne[ii].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Meters);
-							if (SelUnit == 1)
+							if (SelUnit == SelUnitStopy)
 								PozycjeWspolrzedne[ii].D = new GeoFramework.Distance(Pozycja.D.Value,DistanceUnit.Feet);
 							PomiarJuzBylKml[iii] = true;
 							aux = Pomiary[iii].From;
@@ -357,7 +357,7 @@ namespace CaveExplorer3
 			// pisanie krawędzi:
 			switch (Widok)
 			{
-				case 0 : // widok ogólny
+				case ViewTxt: // widok ogólny
 					for (i=0; i<Pomiary.Length; i++)
 					{
 						// Each shot reserves handles i*10 to i*10+9, and only +0 to +3 are used.
@@ -417,7 +417,7 @@ namespace CaveExplorer3
 					break;
 				// The plan view writes only the codes 10 and 20 (x and y). The vertical coordinate
 				// is dropped.
-				case 1 : // widok z góry
+				case View2d: // widok z góry
 					for (i=0; i<Pomiary.Length; i++)
 					{
 						nr_od_line = i*10; // mnożenie przez 10 gwarantuje wolne numery;
@@ -467,7 +467,7 @@ namespace CaveExplorer3
 					break;
 				// Case 3 draws x against z, and case 2 draws y against z. The case order does not
 				// follow the numbers.
-				case 3 : // profil poprzeczny:
+				case ViewEZ: // profil poprzeczny:
 					for (i=0; i<Pomiary.Length; i++)
 					{
 						nr_od_line = i*10; // mnożenie przez 10 gwarantuje wolne numery;
@@ -515,7 +515,7 @@ namespace CaveExplorer3
 						}
 					}
 					break;
-				case 2 : // profil podłużny:
+				case ViewNZ: // profil podłużny:
 					for (i=0; i<Pomiary.Length; i++)
 					{
 						nr_od_line = i*10; // mnożenie przez 10 gwarantuje wolne numery;
@@ -565,7 +565,7 @@ namespace CaveExplorer3
 					break;
 				// The extended view takes its coordinates from BocznyRoz, indexed by station
 				// number like Punkty.
-				case 4 : // rozwinięcie boczne:
+				case ViewBR: // rozwinięcie boczne:
 					for (i=0; i<Pomiary.Length; i++)
 					{
 						nr_od_line = i*10; // mnożenie przez 10 gwarantuje wolne numery;
@@ -631,7 +631,7 @@ namespace CaveExplorer3
 			// pisanie nazw kolejnych stacji:
 			switch (Widok)
 			{
-				case 0 : // widok ogólny
+				case ViewTxt: // widok ogólny
 					f.WriteLine("  0");
 					f.WriteLine("TEXT");
 					f.WriteLine("   8");
@@ -669,7 +669,7 @@ namespace CaveExplorer3
 						}
 					}
 					break;
-				case 1 : // widok z góry
+				case View2d: // widok z góry
 					f.WriteLine("  0");
 					f.WriteLine("TEXT");
 					f.WriteLine("   8");
@@ -703,7 +703,7 @@ namespace CaveExplorer3
 						}
 					}
 					break;
-				case 3 : // profil poprzeczny:
+				case ViewEZ: // profil poprzeczny:
 					f.WriteLine("  0");
 					f.WriteLine("TEXT");
 					f.WriteLine("   8");
@@ -735,7 +735,7 @@ namespace CaveExplorer3
 						}
 					}
 					break;
-				case 2 : // profil podłużny:
+				case ViewNZ: // profil podłużny:
 					f.WriteLine("  0");
 					f.WriteLine("TEXT");
 					f.WriteLine("   8");
@@ -767,7 +767,7 @@ namespace CaveExplorer3
 						}
 					}
 					break;
-				case 4 : // rozwinięcie boczne:
+				case ViewBR: // rozwinięcie boczne:
 					f.WriteLine("  0");
 					f.WriteLine("TEXT");
 					f.WriteLine("   8");
