@@ -524,11 +524,11 @@ namespace CaveExplorer3
             o.P = new Position(L2, L1);
 
             if (SelUnit == SelUnitMetry)
-                o.D = new Distance(Pos.Wysokosc, DistanceUnit.Meter);
+                o.D = new Distance(Pos.Wysokosc, DistanceUnit.Meters);
             else if (SelUnit == SelUnitStopy)
                 o.D = new Distance(Pos.Wysokosc, DistanceUnit.Feet);
             else
-                o.D = new Distance(Pos.Wysokosc, DistanceUnit.Meter);
+                o.D = new Distance(Pos.Wysokosc, DistanceUnit.Meters);
 
             return o;
         }

@@ -5,7 +5,7 @@ using System;
 
 namespace GeoFramework
 {
-	public enum DistanceUnit { Feet = 1, Meters = 5, Meter = 5 }
+	public enum DistanceUnit { Feet = 1, Meters = 5 }
 
 	public struct Distance
 	{
