@@ -514,14 +514,9 @@ namespace CaveExplorer3
         /// </summary>
         tGPSPozycjaGeo PodstawPosDoPosGeo(tGPSPozycja Pos)
         {
-            Latitude L2;
-            Longitude L1;
-
-            L2 = new Latitude(Pos.Szerokosc);
-            L1 = new Longitude(Pos.Dlugosc);
             tGPSPozycjaGeo o;
 
-            o.P = new Position(L2, L1);
+            o.P = new Position(new Latitude(Pos.Szerokosc), new Longitude(Pos.Dlugosc));
 
             if (SelUnit == SelUnitMetry)
                 o.D = new Distance(Pos.Wysokosc, DistanceUnit.Meters);

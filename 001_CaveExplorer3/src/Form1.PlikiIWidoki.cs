@@ -243,7 +243,7 @@ private void PobierzDane_Click(object sender, System.EventArgs e)
 {
 	StreamWriter f;
 	
-	string T, TXT, Line;
+	string T, TXT;
 	int i;
 
 
@@ -272,11 +272,10 @@ if (  PortKrecika != "" )
 		serialPort1.PortName = PortKrecika;
 		serialPort1.Open();
 		}
-		Line = "Count";
 
 
 
-		serialPort1.Write(Line);
+		serialPort1.Write("Count");
 		T = serialPort1.ReadLine();
 		// The instrument first reports how many shots it holds. A reply that is not a number
 		// throws and goes to the catch below.
@@ -294,9 +293,8 @@ if (  PortKrecika != "" )
 		IloscPomiarowZdomiaramiK = 0;
 
 
-		Line = "Unit?";
 
-		serialPort1.Write(Line);
+		serialPort1.Write("Unit?");
 		JednostkiKrecika = serialPort1.ReadLine();
 
 		Pomiary = new tPomiar[IloscPomiarow];
@@ -323,9 +321,8 @@ if (  PortKrecika != "" )
 
 		for(i=0; i<IloscPomiarow; i++)
 		{
-			Line = "Point";
 
-			serialPort1.Write(Line);
+			serialPort1.Write("Point");
 			TXT = serialPort1.ReadLine();
 
 			f.Write(TXT);
@@ -386,7 +383,6 @@ private void Wyszukaj()
 	int nPorty;
 	
 	string AktualnyPort="COM";
-	string[] portyUzyte=System.IO.Ports.SerialPort.GetPortNames();
 	int i;
 	
 	string T="";
@@ -608,7 +604,7 @@ private void PoliczPunktyScreen()
 
 			case ViewBR:
 				
-				cx = Convert.ToInt32((Width-panel1.Width)/2 + Margines/2);		
+				cx = (Width-panel1.Width)/2 + Margines/2;		
 				cy = Convert.ToInt32( Math.Round(Height/2 - size.z*skala/2 + Margines/2));
 				break;
 		}

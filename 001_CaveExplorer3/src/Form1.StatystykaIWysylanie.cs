@@ -91,7 +91,7 @@ namespace CaveExplorer3
                     s = "";
                     for (c = 0; c < Pomiary.Length; c++)
                     {
-                        dl += Convert.ToSingle(Pomiary[c].Odleglosc);
+                        dl += Pomiary[c].Odleglosc;
                     }
                     s += strCalkowitaDlugoscZmierzona;
                     s += " ";
@@ -101,7 +101,7 @@ namespace CaveExplorer3
                     {
                         if (!Pomiary[c].Domiar)
                         {
-                            dl += Convert.ToSingle(Pomiary[c].Odleglosc);
+                            dl += Pomiary[c].Odleglosc;
                         }
                     }
                     s += LF;
@@ -115,7 +115,7 @@ namespace CaveExplorer3
                         // digit on both ends, meaning no line letter.
                         if (Cyfra(Pomiary[c].From[Prefiks.Length]) & Cyfra(Pomiary[c].To[Prefiks.Length]) & !Pomiary[c].Domiar)
                         {
-                            dl += Convert.ToSingle(Pomiary[c].Odleglosc);
+                            dl += Pomiary[c].Odleglosc;
                         }
                     }
                     s += LF;
@@ -132,7 +132,7 @@ namespace CaveExplorer3
                     zmax = 0;
                     for (c = 0; c < Punkty.Length; c++)
                     {
-                        z = Convert.ToSingle(Punkty[c].z);
+                        z = Punkty[c].z;
                         if (z > zmax)
                         {
                             zmax = z;
@@ -195,12 +195,12 @@ namespace CaveExplorer3
             string s;
             if (p[0] >= 'A' & p[0] <= 'Z')
             {
-                Numer.Ciag = ((int)p[0] - 64);
+                Numer.Ciag = (p[0] - 64);
                 // A one-character name throws here, because p[1] is read before the length is
                 // checked.
                 if (p[1] >= 'A' & p[1] <= 'Z')
                 {
-                    Numer.Ciag = Numer.Ciag*26 + ((int)p[1] - 64);
+                    Numer.Ciag = Numer.Ciag*26 + (p[1] - 64);
                     s = p.Substring(2);
                 }
                 else

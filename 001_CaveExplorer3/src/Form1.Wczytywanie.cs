@@ -46,7 +46,6 @@ namespace CaveExplorer3
             List<trPunktPomiarowy> pktp = new List<trPunktPomiarowy>();
             bool Koniec, PomijajDomiary, KoniecBloku, wasIt, WspolnyPunkt, DodanoPunkt;
             bool wczytywanieGPS = false;
-            string StrTab = Convert.ToString(Tab);
             tPomiar[] TPomiary;
             trPunktPomiarowy[] TPunkty;
             trPunktPomiarowy[] TBocznyRoz;
@@ -307,13 +306,13 @@ namespace CaveExplorer3
                         // Distance and passage sizes go through fUnitsToUnits because they depend
                         // on the file unit. Azimuth and inclination are degrees and are stored
                         // unchanged.
-                        Pomiar.Odleglosc = fUnitsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
+                        Pomiar.Odleglosc = fUnitsToUnits(System.Convert.ToSingle(Element.s, nfi));
                         dr["Odleglosc"] = Wyspacjuj(Pomiar.Odleglosc.ToString("F", nfi2), 7);
                         Element = dajElement(s, Element.IndexKonca + 1);
-                        Pomiar.Azymut = (float)System.Convert.ToSingle(Element.s, nfi);
+                        Pomiar.Azymut = System.Convert.ToSingle(Element.s, nfi);
                         dr["Azymut"] = Wyspacjuj(Pomiar.Azymut.ToString("F", nfi3), 5);
                         Element = dajElement(s, Element.IndexKonca + 1);
-                        Pomiar.Upad = (float)System.Convert.ToSingle(Element.s, nfi);
+                        Pomiar.Upad = System.Convert.ToSingle(Element.s, nfi);
                         dr["Upad"] = Wyspacjuj(Pomiar.Upad.ToString("F", nfi3), 5);
                         // w2 points at the end of the last field parsed, so the comment starts
                         // after the inclination if the LRUD fields are missing.
@@ -323,16 +322,16 @@ namespace CaveExplorer3
                         // splay shots. The flag reflects only the last line read.
                         try {
                             Element = dajElement(s, Element.IndexKonca + 1);
-                            Pomiar.Lewy = fUnitsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
+                            Pomiar.Lewy = fUnitsToUnits(System.Convert.ToSingle(Element.s, nfi));
                             dr["Lewy"] = Wyspacjuj(Pomiar.Lewy.ToString("F", nfi3), 5);
                             Element = dajElement(s, Element.IndexKonca + 1);
-                            Pomiar.Prawy = fUnitsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
+                            Pomiar.Prawy = fUnitsToUnits(System.Convert.ToSingle(Element.s, nfi));
                             dr["Prawy"] = Wyspacjuj(Pomiar.Prawy.ToString("F", nfi3), 5);
                             Element = dajElement(s, Element.IndexKonca + 1);
-                            Pomiar.Gora = fUnitsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
+                            Pomiar.Gora = fUnitsToUnits(System.Convert.ToSingle(Element.s, nfi));
                             dr["Gora"] = Wyspacjuj(Pomiar.Gora.ToString("F", nfi3), 5);
                             Element = dajElement(s, Element.IndexKonca + 1);
-                            Pomiar.Dol = fUnitsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
+                            Pomiar.Dol = fUnitsToUnits(System.Convert.ToSingle(Element.s, nfi));
                             dr["Dol"] = Wyspacjuj(Pomiar.Dol.ToString("F", nfi3), 5);BylyDomiaryWTxt=true;
                             w2 = Element.IndexKonca;
                         } catch{
@@ -464,30 +463,30 @@ namespace CaveExplorer3
                                 Pomiar.To = Element.s;
                                 dr["Do"] = Element.s; if (Element.s.Length > MaxSizeDo) MaxSizeDo = Element.s.Length;
                                 Element = dajElement(s, Element.IndexKonca + 1);
-                                Pomiar.Odleglosc = (float)FeetsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
-                                Pomiar.Odleglosc = (float)System.Convert.ToSingle(Math.Round(Pomiar.Odleglosc * 100) / 100);
+                                Pomiar.Odleglosc = FeetsToUnits(System.Convert.ToSingle(Element.s, nfi));
+                                Pomiar.Odleglosc = System.Convert.ToSingle(Math.Round(Pomiar.Odleglosc * 100) / 100);
                                 dr["Odleglosc"] = Wyspacjuj(Pomiar.Odleglosc.ToString("F", nfi2), 7);
                                 Element = dajElement(s, Element.IndexKonca + 1);
-                                Pomiar.Azymut = (float)System.Convert.ToSingle(Element.s, nfi);
+                                Pomiar.Azymut = System.Convert.ToSingle(Element.s, nfi);
                                 dr["Azymut"] = Wyspacjuj(Pomiar.Azymut.ToString("F", nfi3), 5);
                                 Element = dajElement(s, Element.IndexKonca + 1);
-                                Pomiar.Upad = (float)System.Convert.ToSingle(Element.s, nfi);
+                                Pomiar.Upad = System.Convert.ToSingle(Element.s, nfi);
                                 dr["Upad"] = Wyspacjuj(Pomiar.Upad.ToString("F", nfi3), 5);
                                 Element = dajElement(s, Element.IndexKonca + 1);
-                                Pomiar.Lewy = (float)FeetsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
-                                Pomiar.Lewy = (float)System.Convert.ToSingle(Math.Round(Pomiar.Lewy * 100) / 100);
+                                Pomiar.Lewy = FeetsToUnits(System.Convert.ToSingle(Element.s, nfi));
+                                Pomiar.Lewy = System.Convert.ToSingle(Math.Round(Pomiar.Lewy * 100) / 100);
                                 dr["Lewy"] = Wyspacjuj(Pomiar.Lewy.ToString("F", nfi3), 5);
                                 Element = dajElement(s, Element.IndexKonca + 1);
-                                Pomiar.Gora = (float)FeetsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
-                                Pomiar.Gora = (float)System.Convert.ToSingle(Math.Round(Pomiar.Gora * 100) / 100);
+                                Pomiar.Gora = FeetsToUnits(System.Convert.ToSingle(Element.s, nfi));
+                                Pomiar.Gora = System.Convert.ToSingle(Math.Round(Pomiar.Gora * 100) / 100);
                                 dr["Gora"] = Wyspacjuj(Pomiar.Gora.ToString("F", nfi3), 5);
                                 Element = dajElement(s, Element.IndexKonca + 1);
-                                Pomiar.Dol = (float)FeetsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
-                                Pomiar.Dol = (float)System.Convert.ToSingle(Math.Round(Pomiar.Dol * 100) / 100);
+                                Pomiar.Dol = FeetsToUnits(System.Convert.ToSingle(Element.s, nfi));
+                                Pomiar.Dol = System.Convert.ToSingle(Math.Round(Pomiar.Dol * 100) / 100);
                                 dr["Dol"] = Wyspacjuj(Pomiar.Dol.ToString("F", nfi3), 5);
                                 Element = dajElement(s, Element.IndexKonca + 1);
-                                Pomiar.Prawy = (float)FeetsToUnits((float)System.Convert.ToSingle(Element.s, nfi));
-                                Pomiar.Prawy = (float)System.Convert.ToSingle(Math.Round(Pomiar.Prawy * 100) / 100);
+                                Pomiar.Prawy = FeetsToUnits(System.Convert.ToSingle(Element.s, nfi));
+                                Pomiar.Prawy = System.Convert.ToSingle(Math.Round(Pomiar.Prawy * 100) / 100);
                                 dr["Prawy"] = Wyspacjuj(Pomiar.Prawy.ToString("F", nfi3), 5);
                                 Pomiar.Komentarz = "";
                                 // The DAT comment starts right at the end of the last field, with
@@ -607,8 +606,7 @@ namespace CaveExplorer3
                 // The inclination comes from the height difference over the slant distance,
                 // asin(dh/d) in degrees, for example 5 m up over 10 m gives 30. Both values are in
                 // display units, so the ratio holds. A zero distance gives NaN.
-                Downw = Convert.ToSingle(Math.Asin(Downw / Pomiar.Odleglosc)*180/Math.PI);
-                Pomiar.Upad = Downw;
+                Pomiar.Upad = Convert.ToSingle(Math.Asin(Downw / Pomiar.Odleglosc)*180/Math.PI);
                 dr = dt.NewRow();
                 dr["Od"] = Pomiar.From;
                 dr["Do"] = Pomiar.To;

@@ -63,7 +63,7 @@ namespace CaveExplorer3
 			}
 			// The same shot is walked from To back to From, so the bearing is turned by 180°. For
 			// example, an azimuth of 90 becomes -90, which points west.
-			PosGeo.P = PosGeo.P.TranslateTo((float)(Pomiary[i].Azymut - 180), d, Elipsoida);
+			PosGeo.P = PosGeo.P.TranslateTo(Pomiary[i].Azymut - 180, d, Elipsoida);
 			// uzupelnienie pozycji o wartosc zmiany wysokosci
 			PosGeo.D = PosGeo.D.Add(Pomiary[i].Odleglosc * Math.Sin(-(Pomiary[i].Upad * Math.PI) / 180));
 			return PosGeo;

@@ -437,9 +437,7 @@ namespace CaveExplorer3
 		private void Form1_Click(object sender, System.EventArgs e)
 		{
 			System.Drawing.Point p=new System.Drawing.Point();
-			System.Drawing.Point p2=new System.Drawing.Point();
-			p2=System.Windows.Forms.Control.MousePosition;
-			p2=this.PointToClient(p2);
+			System.Drawing.Point p2=this.PointToClient(System.Windows.Forms.Control.MousePosition);
 			
 			p.X=p2.X;
 			// Y is measured up from the bottom edge of the form, matching the frame of the station
@@ -498,8 +496,7 @@ namespace CaveExplorer3
 		private void dataGrid1_CurrentCellChanged(object sender, System.EventArgs e)
 		{
 			int ZoomToItem, i, k;
-			DataGridCell D=this.dataGrid1.CurrentCell;
-			i=D.RowNumber;
+			i=this.dataGrid1.CurrentCell.RowNumber;
 			
 			k=dataGrid1.CurrentCell.ColumnNumber;
 			if (Widok==ViewTxt)
@@ -817,7 +814,7 @@ namespace CaveExplorer3
 			{
 				skala=PoliczSkale();
 				Zoom=skalaBRx/skala;
-				ZoomPosBR.x=System.Convert.ToInt32(-(this.Width-panel1.Width)/2);
+				ZoomPosBR.x=-(this.Width-panel1.Width)/2;
 			}
 			PoliczPunktyScreen();
 			this.Refresh();

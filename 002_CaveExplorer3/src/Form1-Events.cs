@@ -523,8 +523,7 @@ namespace CaveExplorer3
         private void Form1_Click(object sender, System.EventArgs e)
         {
             Point p = new Point();
-            Point pm = Control.MousePosition;
-            pm = this.PointToClient(pm);
+            Point pm = this.PointToClient(Control.MousePosition);
             p.X = pm.X;
             // Y is measured from the bottom of the form so it can be compared with the stored
             // screen coordinates.
@@ -898,7 +897,7 @@ namespace CaveExplorer3
             {
                 skala = PoliczSkale();
                 Zoom = skalaBRx / skala;
-                ZoomPosBR.x = Convert.ToInt32(-(this.Width - panel1.Width) / 2);
+                ZoomPosBR.x = -(this.Width - panel1.Width) / 2;
             }
             PoliczPunktyScreen();
             this.Refresh();

@@ -809,7 +809,7 @@ namespace CaveExplorer3
                     Temp1 = "";
 
                     for (i = 0; i < Pomiary.Length; i++)
-                    { DlugoscSumieMetry+= Convert.ToSingle(Pomiary[i].Odleglosc);                     // sume wszystko
+                    { DlugoscSumieMetry+= Pomiary[i].Odleglosc;                     // sume wszystko
                      }
 
                     Temp1 += strCalkowitaDlugoscZmierzona;
@@ -819,7 +819,7 @@ namespace CaveExplorer3
 
                     for (i = 0; i < Pomiary.Length; i++) // sumy nie domiarow
                     { if (!(Pomiary[i].Domiar))// pomiary nie domiarow
-                            DlugoscSumieMetry += Convert.ToSingle(Pomiary[i].Odleglosc);
+                            DlugoscSumieMetry += Pomiary[i].Odleglosc;
                     }
                    
                     Temp1 += LF;
@@ -834,7 +834,7 @@ namespace CaveExplorer3
             // whole statistics display.
             for (i = 0; i < Pomiary.Length; i++) // sumy ciagu podstawowego
             { if ((Cyfra(Pomiary[i].From[Prefiks.Length]) && Cyfra(Pomiary[i].To[Prefiks.Length])) && (!Pomiary[i].Domiar))// pomiary nie domiarow
-                      DlugoscSumieMetry += Convert.ToSingle(Pomiary[i].Odleglosc);
+                      DlugoscSumieMetry += Pomiary[i].Odleglosc;
             }
 
                     Temp1 += LF;
@@ -853,7 +853,7 @@ namespace CaveExplorer3
                      zmin = 0;
 
                      for (i = 0; i < Punkty.Length; i++)
-                     { h =Convert.ToSingle(Punkty[i].z);
+                     { h =Punkty[i].z;
                        if (h > zmax) zmax= h;
                        if (h < zmin) zmin= h;
                      }

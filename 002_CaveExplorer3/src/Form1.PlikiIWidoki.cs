@@ -301,7 +301,6 @@ namespace CaveExplorer3
             int nPorty;
             string WersjaOSTXT;
             string AktualnyPort = "COM";
-            string[] ports = SerialPort.GetPortNames();
             int i;
             string linia = "";
             PortKrecika = "";
@@ -471,7 +470,7 @@ namespace CaveExplorer3
                     }
                     case ViewBR:
                     {
-                        pxx = Convert.ToInt32((this.Width - panel1.Width) / 2 + Margines / 2);
+                        pxx = (this.Width - panel1.Width) / 2 + Margines / 2;
                         pyy = Convert.ToInt32(Math.Round((this.Height / 2) - size.z * skala / 2 + Margines / 2));
                         break;
                     }
@@ -726,8 +725,8 @@ namespace CaveExplorer3
                 skala = PoliczSkale();
                 skala *= Zoom;
             
-                x2 = Convert.ToInt32((this.Width - panel1.Width) / 2 + Margines / 2);
-                y2 = Convert.ToInt32(this.Height / 2);
+                x2 = (this.Width - panel1.Width) / 2 + Margines / 2;
+                y2 = this.Height / 2;
                 for (i = 0; i < IloscPomiarow; i++)
                 {
                     p1 = PunktOnumerze(Pomiary[i].From);
@@ -912,7 +911,6 @@ namespace CaveExplorer3
             StreamWriter f = File.CreateText(name);
             tGPSPozycjaGeo p;
             bool koniec = false;
-            GeoFramework.Ellipsoid datum = GeoFramework.Ellipsoid.Wgs1984;
             string to;
             bool break_loop;
             // tablica wyliczony pozycji

@@ -40,7 +40,6 @@ namespace CaveExplorer3
             Boolean byłaPozycjaWpliku = false;
             bool WspolnyPunkt = false;
             tGPSPozycjaGeo PozycjaZGPS;
-            String Tabulacja = Convert.ToString(Tab);
             tPomiar[] Pomiary2;
             trPunktPomiarowy[] Punkty2;
             trPunktPomiarowy[] BocznyRoz2;
@@ -738,16 +737,16 @@ namespace CaveExplorer3
             else
             {
                 Pomiary = new tPomiar[IloscPomiarowZdomiaramiK];
-                Punkty = new trPunktPomiarowy[((trPunktPomiarowy[])Punkty1.ToArray(typeof(trPunktPomiarowy))).Length + 1];
-                BocznyRoz = new trPunktPomiarowy[((trPunktPomiarowy[])Punkty1.ToArray(typeof(trPunktPomiarowy))).Length + 1];
+                Punkty = new trPunktPomiarowy[Punkty1.Count + 1];
+                BocznyRoz = new trPunktPomiarowy[Punkty1.Count + 1];
             }
-            for (i = 0; i < ((tPomiar[])Pomiary1.ToArray(typeof(tPomiar))).Length; i++)
+            for (i = 0; i < Pomiary1.Count; i++)
             {
-                Pomiary[StaraIloscPomiarow + i] = ((tPomiar[])Pomiary1.ToArray(typeof(tPomiar)))[i];
+                Pomiary[StaraIloscPomiarow + i] = (tPomiar)Pomiary1[i];
             }
             for (i = 0; i < Punkty1.Count; i++)
             {
-                Punkty[RozmiarOldPunkty + i] = ((trPunktPomiarowy[])Punkty1.ToArray(typeof(trPunktPomiarowy)))[i];
+                Punkty[RozmiarOldPunkty + i] = (trPunktPomiarowy)Punkty1[i];
             }
             Pomiary1.Clear();
             Punkty1.Clear();
@@ -812,10 +811,10 @@ namespace CaveExplorer3
                         int FromnewI = PunktOnumerze(Pomiary[i].From);
                         if (FromnewI >= 0)
                         {
-                            if (((trPunktPomiarowy)Punkty[FromnewI]).Wyliczony)
+                            if (Punkty[FromnewI].Wyliczony)
                             {
                                 int TonewI = PunktOnumerze(Pomiary[i].To);
-                                if (!((trPunktPomiarowy)Punkty[TonewI]).Wyliczony)
+                                if (!Punkty[TonewI].Wyliczony)
                                 {
                                     // x points east, y north, z up. Example: length 10, azimuth
                                     // 90, inclination 0 adds 10 to x and nothing to y.
@@ -869,10 +868,10 @@ namespace CaveExplorer3
                         int TonewI = PunktOnumerze(Pomiary[i].To);
                         if (TonewI >= 0)
                         {
-                            if (((trPunktPomiarowy)Punkty[TonewI]).Wyliczony)
+                            if (Punkty[TonewI].Wyliczony)
                             {
                                 int FromnewI = PunktOnumerze(Pomiary[i].From);
-                                if (!((trPunktPomiarowy)Punkty[FromnewI]).Wyliczony)
+                                if (!Punkty[FromnewI].Wyliczony)
                                 {
                                     Punkty[FromnewI].x = Punkty[TonewI].x + Convert.ToSingle(Pomiary[i].Odleglosc * System.Math.Cos(-Pomiary[i].Upad * System.Math.PI / 180) * System.Math.Sin((Pomiary[i].Azymut + 180) * System.Math.PI / 180));
                                     Punkty[FromnewI].y = Punkty[TonewI].y + Convert.ToSingle(Pomiary[i].Odleglosc * System.Math.Cos(-Pomiary[i].Upad * System.Math.PI / 180) * System.Math.Cos((Pomiary[i].Azymut + 180) * System.Math.PI / 180));
@@ -898,7 +897,7 @@ namespace CaveExplorer3
                         int FromnewI = PunktOnumerze(Pomiary[i].From);
                         if (FromnewI >= 0)
                         {
-                            if (!((trPunktPomiarowy)Punkty[FromnewI]).Wyliczony)
+                            if (!Punkty[FromnewI].Wyliczony)
                             {
                                 Punkty[FromnewI].x = Punkty[OstatniPunktCiagu].x;
                                 Punkty[FromnewI].y = Punkty[OstatniPunktCiagu].y;
@@ -919,7 +918,7 @@ namespace CaveExplorer3
                         int TonewI = PunktOnumerze(Pomiary[i].To);
                         if (TonewI >= 0)
                         {
-                            if (!((trPunktPomiarowy)Punkty[TonewI]).Domiar)
+                            if (!Punkty[TonewI].Domiar)
                             {
                                 OstatniPunktCiagu = TonewI;
                             }

@@ -11,7 +11,7 @@ namespace CaveExplorer3
 		{
 			// Uploads every shot to the device over serial; each record is "WrPom" plus four
 			// integers, each acknowledged with a line, then "WrEnd".
-			int i, Ret;
+			int i;
 			string strRet, wysylany;
 
 			if (IloscPomiarow == 0)
@@ -35,8 +35,7 @@ namespace CaveExplorer3
 					strRet = serialPort1.ReadLine();
 					// The device must report zero stored records before anything is sent; any
 					// other count only shows a message and sends nothing.
-					Ret = System.Convert.ToInt32(strRet);
-					if (Ret != 0)
+					if (System.Convert.ToInt32(strRet) != 0)
 						MessageBox.Show (strWykasujDane);
 					else   // ------------- transfer danych ------------
 					{
