@@ -56,7 +56,7 @@ namespace CaveExplorer3
 
         /// <summary>
         /// SelUnit 0 means the display is in meters and 1 means feet. Unknown values behave as feet
-        /// here and as meters in MetryToUnits and UnitsToFeets.
+        /// here and in UnitsToFeets, and as meters in MetryToUnits.
         /// </summary>
         float FeetsToUnits(float f)
         {

@@ -25,8 +25,8 @@ namespace CaveExplorer3
             int i, j, k, i1, PointerCounter;
 
             // Formatting is pinned to en-US with a "." separator, because DXF readers expect a
-            // point as the decimal mark whatever the device locale. "F" then prints two decimals,
-            // for example 12.345 becomes "12.35".
+            // point as the decimal mark whatever the device locale. "F" then prints three decimals,
+            // for example 12.3456 becomes "12.346".
             NumberFormatInfo provider = new CultureInfo("en-US", false).NumberFormat;
             provider.NumberDecimalSeparator = ".";
             provider.NumberDecimalDigits = 3;

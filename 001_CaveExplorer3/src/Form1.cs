@@ -109,7 +109,8 @@ namespace CaveExplorer3
 		int Selected = -1;
 
 		/// <summary>
-		/// Station selected for drawing; it starts at index 1.
+		/// Selection mode code for a station: SelectMode is SelectPunkt when Selected is a station
+		/// index, and SelectPomiar (0) when it is a leg index.
 		/// </summary>
 		private int SelectPunkt = 1; // selected station for drawing
 		/// <summary>

@@ -30,7 +30,7 @@ namespace CaveExplorer3
 						serialPort1.Open();
 					}
 
-					// Czy kostka mieÅ›ci wszystko?  ---------------------
+					// Czy kostka mieści wszystko?  ---------------------
 					serialPort1.Write("Count");
 					strRet = serialPort1.ReadLine();
 					// The device must report zero stored records before anything is sent; any
@@ -77,9 +77,9 @@ namespace CaveExplorer3
 							{
 								// On a new survey line a start record goes first: distance zero,
 								// then line number and point number in place of the angles.
-								if (NrOd.Ciag != NrDo.Ciag)								// inny ciÄ…g
+								if (NrOd.Ciag != NrDo.Ciag)								// inny ciąg
 								{
-									serialPort1.Write("WrPom");							// a) punkt poczÄ…tkowy (pomiar 0)
+									serialPort1.Write("WrPom");							// a) punkt początkowy (pomiar 0)
 									SendInt (0);
 									SendInt (NrOd.Ciag);
 									SendInt (NrOd.Nr);
@@ -190,7 +190,7 @@ namespace CaveExplorer3
 					public string Komentarz;
 				}
 
-		// Komenty w obrebie pomiaroĂ‚w  ---
+		// Komenty w obrebie pomiarów  ---
 			public struct tKomentarz
 			{
 				public int nrLini;
