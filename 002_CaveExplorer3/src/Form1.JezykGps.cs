@@ -650,7 +650,8 @@ namespace CaveExplorer3
         /// <summary>
         /// Rebuilds the position from the boxes as decimal degrees. For example 50°30'36" gives 50
         /// + 30/60 + 36/3600 = 50.51; a minus in any of the three boxes makes the minutes and seconds
-        /// negative too, so -50°30'36" gives -50.51 and 0°-30'0" gives -0.5. The height is in the selected unit. Any unparsable box shows
+        /// negative too, so -50°30'36" gives -50.51 and 0°-30'0" gives -0.5. The height is in the
+        /// selected unit. Any unparsable box shows
         /// the error and keeps the previous position.
         /// </summary>
         private void textBox_LostFocus(object sender, EventArgs e)
